@@ -1,0 +1,627 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.FSharp.Core;
+using Primavera;
+
+namespace Da
+{
+    /// <summary>
+    /// Holds various auxiliary procedures for
+    /// processing delays for a multiple project timelines.
+    /// </summary>
+    public static partial class DelayCalculation
+    {
+        /// <summary>
+        /// True only when the schedule has no resource-dependent activities, no external
+        /// relationships or external starts and finishes, and none of the three nonstandard
+        /// scheduling modes. External relationships enabled with a count of zero are still
+        /// accepted.
+        /// </summary>
+        public static bool advancedFeaturesAreAcceptable(XerParser.AdvancedScheduleFeatureStats features)
+        {
+            return features.NumResourceDependentActivities == 0
+                && (!features.UsesExternalRelationships || features.NumExternalRelationships == 0)
+                && features.NumActivitiesWithExternalStartOrFinish == 0
+                && !features.UsesNonstandardProgressedSchedulingMode
+                && !features.UsesNonstandardStartToStartLagMode
+                && !features.UsesNonstandardLagCalendarMode;
+        }
+
+        /// <summary>
+        /// Walks one schedule's WBS tree depth first, parents before children. Each node is keyed
+        /// globally by its full code path, so the same path in any schedule maps to the same
+        /// unified node. A parent's full code and global id must already be stored when its
+        /// children are visited, and the recursion order ensures this.
+        /// </summary>
+        internal static void RegisterWbsNode(
+            Helpers.AutoIncrementDictionary<string> fullCodeToNodeGlobalId,
+            Dictionary<int, Types.UnifiedWbsNode> globalNodesById,
+            Helpers.AutoIncrementDictionary<string> wbsNodeNames,
+            UtilFs.Collections.TypedIndexArray<WbsNode> nodes,
+            UtilFs.Collections.TypedIndexArray<List<int>> nodeIdToChildIds,
+            UtilFs.Collections.TypedIndexArray<string> fullCodes,
+            UtilFs.Collections.TypedIndexArray<int> nodeScheduleIdToGlobalId,
+            WbsNode node)
+        {
+            string fullCode;
+            if (node.ParentNodeId.IsNone)
+            {
+                fullCode = "*";
+            }
+            else
+            {
+                var parentCode = fullCodes.rawArrayUnsafe[node.ParentNodeId.Value];
+                fullCode = $"{parentCode}\u200B.{node.ShortCode}";
+            }
+
+            fullCodes.rawArrayUnsafe[node.Id] = fullCode;
+            var globalId = fullCodeToNodeGlobalId.GetOrIncrement(fullCode);
+            nodeScheduleIdToGlobalId.rawArrayUnsafe[node.Id] = globalId;
+            var nameId = wbsNodeNames.GetOrIncrement(node.Name);
+
+            // A path that an earlier node or schedule already registered keeps its first unified
+            // node. This node's name still gets a name id, but it is not stored on the existing
+            // node.
+            if (!globalNodesById.ContainsKey(globalId))
+            {
+                if (node.ParentNodeId.IsNone)
+                {
+                    globalNodesById.Add(
+                        globalId,
+                        new Types.UnifiedWbsNode(
+                            globalId,
+                            node.ShortCode,
+                            fullCode,
+                            nameId,
+                            0,
+                            FSharpValueOption<Types.UnifiedWbsNode>.ValueNone,
+                            new List<Types.UnifiedWbsNode>()));
+                }
+                else
+                {
+                    var parentGlobalId = nodeScheduleIdToGlobalId.rawArrayUnsafe[node.ParentNodeId.Value];
+                    var parentNode = globalNodesById[parentGlobalId];
+
+                    var current = new Types.UnifiedWbsNode(
+                        globalId,
+                        node.ShortCode,
+                        fullCode,
+                        nameId,
+                        parentNode.dnj + 1,
+                        FSharpValueOption<Types.UnifiedWbsNode>.NewValueSome(parentNode),
+                        new List<Types.UnifiedWbsNode>());
+
+                    globalNodesById.Add(globalId, current);
+                    parentNode.dnl.Add(current);
+                }
+            }
+
+            var childIds = nodeIdToChildIds.rawArrayUnsafe[node.Id];
+            // Sorts the child list in place, so unified ids for new children follow this order
+            // rather than the order in the file.
+            childIds.Sort(new Comparison<int>(new ChildNodeOrder(nodes).Invoke));
+
+            foreach (var childId in childIds)
+            {
+                RegisterWbsNode(
+                    fullCodeToNodeGlobalId,
+                    globalNodesById,
+                    wbsNodeNames,
+                    nodes,
+                    nodeIdToChildIds,
+                    fullCodes,
+                    nodeScheduleIdToGlobalId,
+                    nodes.rawArrayUnsafe[childId]);
+            }
+        }
+
+        /// <summary>
+        /// Gives the activity the next global id and reserves a block of relationship ids, one per
+        /// predecessor. With a next relationship id of 10 and 3 predecessors, this uses ids 10, 11
+        /// and 12 and leaves the next one at 13.
+        /// </summary>
+        internal static void RegisterActivity(
+            Helpers.AutoIncrementDictionary<(int, string)> activityNames,
+            Dictionary<string, int> globalActIdByActCode,
+            Dictionary<(int, int, RelationshipType), int> globalRelIdByGlobalActIds,
+            Types.UnifiedRel[] globalPredRels,
+            Types.RelsHandle[] globalPredHandles,
+            List<(int, string, int, RelationshipType)> deferredPredRels,
+            string[] actCodes,
+            FSharpRef<int> nextGlobalActId,
+            FSharpRef<int> nextGlobalRelId,
+            UnificationActivity act)
+        {
+            // Dictionary.Add throws if this activity code was already registered.
+            globalActIdByActCode.Add(act.clz, nextGlobalActId.contents);
+            globalPredHandles[nextGlobalActId.contents] = new Types.RelsHandle(nextGlobalRelId.contents, act.cmc.Count);
+            actCodes[nextGlobalActId.contents] = act.clz;
+
+            foreach (var actName in act.cma)
+            {
+                // Names are keyed together with the activity's global id, so activities sharing a
+                // name still get separate entries.
+                activityNames.GetOrIncrement((nextGlobalActId.contents, actName));
+            }
+
+            for (var relIdx = 0; relIdx < act.cmc.Count; relIdx++)
+            {
+                var (predActivity, predRelType) = act.cmc[relIdx];
+
+                var predRelId = nextGlobalRelId.contents + relIdx;
+
+                if (globalActIdByActCode.TryGetValue(predActivity.clz, out var globalPredActId))
+                {
+                    // Throws if the same predecessor, successor and type were already registered.
+                    globalRelIdByGlobalActIds.Add((globalPredActId, nextGlobalActId.contents, predRelType), predRelId);
+
+                    globalPredRels[predRelId] =
+                        new Types.UnifiedRel(predRelId, globalPredActId, nextGlobalActId.contents, predRelType);
+                }
+                else
+                {
+                    // The predecessor has no global id yet, so its slot in the relationship array
+                    // stays unset here. The code is kept so the link can be resolved once that
+                    // activity is registered.
+                    deferredPredRels.Add((predRelId, predActivity.clz, nextGlobalActId.contents, predRelType));
+                }
+            }
+
+            nextGlobalActId.contents = nextGlobalActId.contents + 1;
+            nextGlobalRelId.contents = nextGlobalRelId.contents + act.cmc.Count;
+        }
+
+        /// <summary>
+        /// Determine the differences between two snapshots which
+        /// pertain to the same structure.
+        /// </summary>
+        internal static DiffedSnapshots DiffSnapshots(
+            UnifiedDataset dataset,
+            int id,
+            Types.ScheduleSnapshot before,
+            Types.ScheduleSnapshot after)
+        {
+            var addedActivities = new List<int>();
+            var removedActivities = new List<int>();
+            var addedRels = new List<int>();
+            var removedRels = new List<int>();
+
+            var calenQuestions = new List<CalendarEditedEvent>();
+            var actStartQuestions = new List<ActivityStartedEvent>();
+            var actFinishQuestions = new List<ActivityFinishedEvent>();
+            var actCalendarQuestions = new List<ActivityCalendarReassignedEvent>();
+            var actTypeQuestions = new List<ActivityTypeChangedEvent>();
+            var actConstrQuestions = new List<ConstraintChangedEvent>();
+            var actaQuestions = new List<ActualStartImproperlyChangedEvent>();
+            var actfQuestions = new List<ActualFinishImproperlyChangedEvent>();
+            var actsrQuestions = new List<SuspendResumeChangedEvent>();
+            var actWbsNodeQuestions = new List<ActivityWbsNodeChangedEvent>();
+            var actNameQuestions = new List<ActivityNameChangedEvent>();
+            var actLagQuestions = new List<LagChangedEvent>();
+            var structureChangeQuestions = new List<WbsNodeAddedOrRemovedEvent>();
+            var wbsNodeNameQuestions = new List<WbsNodeNameChangedEvent>();
+
+            var bActData = before.dou.rawArrayUnsafe;
+
+            var aActData = after.dou.rawArrayUnsafe;
+
+            var bActCalendars = before.dov.rawArrayUnsafe;
+
+            var aActCalendars = after.dov.rawArrayUnsafe;
+
+            var bActTypes = before.dow.rawArrayUnsafe;
+
+            var aActTypes = after.dow.rawArrayUnsafe;
+
+            var bActConstraints = before.dox.rawArrayUnsafe;
+
+            var aActConstraints = after.dox.rawArrayUnsafe;
+
+            var bActStarts = before.dpa.rawArrayUnsafe;
+
+            var aActStarts = after.dpa.rawArrayUnsafe;
+
+            var bActFinishes = before.dpb.rawArrayUnsafe;
+
+            var aActFinishes = after.dpb.rawArrayUnsafe;
+
+            var bActWbsNodes = before.dpc.rawArrayUnsafe;
+
+            var aActWbsNodes = after.dpc.rawArrayUnsafe;
+
+            var bActNames = before.dpd.rawArrayUnsafe;
+
+            var aActNames = after.dpd.rawArrayUnsafe;
+
+            var all = dataset.ckp.doi;
+
+            var bCalendars = before.dot.rawArrayUnsafe;
+
+            var aCalendars = after.dot.rawArrayUnsafe;
+
+            for (var calIndex = 0; calIndex < bCalendars.Length; calIndex++)
+            {
+                var bCalendar = bCalendars[calIndex];
+
+                var aCalendar = aCalendars[calIndex];
+
+                // Uses F# structural equality, so a calendar counts as edited when any field
+                // differs.
+                if (!bCalendar.Equals(aCalendar, LanguagePrimitives.GenericEqualityComparer))
+                {
+                    calenQuestions.Add(new CalendarEditedEvent(calIndex, bCalendars[calIndex].dms, bCalendars[calIndex].dmu, aCalendars[calIndex].dms, aCalendars[calIndex].dmu));
+                }
+            }
+
+            var bDataDate = before.dop;
+
+            var aDataDate = after.dop;
+
+            var currDate = after.dom;
+
+            // Both snapshots are indexed by the same unified activity ids. Attributes are compared
+            // only when the activity exists in both; otherwise it is listed as added or removed.
+            for (var actualIndex = 0; actualIndex < bActData.Length; actualIndex++)
+            {
+                var bAct = bActData[actualIndex];
+
+                var aAct = aActData[actualIndex];
+
+                if (bAct && aAct)
+                {
+                    var actId = actualIndex;
+
+                    if (bActCalendars[actualIndex] != aActCalendars[actualIndex])
+                    {
+                        actCalendarQuestions.Add(
+                            new ActivityCalendarReassignedEvent(actualIndex, bActCalendars[actualIndex], aActCalendars[actualIndex]));
+                    }
+
+                    if (bActTypes[actualIndex] != aActTypes[actualIndex])
+                    {
+                        var oldType = bActTypes[actualIndex];
+
+                        var newType = aActTypes[actualIndex];
+
+                        actTypeQuestions.Add(new ActivityTypeChangedEvent(currDate, actId, oldType, newType));
+                    }
+
+                    var bConstr = bActConstraints[actualIndex];
+
+                    var aConstr = aActConstraints[actualIndex];
+
+                    if (!bConstr.Equals(aConstr, LanguagePrimitives.GenericEqualityComparer))
+                    {
+                        actConstrQuestions.Add(new ConstraintChangedEvent(
+                            actId,
+                            bActConstraints[actualIndex],
+                            Helpers.mapActivityConstraint(all, bActConstraints[actualIndex]),
+                            aActConstraints[actualIndex],
+                            Helpers.mapActivityConstraint(all, aActConstraints[actualIndex])));
+                    }
+
+                    if (bActStarts[actualIndex] != aActStarts[actualIndex])
+                    {
+                        // int.MaxValue marks an activity with no actual start.
+                        var oldDate = bActStarts[actualIndex] == int.MaxValue
+                            ? FSharpValueOption<int>.ValueNone
+                            : FSharpValueOption<int>.NewValueSome(bActStarts[actualIndex]);
+
+                        var newDate = aActStarts[actualIndex] == int.MaxValue
+                            ? FSharpValueOption<int>.ValueNone
+                            : FSharpValueOption<int>.NewValueSome(aActStarts[actualIndex]);
+
+                        // A start counts as normal only if none existed before and the new date
+                        // falls inclusively between the two data dates. With data dates 100 and
+                        // 130, a new start at 120 is normal and one at 95 is not. Any other
+                        // change, including removal or a shift of an existing date, is recorded as
+                        // improper.
+                        if (oldDate.IsNone && newDate.IsSome
+                            && newDate.Value >= bDataDate && newDate.Value <= aDataDate)
+                        {
+                            actStartQuestions.Add(new ActivityStartedEvent(actId, newDate.Value));
+                        }
+                        else
+                        {
+                            actaQuestions.Add(
+                                new ActualStartImproperlyChangedEvent(currDate, actId, oldDate, newDate));
+                        }
+                    }
+
+                    if (bActFinishes[actualIndex] != aActFinishes[actualIndex])
+                    {
+                        var oldDate = bActFinishes[actualIndex] == int.MaxValue
+                            ? FSharpValueOption<int>.ValueNone
+                            : FSharpValueOption<int>.NewValueSome(bActFinishes[actualIndex]);
+
+                        var newDate = aActFinishes[actualIndex] == int.MaxValue
+                            ? FSharpValueOption<int>.ValueNone
+                            : FSharpValueOption<int>.NewValueSome(aActFinishes[actualIndex]);
+
+                        // Finishes follow the same rule as starts: newly set and within the two
+                        // data dates, otherwise improper.
+                        if (oldDate.IsNone && newDate.IsSome
+                            && newDate.Value >= bDataDate && newDate.Value <= aDataDate)
+                        {
+                            actFinishQuestions.Add(new ActivityFinishedEvent(actId, newDate.Value));
+                        }
+                        else
+                        {
+                            actfQuestions.Add(new ActualFinishImproperlyChangedEvent(currDate, actId, oldDate, newDate));
+                        }
+                    }
+
+                    if (bActWbsNodes[actualIndex] != aActWbsNodes[actualIndex])
+                    {
+                        actWbsNodeQuestions.Add(new ActivityWbsNodeChangedEvent(actId, bActWbsNodes[actualIndex], aActWbsNodes[actualIndex]));
+                    }
+
+                    if (bActNames[actualIndex] != aActNames[actualIndex])
+                    {
+                        actNameQuestions.Add(new ActivityNameChangedEvent(actId, bActNames[actualIndex], aActNames[actualIndex]));
+                    }
+                }
+                else if (bAct && !aAct)
+                {
+                    //it was removed potentially
+                    removedActivities.Add(actualIndex);
+                }
+                else if (!bAct && aAct)
+                {
+                    addedActivities.Add(actualIndex);
+                }
+            }
+
+            // int.MinValue in the second value of each pair means it is absent. An entry that
+            // disappears is reported with both new values empty.
+            foreach (var kvp in before.dpe)
+            {
+                var (bAid, bSid) = kvp.Value;
+
+                if (after.dpe.TryGetValue(kvp.Key, out var afterValue))
+                {
+                    var (aAid, aSid) = afterValue;
+
+                    if (bAid != aAid || bSid != aSid)
+                    {
+                        actsrQuestions.Add(new SuspendResumeChangedEvent(
+                            kvp.Key,
+                            FSharpValueOption<int>.NewValueSome(bAid),
+                            bSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bSid),
+                            FSharpValueOption<int>.NewValueSome(aAid),
+                            aSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(aSid)));
+                    }
+                }
+                else
+                {
+                    actsrQuestions.Add(new SuspendResumeChangedEvent(
+                        kvp.Key,
+                        FSharpValueOption<int>.NewValueSome(bAid),
+                        bSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bSid),
+                        FSharpValueOption<int>.ValueNone,
+                        FSharpValueOption<int>.ValueNone));
+                }
+            }
+
+            // This pass catches entries present only after. Keys in both snapshots were already
+            // handled above.
+            foreach (var kvp in after.dpe)
+            {
+                if (!before.dpe.ContainsKey(kvp.Key))
+                {
+                    var (aid, sid) = kvp.Value;
+
+                    actsrQuestions.Add(new SuspendResumeChangedEvent(
+                        kvp.Key,
+                        FSharpValueOption<int>.ValueNone,
+                        FSharpValueOption<int>.ValueNone,
+                        FSharpValueOption<int>.NewValueSome(aid),
+                        sid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(sid)));
+                }
+            }
+
+            var bWbsEx = before.dor.rawArrayUnsafe;
+
+            var aWbsEx = after.dor.rawArrayUnsafe;
+
+            var bWbsNames = before.dos.rawArrayUnsafe;
+
+            var aWbsNames = after.dos.rawArrayUnsafe;
+
+            for (var nodeIndex = 0; nodeIndex < bWbsEx.Length; nodeIndex++)
+            {
+                var bExists = bWbsEx[nodeIndex];
+
+                var aExists = aWbsEx[nodeIndex];
+
+                // WBS nodes use the same unified ids in both snapshots. A node only in before is
+                // reported with false and a node only in after with true, both dated with the
+                // later snapshot.
+                if (bExists && aExists)
+                {
+                    if (bWbsNames[nodeIndex] != aWbsNames[nodeIndex])
+                    {
+                        wbsNodeNameQuestions.Add(new WbsNodeNameChangedEvent(nodeIndex, bWbsNames[nodeIndex], aWbsNames[nodeIndex]));
+                    }
+                }
+                else if (bExists)
+                {
+                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.dom, false));
+                }
+                else if (aExists)
+                {
+                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.dom, true));
+                }
+            }
+
+            var beforePreds = before.dpg.rawArrayUnsafe;
+
+            var afterPreds = after.dpg.rawArrayUnsafe;
+
+            var bLags = before.dph.rawArrayUnsafe;
+
+            var aLags = after.dph.rawArrayUnsafe;
+
+            var globalPredRels = dataset.ckp.doj.dny;
+
+            // Relationship indexes are global relationship ids, so lag changes can be reported
+            // with the endpoints from the unified relationship.
+            for (var predRelIndex = 0; predRelIndex < beforePreds.Length; predRelIndex++)
+            {
+                var bRelExists = beforePreds[predRelIndex];
+
+                var aRelExists = afterPreds[predRelIndex];
+
+                if (bRelExists && aRelExists)
+                {
+                    if (bLags[predRelIndex] != aLags[predRelIndex])
+                    {
+                        var globalRel = globalPredRels.rawArrayUnsafe[predRelIndex];
+
+                        actLagQuestions.Add(new LagChangedEvent(globalRel.dns, globalRel.dnt, globalRel.dnu, bLags[predRelIndex], aLags[predRelIndex]));
+                    }
+                }
+                else if (bRelExists && !aRelExists)
+                {
+                    removedRels.Add(predRelIndex);
+                }
+                else if (!bRelExists && aRelExists)
+                {
+                    addedRels.Add(predRelIndex);
+                }
+            }
+
+            // Removed activities are grouped against the earlier snapshot and added ones against
+            // the later one, because each exists only in that one.
+            var fragBefore = ScheduleStructure.getFragnets(removedActivities, dataset.ckp.doj, before);
+
+            var fragAfter = ScheduleStructure.getFragnets(addedActivities, dataset.ckp.doj, after);
+
+            // The after fragnets come before the before fragnets in this call.
+            var structureChanges = ScheduleStructure.batchStructureChanges(dataset.ckp.doj, fragAfter, fragBefore, addedRels, removedRels);
+
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityStartedEvent, int>(a => a.i), actStartQuestions);
+
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityFinishedEvent, int>(a => a.i), actFinishQuestions);
+
+            // Ordered by the boolean key, with false before true.
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.cuz), structureChangeQuestions);
+
+            return new DiffedSnapshots(
+                id,
+                before,
+                after,
+                structureChanges,
+                calenQuestions.ToArray(),
+                actStartQuestions.ToArray(),
+                actFinishQuestions.ToArray(),
+                actCalendarQuestions.ToArray(),
+                actTypeQuestions.ToArray(),
+                actConstrQuestions.ToArray(),
+                actaQuestions.ToArray(),
+                actfQuestions.ToArray(),
+                actsrQuestions.ToArray(),
+                actWbsNodeQuestions.ToArray(),
+                actNameQuestions.ToArray(),
+                actLagQuestions.ToArray(),
+                structureChangeQuestions.ToArray(),
+                wbsNodeNameQuestions.ToArray());
+        }
+
+        /// <summary>
+        /// Returns the depth of the deepest WBS node shared by the relationship's two activities. A
+        /// result of 0 means only the root is shared.
+        /// </summary>
+        internal static int GetCommonAncestorDepth(
+            UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes,
+            UtilFs.Collections.TypedIndexArray<int> actWbsNodes,
+            Types.UnifiedRel succRel)
+        {
+            var predNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.dnt]];
+
+            var succNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.dnu]];
+
+            return WbsTrees.getDeepestCommonAncestor(predNode, succNode).dnj;
+        }
+
+        /// <summary>
+        /// Starts from the first relationship's predecessor node and narrows it through the
+        /// successor node of each later relationship. An empty sequence throws from ElementAt(0).
+        /// </summary>
+        internal static FSharpFunc<IEnumerable<Types.UnifiedRel>, int> GetCommonAncestorNameId(
+            UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes,
+            UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
+        {
+            return FuncConvert.FromFunc<IEnumerable<Types.UnifiedRel>, int>(succRels =>
+            {
+                var firstRel = succRels.ElementAt(0);
+
+                var firstNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[firstRel.dnt]];
+
+                return succRels
+                    .Skip(1)
+                    .Aggregate(firstNode, (prevAncestor, succRel) =>
+                    {
+                        var succNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.dnu]];
+
+                        return WbsTrees.getDeepestCommonAncestor(prevAncestor, succNode);
+                    })
+                    .dnk;
+            });
+        }
+
+        internal static FSharpFunc<int, string> GetWbsFullCode(
+            UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes,
+            UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
+        {
+            return FuncConvert.FromFunc<int, string>(nodeId =>
+            {
+                var pWbs = actWbsNodes.rawArrayUnsafe[nodeId];
+
+                var wbsNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[pWbs]];
+
+                return wbsNode.dnn;
+            });
+        }
+
+        internal static FSharpFunc<Trees.ChainLink[], string> GetChainWbsLabel(
+            UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes,
+            UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
+        {
+            return FuncConvert.FromFunc<Trees.ChainLink[], string>(chain =>
+            {
+                // Labels the chain by the link with the smallest distance.
+                var smallestNode = chain.MinBy(s => s.Dist);
+
+                var pWbs = actWbsNodes.rawArrayUnsafe[smallestNode.NodeId];
+
+                var wbsNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[pWbs]];
+
+                return $"{wbsNode.dnn} ({wbsNode.dnk})";
+            });
+        }
+
+        /// <summary>
+        /// Maps the mean of the per-structure fractions onto the 80 to 100 band of the overall
+        /// progress bar. Values of 0.25 and 0.75 give a mean of 0.5, reported as 90. The cast
+        /// truncates toward zero.
+        /// </summary>
+        internal static void ReportOverallProgress(
+            FSharpFunc<int, Unit> reportPercent,
+            Dictionary<int, double> percentCompleteByStructure)
+        {
+            var total = 0.0;
+            foreach (var kvp in percentCompleteByStructure)
+            {
+                total += kvp.Value;
+            }
+
+            // With an empty dictionary this is 0.0 / 0, which is NaN, so at least one entry is
+            // needed for a meaningful percentage.
+            var el = total / percentCompleteByStructure.Count;
+
+            reportPercent.Invoke((int)(el * (100.0 - 80.0) + 80.0));
+        }
+    }
+}
