@@ -1,6 +1,6 @@
 using System;
 using Primavera;
-using Simulation;
+using static Da.Simulation;
 using System.Collections.Generic;
 using System.Threading;
 using Primavera.Scheduling;
@@ -96,8 +96,8 @@ namespace Da {
                 return entry.wbsOutputs;
             }
 
-            // The project id is read now, so the Lazy captures an int rather than simPtr.
-            int projectId = simPtr.simulation.project.projectId;
+            // The near-critical limit is read now, so the Lazy captures an int rather than simPtr.
+            int projectId = simPtr.simulation.parameters.nearCriticalMax;
             Lazy<WbsOutputs> wbsOutputs;
             if (cache.wbsOutputsUnusedPool.Count > 0) {
                 var pooled = cache.wbsOutputsUnusedPool.Pop();

@@ -31,6 +31,10 @@ public static partial class DelayCalculation {
 
             public Activity[] Item { get { return this.item; } }
         }
+
+        internal sealed class aio { }
+
+        internal sealed class aip { }
     }
 
     /// <summary>A data structure holding the load failures found for each snapshot.</summary>

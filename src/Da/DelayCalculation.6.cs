@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System;
 using System.Diagnostics;
 using Da.Shared;
+using Primavera.Scheduling.Calendars;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using static Microsoft.FSharp.Core.ByRefKinds;
@@ -41,15 +42,15 @@ namespace Da
           // here as -1640531527) plus shifted copies of the running value. The sums are meant to
           // wrap on overflow, so this must stay unchecked. Fields are mixed in reverse declaration
           // order, and reordering these lines changes every hash value.
-          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TimeSpan>(comp, cly) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>>(comp, clx) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (clw.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Da.Timeline>(comp, clv) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (clu.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (clt.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (cls.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<CustomizedDataset>(comp, clr) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (clq.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TimeSpan>(comp, _time) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>>(comp, _calendarWorkingIntervals) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (_timelineIntervalsAndInstants.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<Da.Timeline>(comp, _timeline) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (_unified.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (_diffed.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (_analyzed.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<CustomizedDataset>(comp, _customized) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (_simulated.GetHashCode(comp) + ((num << 6) + (num >> 2)));
           return num;
         }
       }
@@ -70,15 +71,15 @@ namespace Da
           var y = (PartitionedDataset)obj;
           // Fields are compared in declaration order and the first mismatch returns false. The
           // comparer is passed down so nested values follow the same equality rules.
-          if (x_1.clq.Equals(y.clq, comp))
-            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CustomizedDataset>(comp, x_1.clr, y.clr))
-              if (x_1.cls.Equals(y.cls, comp))
-                if (x_1.clt.Equals(y.clt, comp))
-                  if (x_1.clu.Equals(y.clu, comp))
-                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Da.Timeline>(comp, x_1.clv, y.clv))
-                      if (x_1.clw.Equals(y.clw, comp))
-                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>>(comp, x_1.clx, y.clx))
-                          return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<TimeSpan>(comp, x_1.cly, y.cly);
+          if (x_1._simulated.Equals(y._simulated, comp))
+            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CustomizedDataset>(comp, x_1._customized, y._customized))
+              if (x_1._analyzed.Equals(y._analyzed, comp))
+                if (x_1._diffed.Equals(y._diffed, comp))
+                  if (x_1._unified.Equals(y._unified, comp))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Da.Timeline>(comp, x_1._timeline, y._timeline))
+                      if (x_1._timelineIntervalsAndInstants.Equals(y._timelineIntervalsAndInstants, comp))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>>(comp, x_1._calendarWorkingIntervals, y._calendarWorkingIntervals))
+                          return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<TimeSpan>(comp, x_1._time, y._time);
                         else
                           return false;
                       else
@@ -111,15 +112,15 @@ namespace Da
           var y = obj;
           // This does the same field-by-field comparison as Equals(object, comp), but with the
           // default equality for each field.
-          if (x_1.clq.Equals(y.clq))
-            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<CustomizedDataset>(x_1.clr, y.clr))
-              if (x_1.cls.Equals(y.cls))
-                if (x_1.clt.Equals(y.clt))
-                  if (x_1.clu.Equals(y.clu))
-                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Da.Timeline>(x_1.clv, y.clv))
-                      if (x_1.clw.Equals(y.clw))
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>>(x_1.clx, y.clx))
-                          return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<TimeSpan>(x_1.cly, y.cly);
+          if (x_1._simulated.Equals(y._simulated))
+            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<CustomizedDataset>(x_1._customized, y._customized))
+              if (x_1._analyzed.Equals(y._analyzed))
+                if (x_1._diffed.Equals(y._diffed))
+                  if (x_1._unified.Equals(y._unified))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Da.Timeline>(x_1._timeline, y._timeline))
+                      if (x_1._timelineIntervalsAndInstants.Equals(y._timelineIntervalsAndInstants))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<UtilFs.Collections.TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>>(x_1._calendarWorkingIntervals, y._calendarWorkingIntervals))
+                          return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<TimeSpan>(x_1._time, y._time);
                         else
                           return false;
                       else
@@ -295,7 +296,7 @@ namespace Da
       {
       }
 
-      public override DateTime Invoke(SnapshotToLoad s) => s.ckh.dmm;
+      public override DateTime Invoke(SnapshotToLoad s) => s.projectInfo.dmm;
 
       internal static readonly SnapshotDataDate Instance = new SnapshotDataDate();
     }
@@ -319,7 +320,7 @@ namespace Da
       {
       }
 
-      public override string Invoke(SnapshotToLoad s) => s.ckh.dmj;
+      public override string Invoke(SnapshotToLoad s) => s.projectInfo.dmj;
 
       internal static readonly SnapshotFilePath Instance = new SnapshotFilePath();
     }
@@ -351,7 +352,7 @@ namespace Da
       /// <summary>
       /// This is the same data date as SnapshotDataDate, reached through the cache-keyed wrapper.
       /// </summary>
-      public override DateTime Invoke(alz<Guid, SnapshotToLoad> s) => s.snapshot.ckh.dmm;
+      public override DateTime Invoke(alz<Guid, SnapshotToLoad> s) => s.snapshot.projectInfo.dmm;
 
       internal static readonly CachedSnapshotDataDate Instance = new CachedSnapshotDataDate();
     }
@@ -387,7 +388,7 @@ namespace Da
           // Only the cache lookup is timed. The stopwatch stops before any fresh parse, so
           // totalParsedRead sums cache read time, not parse time.
           var sw = System.Diagnostics.Stopwatch.StartNew();
-          var info = Helpers.convertToProjectInfo(s.snapshot.ckh);
+          var info = Helpers.convertToProjectInfo(s.snapshot.projectInfo);
           var valueOpt = Database.tryReadCachedParsedSchedule(appCtx.dmh, info, s.cacheId);
           sw.Stop();
           // The counters are shared references passed in by the caller. The lock stops the

@@ -512,8 +512,8 @@ namespace Da {
                 // Inputs start at the period start taken from the pointer. The playback then
                 // applies steps up to simPtr on top of that state, so the two calls must run in
                 // this order.
-                ScheduleInputs<Types.UnifiedCalendarVersion> scheduleInputs = createScheduleInputs(dataset, simPtr.dfx.der.dga);
-                Simulation.playBackSimulation(unifiedSchedule, dataset.cle, dataset.clb.cky, simPtr, scheduleInputs);
+                ScheduleInputs<Types.UnifiedCalendarVersion> scheduleInputs = createScheduleInputs(dataset, simPtr.simulation.diff.dga);
+                Simulation.playBackSimulation(unifiedSchedule, dataset.snapshots, dataset.analyzed.structures, simPtr, scheduleInputs);
                 return scheduleInputs;
             }
 
@@ -534,8 +534,8 @@ namespace Da {
             internal ScheduleInputs<Types.UnifiedCalendarVersion> setInputsToSimPtr(CustomizedDataset dataset, Simulation.SimulationPtr simPtr, ScheduleInputs<Types.UnifiedCalendarVersion> inputs) {
                 // Mutates the given instance in place and returns it. The rewind must come first,
                 // because playback applies steps on top of whatever state the inputs already hold.
-                rewindScheduleInputs<Types.UnifiedCalendarVersion>(dataset, simPtr.dfx.der.dga, inputs);
-                Simulation.playBackSimulation(unifiedSchedule, dataset.cle, dataset.clb.cky, simPtr, inputs);
+                rewindScheduleInputs<Types.UnifiedCalendarVersion>(dataset, simPtr.simulation.diff.dga, inputs);
+                Simulation.playBackSimulation(unifiedSchedule, dataset.snapshots, dataset.analyzed.structures, simPtr, inputs);
                 return inputs;
             }
 

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using Customization;
+using Da.Customization;
 using Microsoft.FSharp.Core;
 using Primavera.Scheduling;
 using Primavera.Scheduling.Calendars;
-using Simulation;
-using Types;
+using static Da.Simulation;
+using Da.Types;
 using static Primavera.Scheduling.Engine;
 
 namespace Da {
@@ -25,7 +25,7 @@ namespace Da {
           ScheduleCalculationOutputs outputs) {
         // The forward and backward passes are written into the outputs' own arrays. Nothing is
         // returned from schedule itself.
-        schedule(simulation.des.dep, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
+        schedule(simulation.parameters.target, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
         return outputs;
       }
 
@@ -35,9 +35,9 @@ namespace Da {
       /// </summary>
       internal ScheduleCalculationOutputs createUpdatedOutputs<a>(CustomizedDataset dataset, DiffSimulation simulation,
         ScheduleInputs<a> inputs) {
-        var unifiedNetwork = unifiedSchedule.unifiedNetwork;
+        var unifiedNetwork = unifiedSchedule.doj;
         var outputs = createScheduleOutputs(unifiedNetwork.dependencies, unifiedNetwork.durations);
-        schedule(simulation.des.dep, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
+        schedule(simulation.parameters.target, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
         return outputs;
       }
 
@@ -503,6 +503,49 @@ namespace Da {
       {
         get { return this._stageNum; }
       }
+
+      public int stageCount => _stageCount;
+      public string stageName => _stageName;
+      public int percent => _percent;
+
+      public CalculationProgress(int stageNum, int stageCount, string stageName, int percent)
+      {
+        _stageNum = stageNum;
+        _stageCount = stageCount;
+        _stageName = stageName;
+        _percent = percent;
+      }
+
+      public int CompareTo(DelayCalculation.CalculationProgress obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
+
+      public int CompareTo(object obj) => CompareTo((DelayCalculation.CalculationProgress)obj, LanguagePrimitives.GenericComparer);
+
+      public int CompareTo(object obj, IComparer comp)
+      {
+        var other = (DelayCalculation.CalculationProgress)obj;
+        int c = _stageNum.CompareTo(other._stageNum);
+        if (c == 0) c = _stageCount.CompareTo(other._stageCount);
+        if (c == 0) c = string.CompareOrdinal(_stageName, other._stageName);
+        return c != 0 ? c : _percent.CompareTo(other._percent);
+      }
+
+      public int GetHashCode(IEqualityComparer comp)
+      {
+        int num = 0;
+        num = -1640531527 + (_percent + ((num << 6) + (num >> 2)));
+        num = -1640531527 + ((_stageName == null ? 0 : _stageName.GetHashCode()) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_stageCount + ((num << 6) + (num >> 2)));
+        return -1640531527 + (_stageNum + ((num << 6) + (num >> 2)));
+      }
+
+      public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+      public bool Equals(object obj, IEqualityComparer comp) => obj is DelayCalculation.CalculationProgress other && Equals(other);
+
+      public bool Equals(DelayCalculation.CalculationProgress obj) =>
+        _stageNum == obj._stageNum && _stageCount == obj._stageCount && string.Equals(_stageName, obj._stageName) && _percent == obj._percent;
+
+      public override bool Equals(object obj) => obj is DelayCalculation.CalculationProgress other && Equals(other);
     }
 
     [Serializable]

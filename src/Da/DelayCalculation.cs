@@ -134,24 +134,24 @@ namespace Da
             UnificationActivity act)
         {
             // Dictionary.Add throws if this activity code was already registered.
-            globalActIdByActCode.Add(act.clz, nextGlobalActId.contents);
-            globalPredHandles[nextGlobalActId.contents] = new Types.RelsHandle(nextGlobalRelId.contents, act.cmc.Count);
-            actCodes[nextGlobalActId.contents] = act.clz;
+            globalActIdByActCode.Add(act.code, nextGlobalActId.contents);
+            globalPredHandles[nextGlobalActId.contents] = new Types.RelsHandle(nextGlobalRelId.contents, act.predecessors.Count);
+            actCodes[nextGlobalActId.contents] = act.code;
 
-            foreach (var actName in act.cma)
+            foreach (var actName in act.names)
             {
                 // Names are keyed together with the activity's global id, so activities sharing a
                 // name still get separate entries.
                 activityNames.GetOrIncrement((nextGlobalActId.contents, actName));
             }
 
-            for (var relIdx = 0; relIdx < act.cmc.Count; relIdx++)
+            for (var relIdx = 0; relIdx < act.predecessors.Count; relIdx++)
             {
-                var (predActivity, predRelType) = act.cmc[relIdx];
+                var (predActivity, predRelType) = act.predecessors[relIdx];
 
                 var predRelId = nextGlobalRelId.contents + relIdx;
 
-                if (globalActIdByActCode.TryGetValue(predActivity.clz, out var globalPredActId))
+                if (globalActIdByActCode.TryGetValue(predActivity.code, out var globalPredActId))
                 {
                     // Throws if the same predecessor, successor and type were already registered.
                     globalRelIdByGlobalActIds.Add((globalPredActId, nextGlobalActId.contents, predRelType), predRelId);
@@ -164,12 +164,12 @@ namespace Da
                     // The predecessor has no global id yet, so its slot in the relationship array
                     // stays unset here. The code is kept so the link can be resolved once that
                     // activity is registered.
-                    deferredPredRels.Add((predRelId, predActivity.clz, nextGlobalActId.contents, predRelType));
+                    deferredPredRels.Add((predRelId, predActivity.code, nextGlobalActId.contents, predRelType));
                 }
             }
 
             nextGlobalActId.contents = nextGlobalActId.contents + 1;
-            nextGlobalRelId.contents = nextGlobalRelId.contents + act.cmc.Count;
+            nextGlobalRelId.contents = nextGlobalRelId.contents + act.predecessors.Count;
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace Da
 
             var aActNames = after.dpd.rawArrayUnsafe;
 
-            var all = dataset.ckp.doi;
+            var all = dataset.schedule.doi;
 
             var bCalendars = before.dot.rawArrayUnsafe;
 
@@ -463,7 +463,7 @@ namespace Da
 
             var aLags = after.dph.rawArrayUnsafe;
 
-            var globalPredRels = dataset.ckp.doj.dny;
+            var globalPredRels = dataset.schedule.doj.dny;
 
             // Relationship indexes are global relationship ids, so lag changes can be reported
             // with the endpoints from the unified relationship.
@@ -494,19 +494,19 @@ namespace Da
 
             // Removed activities are grouped against the earlier snapshot and added ones against
             // the later one, because each exists only in that one.
-            var fragBefore = ScheduleStructure.getFragnets(removedActivities, dataset.ckp.doj, before);
+            var fragBefore = ScheduleStructure.getFragnets(removedActivities, dataset.schedule.doj, before);
 
-            var fragAfter = ScheduleStructure.getFragnets(addedActivities, dataset.ckp.doj, after);
+            var fragAfter = ScheduleStructure.getFragnets(addedActivities, dataset.schedule.doj, after);
 
             // The after fragnets come before the before fragnets in this call.
-            var structureChanges = ScheduleStructure.batchStructureChanges(dataset.ckp.doj, fragAfter, fragBefore, addedRels, removedRels);
+            var structureChanges = ScheduleStructure.batchStructureChanges(dataset.schedule.doj, fragAfter, fragBefore, addedRels, removedRels);
 
             UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityStartedEvent, int>(a => a.i), actStartQuestions);
 
             UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityFinishedEvent, int>(a => a.i), actFinishQuestions);
 
             // Ordered by the boolean key, with false before true.
-            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.cuz), structureChangeQuestions);
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.aty), structureChangeQuestions);
 
             return new DiffedSnapshots(
                 id,
@@ -579,7 +579,7 @@ namespace Da
             {
                 var pWbs = actWbsNodes.rawArrayUnsafe[nodeId];
 
-                var wbsNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[pWbs]];
+                var wbsNode = globalWbsNodes.rawArrayUnsafe[pWbs];
 
                 return wbsNode.dnn;
             });
@@ -596,7 +596,7 @@ namespace Da
 
                 var pWbs = actWbsNodes.rawArrayUnsafe[smallestNode.NodeId];
 
-                var wbsNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[pWbs]];
+                var wbsNode = globalWbsNodes.rawArrayUnsafe[pWbs];
 
                 return $"{wbsNode.dnn} ({wbsNode.dnk})";
             });

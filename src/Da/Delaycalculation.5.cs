@@ -3,6 +3,7 @@ using System.Collections;
 using Microsoft.FSharp.Core;
 using UtilFs.Collections;
 using Da.Shared;
+using Primavera.Scheduling.Calendars;
 
 namespace Da
 {
@@ -30,9 +31,9 @@ namespace Da
             public bool Equals(object obj, IEqualityComparer comp)
             {
                 return obj is DiffedDataset other
-                    && ckt.Equals((object)other.ckt, comp)
-                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cku, other.cku)
-                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ckv, other.ckv);
+                    && _unified.Equals((object)other._unified, comp)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _diffs, other._diffs)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _time, other._time);
             }
 
             public bool Equals(DiffedDataset obj)
@@ -40,9 +41,9 @@ namespace Da
                 // The typed overload uses ER semantics, so NaN equals NaN. The comparer overload
                 // above leaves that choice to comp.
                 return obj != null
-                    && ckt.Equals(obj.ckt)
-                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cku, obj.cku)
-                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(ckv, obj.ckv);
+                    && _unified.Equals(obj._unified)
+                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(_diffs, obj._diffs)
+                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(_time, obj._time);
             }
 
             public override bool Equals(object obj)

@@ -8,6 +8,24 @@ namespace Da
     {
         public partial class ModalDisplay : global::System.IEquatable<ModalDisplay>, global::System.Collections.IStructuralEquatable, global::System.IComparable<ModalDisplay>, global::System.IComparable, global::System.Collections.IStructuralComparable
         {
+            internal readonly int _tag;
+            internal static readonly ModalDisplay _unique_NoModal = new ModalDisplay(0);
+            internal static readonly ModalDisplay _unique_CalculationProgress = new ModalDisplay(2);
+            internal static readonly ModalDisplay _unique_ReportExport = new ModalDisplay(3);
+
+            internal ModalDisplay(int tag)
+            {
+                _tag = tag;
+            }
+
+            /// <summary>
+            /// No modal is open (tag 0).
+            /// </summary>
+            [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)]
+            public static ModalDisplay NoModal => _unique_NoModal;
+
+            public bool IsNoModal => Tag == 0;
+
             /// <summary>
             /// Factory for the message case, the only case that carries data. Its tag is 1, and
             /// every tag check below relies on that value.
@@ -871,6 +889,33 @@ namespace Da
                     return false;
                 }
             }
+        }
+
+        /// <summary>
+        /// Finishes Model.Equals(object, IEqualityComparer): the fields from timelineListBox to
+        /// calculationProgressVM, in declaration order, through the comparer.
+        /// </summary>
+        internal static bool ayb(Model x, Model y, global::System.Collections.IEqualityComparer comp, global::Microsoft.FSharp.Core.Unit unitVar)
+        {
+            return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Controls.SuperListBoxController>(comp, x._timelineListBox, y._timelineListBox)
+                && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Controls.SuperListBoxController>(comp, x._reportTableOfContentsListBox, y._reportTableOfContentsListBox)
+                && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Da.Shared.Screen>(comp, x._screen, y._screen)
+                && x._isNetworkScreenEnabled == y._isNetworkScreenEnabled
+                && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpValueOption<DatasetManagement.OpenProjectModel>>(comp, x._openProjectModel, y._openProjectModel)
+                && x._isShuttingDown == y._isShuttingDown
+                && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CancellationSessionManager>(comp, x._cancellationSessionManager, y._cancellationSessionManager)
+                && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CalculationProgressVM>(comp, x._calculationProgressVM, y._calculationProgressVM);
+        }
+
+        /// <summary>
+        /// Finishes Model.Equals(Model) with ER equality: dataset and ganttController here, the
+        /// rest through ayb.
+        /// </summary>
+        internal static bool ayc(Model x, Model y, global::Microsoft.FSharp.Core.Unit unitVar)
+        {
+            return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Core.FSharpValueOption<Annotations.DatasetModel<Gantt.GanttViewState>>>(x._dataset, y._dataset)
+                && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Da.Views.GanttController>(x._ganttController, y._ganttController)
+                && ayb(x, y, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityERComparer, unitVar);
         }
     }
 }

@@ -1,6 +1,7 @@
 using Microsoft.FSharp.Core;
 using System;
 using System.Diagnostics;
+using e.l;
 
 namespace Da
 {
@@ -36,7 +37,7 @@ namespace Da
             /// selection can be absent as a whole or carry an absent index; the three other values
             /// are passed through as given.
             /// </summary>
-            public static Msg NewSelectTimelineNode(FSharpValueOption<uv<FSharpValueOption<int>, bool, int, Controls.SuperListBoxSelectionOffsetMode>> item) => new SelectTimelineNode(item);
+            public static Msg NewSelectTimelineNode(FSharpValueOption<ValueTuple<FSharpValueOption<int>, bool, int, Controls.SuperListBoxSelectionOffsetMode>> item) => new SelectTimelineNode(item);
             public bool IsSelectTimelineNode => Tag == 7;
             public static Msg NewSelectScreen(Shared.Screen item) => new SelectScreen(item);
             public bool IsSelectScreen => Tag == 8;

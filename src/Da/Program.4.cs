@@ -5,8 +5,8 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using Microsoft.FSharp.Core;
 using UtilFs;
-using static DelayCalculation;
-using static Da.Shared;
+using static Da.DelayCalculation;
+using Da.Shared;
 
 namespace Da {
   public static partial class Program {
@@ -498,7 +498,7 @@ namespace Da {
         {
             // The %+0.8A format limits how deep and how wide the debugger display prints, which
             // keeps large payloads such as datasets or arrays short in the watch window.
-            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Msg, string>>(new PrintfFormat<FSharpFunc<Msg, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Msg, string>>(new PrintfFormat<FSharpFunc<Msg, string>, Unit, string, string, Msg>("%+0.8A")).Invoke(this);
         }
         
         public override string ToString()

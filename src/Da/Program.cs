@@ -2,8 +2,9 @@ using System;
 using System.Threading.Tasks;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using Primavera.Scheduling.Engine;
+using static Primavera.Scheduling.Engine;
 using Da.Shared;
+using static e.l.Report;
 
 namespace Da;
 
@@ -24,12 +25,12 @@ public static partial class Program
 		beforeDonePartitioning(Types.ApplicationContext appCtx, Model model, DelayCalculation.LoadedDataset loadedDataset,
 		Guid datasetId, Progress<DelayCalculation.CalculationProgress> progress, Unit unitVar0) =>
 	Task.Run(() => DelayCalculation.beforeDonePartitioning(
-			model.importTimelineUnits, appCtx, appCtx.clCalendars, loadedDataset.srDataDate,
-			model.navSettings.nsPairwiseCacheSettings, datasetId, DateTime.Now.ToString(),
-			loadedDataset.srTimelineStartIdx, loadedDataset.srTimelineFinishIdx, model.outputFolderPath,
-			OptionModule.ToObj(model.timelineFileName), IndexModule.Get(model.primNodeListIndex, loadedDataset.srModel),
-			model.calendarPartitionSettings.cpsUnit, model.datasetUnit, loadedDataset.srSchedule, loadedDataset.srPartitioned,
-			loadedDataset.srPartPar, model.reachabilitySettings, progress, model.envSettings));
+			appCtx.importTimelineUnits, appCtx, appCtx.clCalendars, loadedDataset.baseDate,
+			appCtx.navSettings.nsPairwiseCacheSettings, datasetId, DateTime.Now.ToString(),
+			appCtx.srTimelineStartIdx, appCtx.srTimelineFinishIdx, appCtx.outputFolderPath,
+			OptionModule.ToObj(appCtx.timelineFileName), IndexModule.Get(appCtx.primNodeListIndex, loadedDataset.projectInfos),
+			appCtx.calendarPartitionSettings.cpsUnit, appCtx.datasetUnit, loadedDataset.schedules, appCtx.srPartitioned,
+			appCtx.srPartPar, appCtx.reachabilitySettings, progress, appCtx.envSettings));
 
 #endregion
 
@@ -43,9 +44,9 @@ public static partial class Program
 		var restoredTarget = targetStep.Item1;
 		var restoredSelfSufficientGroup = targetStep.Item2;
 
-		if (model.coreDatasetModel.IsSome)
+		if (model.dataset.IsSome)
 		{
-			var dataset = model.coreDatasetModel.Value;
+			var dataset = model.dataset.Value;
 
 			var previousControlSettings = dataset.datasetModelGuiControlSettings;
 			// Only the target and the self-sufficient group are replaced. The focus magnitude and
@@ -63,20 +64,20 @@ public static partial class Program
 
 			// Returns the updated dataset and closes any open modal. No commands are issued.
 			return Tuple.Create(new Model(
-				model.availableDatasetTable, model.isNetworkChartDirectoryValid, model.outputFolderPath, ModalDisplay.NoModal,
-				FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(newDatasetModel), model.primNodeListIndex,
-				model.calendarPartitionSettings, model.reachabilitySettings,
-				model.datasetUnit, model.importTimelineUnits, model.timelineFileName, model.envSettings,
-				model.navSettings, model.startupScreenFixedXYInInches), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+				model.title, model.paneStates, model.ganttColumns, ModalDisplay.NoModal,
+				FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(newDatasetModel), model.ganttController,
+				model.timelineListBox, model.reportTableOfContentsListBox,
+				model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+				model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 		}
 
 		// With no dataset loaded, the model is left unchanged apart from closing the modal.
 		return Tuple.Create(new Model(
-			model.availableDatasetTable, model.isNetworkChartDirectoryValid, model.outputFolderPath, ModalDisplay.NoModal,
-			model.coreDatasetModel, model.primNodeListIndex,
-			model.calendarPartitionSettings, model.reachabilitySettings,
-			model.datasetUnit, model.importTimelineUnits, model.timelineFileName, model.envSettings,
-			model.navSettings, model.startupScreenFixedXYInInches), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+			model.title, model.paneStates, model.ganttColumns, ModalDisplay.NoModal,
+			model.dataset, model.ganttController,
+			model.timelineListBox, model.reportTableOfContentsListBox,
+			model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+			model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 	}
 
 #endregion
@@ -86,21 +87,21 @@ public static partial class Program
 	internal static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> resimulateG(
 		Model model, Unit unitVar)
 	{
-		if (model.coreDatasetModel.IsSome)
+		if (model.dataset.IsSome)
 		{
-			var dataset = model.coreDatasetModel.Value;
+			var dataset = model.dataset.Value;
 
 			// Copies the near-critical limit from the loaded dataset's settings into the GUI
 			// control settings. It is stored in minutes there and in hours here, so 90 becomes
 			// 1.5.
-			var nearCriticalMaxMinutes = dataset.loadedDataset.srSettings.ssSimulation.nearCriticalMaxMinutes;
+			var nearCriticalMaxMinutes = dataset.priorCreationOptions.nearCriticalMax;
 			// Divides by 60d so the result is floating point. Integer division would turn 90
 			// minutes into 1 hour instead of 1.5.
 			var nearCriticalMaxHours = nearCriticalMaxMinutes / 60d;
 			var controlSettings = dataset.datasetModelGuiControlSettings;
 
 			return Tuple.Create(new Model(
-				model.availableDatasetTable, model.isNetworkChartDirectoryValid, model.outputFolderPath, ModalDisplay.NoModal,
+				model.title, model.paneStates, model.ganttColumns, ModalDisplay.NoModal,
 				FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(
 					new Annotations.DatasetModel<GanttViewState>(
 						dataset.datasetId, dataset.datasetName,
@@ -111,19 +112,19 @@ public static partial class Program
 							nearCriticalMaxHours),
 						dataset.processedCalendars,
 						dataset.loadedDataset, dataset.timelineState, dataset.scheduleInputsOutputsCache, dataset.reportData, dataset.networkModel, dataset.ganttModel, dataset.creationContext,
-						dataset.priorCreationOptions)), model.primNodeListIndex,
-				model.calendarPartitionSettings, model.reachabilitySettings,
-				model.datasetUnit, model.importTimelineUnits, model.timelineFileName, model.envSettings,
-				model.navSettings, model.startupScreenFixedXYInInches), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+						dataset.priorCreationOptions)), model.ganttController,
+				model.timelineListBox, model.reportTableOfContentsListBox,
+				model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+				model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 		}
 
 		// With no dataset loaded, the model is left unchanged apart from closing the modal.
 		return Tuple.Create(new Model(
-			model.availableDatasetTable, model.isNetworkChartDirectoryValid, model.outputFolderPath, ModalDisplay.NoModal,
-			model.coreDatasetModel, model.primNodeListIndex,
-			model.calendarPartitionSettings, model.reachabilitySettings,
-			model.datasetUnit, model.importTimelineUnits, model.timelineFileName, model.envSettings,
-			model.navSettings, model.startupScreenFixedXYInInches), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+			model.title, model.paneStates, model.ganttColumns, ModalDisplay.NoModal,
+			model.dataset, model.ganttController,
+			model.timelineListBox, model.reportTableOfContentsListBox,
+			model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+			model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 	}
 
 	#region ResimulateWithTarget
@@ -142,8 +143,8 @@ public static partial class Program
 				DelayCalculation.resimulationPipeline(
 					cancellationSession.token, progress, appCtx,
 					dataset.scheduleInputsOutputsCache, newTarget, nearCriticalMax,
-					model.calendarPartitionSettings, partitionScheme,
-					dataset.loadedDataset.srSortedByTimelineLsn));
+					appCtx.calendarPartitionSettings, partitionScheme,
+					dataset.timelineState.customized));
 	}
 
 	internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>>
@@ -158,7 +159,7 @@ public static partial class Program
 					appCtx, model, dataset, newTarget, progress,
 					new CancellationSession(),
 					(int)(60.0 * dataset.datasetModelGuiControlSettings.nearCriticalMaxHours),
-					model.calendarPartitionSettings.cpsUnit, unitVar0)));
+					appCtx.calendarPartitionSettings.cpsUnit, unitVar0)));
 	}
 
 	internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>>
@@ -202,8 +203,8 @@ public static partial class Program
 				DelayCalculation.resimulationPipeline(
 					cancellationSession.token, progress, appCtx,
 					dataset.scheduleInputsOutputsCache, backwardPassTarget, nearCriticalMaxMinutes,
-					model.calendarPartitionSettings, partitionScheme,
-					dataset.loadedDataset.srSortedByTimelineLsn));
+					appCtx.calendarPartitionSettings, partitionScheme,
+					dataset.timelineState.customized));
 	}
 
 	internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>>
@@ -218,7 +219,7 @@ public static partial class Program
 					appCtx, model, dataset, nearCriticalMaxMinutes, progress,
 					new CancellationSession(),
 					dataset.datasetModelGuiControlSettings.backwardPassTarget,
-					model.calendarPartitionSettings.cpsUnit, unitVar0)));
+					appCtx.calendarPartitionSettings.cpsUnit, unitVar0)));
 	}
 
 	internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>>
@@ -299,11 +300,11 @@ public static partial class Program
 
 		// The modal display is kept as it is, unlike the resimulation handlers, which close it.
 		return Tuple.Create(new Model(
-			model.availableDatasetTable, model.isNetworkChartDirectoryValid, model.outputFolderPath, model.modalDisplay,
-			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithReheatedMass), model.primNodeListIndex,
-			model.calendarPartitionSettings, model.reachabilitySettings,
-			model.datasetUnit, model.importTimelineUnits, model.timelineFileName, model.envSettings,
-			model.navSettings, model.startupScreenFixedXYInInches), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+			model.title, model.paneStates, model.ganttColumns, model.modalDisplay,
+			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithReheatedMass), model.ganttController,
+			model.timelineListBox, model.reportTableOfContentsListBox,
+			model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+			model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 	}
 
 #endregion
@@ -357,11 +358,11 @@ public static partial class Program
 
 		// The modal display is kept as it is, unlike the resimulation handlers, which close it.
 		return Tuple.Create(new Model(
-			model.availableDatasetTable, model.isNetworkChartDirectoryValid, model.outputFolderPath, model.modalDisplay,
-			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithReheatedMass), model.primNodeListIndex,
-			model.calendarPartitionSettings, model.reachabilitySettings,
-			model.datasetUnit, model.importTimelineUnits, model.timelineFileName, model.envSettings,
-			model.navSettings, model.startupScreenFixedXYInInches), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
+			model.title, model.paneStates, model.ganttColumns, model.modalDisplay,
+			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithReheatedMass), model.ganttController,
+			model.timelineListBox, model.reportTableOfContentsListBox,
+			model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
+			model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
 	}
 
 #endregion

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 namespace Da
 {
     using Customization;
-    using Primavera.Scheduling.Engine;
+    using static Primavera.Scheduling.Engine;
     using UtilFs.Collections;
 
     public static partial class Simulation

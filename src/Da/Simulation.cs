@@ -9,7 +9,7 @@ namespace Da
         /// <summary>
         /// Modifies schedule in place and returns an annotated copy of the synthetic event.
         /// </summary>
-        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(global::Da.Types.UnifiedSchedule<global::Primavera.Scheduling.Calendars.ProcessedCalendar> unifiedSchedule, global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot> snapshots, global::UtilFs.Collections.TypedIndexArray<global::Da.ScheduleStructure.aqv> structures, global::Primavera.Scheduling.ScheduleInputs<global::Da.Types.UnifiedCalendarVersion> schedule, global::System.Random rand, global::Da.SyntheticEvent @event)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateSyntheticEvent(global::Da.Types.UnifiedSchedule<global::Primavera.Scheduling.Calendars.ProcessedCalendar> unifiedSchedule, global::UtilFs.Collections.TypedIndexArray<global::Da.Types.ScheduleSnapshot> snapshots, global::UtilFs.Collections.TypedIndexArray<global::Da.ScheduleStructure.StructureTree> structures, global::Primavera.Scheduling.ScheduleInputs<global::Da.Types.UnifiedCalendarVersion> schedule, global::System.Random rand, global::Da.SyntheticEvent @event)
         {
             // Each case mutates the passed-in schedule inputs first and only then builds the
             // annotated event, so the caller's schedule already reflects the event when the
@@ -55,7 +55,7 @@ namespace Da
                         var calEdited = ((global::Da.CalendarEditedEvent)((global::Da.SyntheticEvent.CalendarEdited)@event).Item);
                         // The calendar and its version are both copied from the unified schedule
                         // into the same slot, so the two arrays stay aligned per calendar index.
-                        schedule.calendars.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dne.rawArrayUnsafe[calEdited.asg];
+                        schedule.calendars.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dne.rawArrayUnsafe[calEdited.ase];
                         schedule.calendarVersions.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dnd.rawArrayUnsafe[calEdited.asf];
                         // Calendar edits carry a fixed zero instead of random draws and consume
                         // nothing from the random source.
@@ -315,16 +315,16 @@ namespace Da
 #pragma warning disable 618
             // The accumulator starts at zero, so on this first line the shifted term contributes
             // nothing.
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ActivityFinishedEvent[]>(comp, @this.deo) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ActivityStartedEvent[]>(comp, @this.den) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<OutOfSequenceDurationConsumptionInstant[]>(comp, @this.dem) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DurationConsumptionInterval[]>(comp, @this.del) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (@this.dek + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (@this.dej + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DrivingPathsInterval[]>(comp, @this.dei) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<int[]>>(comp, @this.deh) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (@this.deg + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<SimulationEvent[]>(comp, @this.def) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ActivityFinishedEvent[]>(comp, @this._syntheticActualFinishes) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<ActivityStartedEvent[]>(comp, @this._syntheticActualStarts) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<OutOfSequenceDurationConsumptionInstant[]>(comp, @this._oosConsumptionInstants) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DurationConsumptionInterval[]>(comp, @this._consumptionIntervals) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (@this._maxProjectFinish + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (@this._currTargetFinish + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DrivingPathsInterval[]>(comp, @this._drivingPathsSequence) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<int[]>>(comp, @this._drivingPaths) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (@this._goEventsFirstIdx + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<SimulationEvent[]>(comp, @this._goEvents) + ((num << 6) + (num >> 2)));
             return num;
 
 #pragma warning restore 618
@@ -552,7 +552,7 @@ namespace Da
                     // activity at most once.
                     progresses1ByActId.Add(ddj1.activityId, new ValueTuple<short, bool>(ddj1.progressAmount, ddj1.hasImpact));
                 }
-                forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.apr(progresses1ByActId), details2.ddj);
+                forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.ProgressMatches(progresses1ByActId), details2.ddj);
             }
             if (!forall)
             {
