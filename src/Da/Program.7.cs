@@ -113,7 +113,8 @@ public static partial class Program
 				return Tuple.Create(copy(model, ganttColumns: ((Msg.UpdateGanttColumns)msg).item), Elmish.Cmd.none<Msg>());
 			case 41: // ReanalysisCompletedAfterTargetChanged
 			case 42: // ReanalysisCompletedAfterNearCriticalEdit
-				if (model.dataset.IsNone)
+				// A re-analysis whose processing was cancelled meanwhile (the modal closed) is dropped.
+				if (model.dataset.IsNone || !model.modalDisplay.IsCalculationProgress)
 					return unchanged;
 				var reanalysed = msg.Tag == 41
 					? ((Msg.ReanalysisCompletedAfterTargetChanged)msg).item
@@ -200,11 +201,11 @@ public static partial class Program
 		return new DatasetModel(
 			msg.item2, msg.item3,
 			new SimulationSettings(parameters.target, FSharpValueOption<int>.ValueNone, 0.0, parameters.nearCriticalMax / 60.0),
-			analysed.unified.schedule.dok.dne, appCtx.acLoadedDataset.Value, analysed, msg.item4, new e.l.Report.ReportData(),
+			analysed.unified.schedule.dok.dne, appCtx.acLoadedDataset.Value, analysed, msg.item4, e.l.Report.buildReportData(analysed),
 			new Annotations.NetworkViewState(periods, 4.0, 1.0,
 				new Annotations.AnnotationState(msg.item3, "No delay annotation", pages, 0, new Dictionary<int, int>()),
 				Array.Empty<string>(), Array.Empty<string>(), false),
-			new GanttViewState(), msg.item1, parameters);
+			new GanttViewState(), appCtx, parameters);
 	}
 
 	/// <summary>The modal that tells how the report export ended.</summary>
@@ -232,11 +233,11 @@ public static partial class Program
 			screen ?? model.screen, model.isNetworkScreenEnabled, model.openProjectModel, isShuttingDown ?? model.isShuttingDown,
 			model.cancellationSessionManager, model.calculationProgressVM);
 
-	/// <summary>The dataset with other user settings and another analysis.</summary>
+	/// <summary>The dataset with other user settings and another analysis, and that analysis's report.</summary>
 	static DatasetModel withAnalysis(DatasetModel dataset, SimulationSettings settings, DelayCalculation.PartitionedDataset timelineState) =>
 		new DatasetModel(
 			dataset.datasetId, dataset.datasetName, settings, dataset.processedCalendars, dataset.loadedDataset, timelineState,
-			dataset.scheduleInputsOutputsCache, dataset.reportData, dataset.networkModel, dataset.ganttModel, dataset.creationContext,
+			dataset.scheduleInputsOutputsCache, e.l.Report.buildReportData(timelineState), dataset.networkModel, dataset.ganttModel, dataset.creationContext,
 			dataset.priorCreationOptions);
 
 	/// <summary>

@@ -13,7 +13,7 @@ namespace Da.Annotations
         public DatasetModel(Guid datasetId, string datasetName, SimulationSettings datasetModelGuiControlSettings,
             TypedIndexArray<ProcessedCalendar> processedCalendars, DelayCalculation.LoadedDataset loadedDataset,
             DelayCalculation.PartitionedDataset timelineState, DelayCalculation.ScheduleInputsOutputsCache scheduleInputsOutputsCache,
-            e.l.Report.ReportData reportData, NetworkViewState networkModel, T ganttModel, TimeSpan creationContext,
+            e.l.Report.ReportData reportData, NetworkViewState networkModel, T ganttModel, Types.ApplicationContext creationContext,
             Simulation.SimulationParameters priorCreationOptions)
         {
             this.datasetId = datasetId;
@@ -42,8 +42,8 @@ namespace Da.Annotations
         public e.l.Report.ReportData reportData { get; }
         public NetworkViewState networkModel { get; }
         public T ganttModel { get; }
-        /// <summary>How long the analysis took.</summary>
-        public TimeSpan creationContext { get; }
+        /// <summary>The context the dataset was created in; the report goes to its output folder.</summary>
+        public Types.ApplicationContext creationContext { get; }
         /// <summary>The settings the dataset was analysed with: target and near-critical limit in minutes.</summary>
         public Simulation.SimulationParameters priorCreationOptions { get; }
     }
