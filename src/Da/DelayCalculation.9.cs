@@ -105,7 +105,7 @@ namespace Da
         /// <summary>The timeline of the unified snapshots, named by the setting or else by the primary snapshot's file.</summary>
         internal static Timeline createTimeline(string timelineFileName, Types.ProjectInfoSDA primaryProject, UnifiedDataset unified, int unitMinutes, string unitName)
         {
-            return new Timeline(timelineFileName ?? Path.GetFileNameWithoutExtension(primaryProject.dmj), unified.schedule.doi, unitMinutes, unitName,
+            return new Timeline(timelineFileName ?? Path.GetFileNameWithoutExtension(primaryProject.dmj), unitMinutes, unitName,
                 unified.snapshots.rawArrayUnsafe.Select(s => s.dop).ToArray());
         }
 

@@ -91,7 +91,7 @@ public static partial class Program
 		{
 			var dataset = model.dataset.Value;
 
-			// Copies the near-critical limit from the loaded dataset's settings into the GUI
+			// Copies the near-critical limit the dataset was created with into the GUI
 			// control settings. It is stored in minutes there and in hours here, so 90 becomes
 			// 1.5.
 			var nearCriticalMaxMinutes = dataset.priorCreationOptions.nearCriticalMax;

@@ -3,22 +3,20 @@ using System;
 namespace Da
 {
     /// <summary>
-    /// The analysed timeline: its name, the date minute 0 stands for, the timeline unit (minutes
-    /// and name), and the data dates of its snapshots, in minutes.
+    /// The analysed timeline: its name, the timeline unit (minutes and name), and the data dates of
+    /// its snapshots, in minutes.
     /// </summary>
     [Serializable]
     public sealed class Timeline
     {
         internal string name;
-        internal DateTime baseDate;
         internal int unitMinutes;
         internal string unitName;
         internal int[] dataDates;
 
-        public Timeline(string name, DateTime baseDate, int unitMinutes, string unitName, int[] dataDates)
+        public Timeline(string name, int unitMinutes, string unitName, int[] dataDates)
         {
             this.name = name;
-            this.baseDate = baseDate;
             this.unitMinutes = unitMinutes;
             this.unitName = unitName;
             this.dataDates = dataDates;

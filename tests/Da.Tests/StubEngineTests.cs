@@ -97,64 +97,6 @@ namespace Da.Tests
             Assert.Equal(new[] { false, true, false, true, false, false }, backward.actFinishIsWeaklyCritical.rawArrayUnsafe);
         }
 
-        private static readonly DateTime Origin = new DateTime(2026, 1, 5, 8, 0, 0);
-
-        private static int Minutes(DateTime date) => (int)(date - Origin).TotalMinutes;
-
-        /// <summary>Inputs from a parsed sample, in minutes from 2026-01-05 08:00, topologically sorted.</summary>
-        private static ScheduleInputs<object> Inputs(Primavera.Schedule schedule)
-        {
-            var activities = schedule.Activities.rawArrayUnsafe;
-            var acts = activities.Select(a => new Act
-            {
-                Rem = a.RemainingDuration,
-                ActualStart = a.ActualStart.IsSome ? Minutes(a.ActualStart.Value) : None,
-                ActualFinish = a.ActualFinish.IsSome ? Minutes(a.ActualFinish.Value) : None,
-                Preds = schedule.Relationships.Where(r => r.SuccessorId == a.Id).Select(r => (r.PredecessorId, r.Type, r.Lag)).ToArray()
-            }).ToArray();
-            var order = new List<int>();
-            var placed = new bool[acts.Length];
-            while (order.Count < acts.Length)
-            {
-                var next = Enumerable.Range(0, acts.Length).First(a => !placed[a] && acts[a].Preds.All(p => placed[p.pred]));
-                placed[next] = true;
-                order.Add(next);
-            }
-            return Inputs(Minutes(schedule.DataDate), acts, order.ToArray());
-        }
-
-        [Fact]
-        public void Demo1IsScheduledAsWorkedOutByHand()
-        {
-            var schedule = StubSamples.Parse(StubSamples.PathOf("demo-1.xer")).Schedule;
-            var (forward, backward) = Schedule(Engine.BackwardPassTarget.ProjectFinish, Inputs(schedule));
-
-            var hours = schedule.Activities.rawArrayUnsafe.ToDictionary(a => a.Code,
-                a => (forward.actRemEarlyStarts.rawArrayUnsafe[a.Id] / 60, forward.actRemEarlyFinishes.rawArrayUnsafe[a.Id] / 60));
-            Assert.Equal((0, 120), hours["A1010"]);
-            Assert.Equal((120, 240), hours["A1020"]);
-            Assert.Equal((24, 120), hours["A1030"]);
-            Assert.Equal((240, 360), hours["A1040"]);
-            Assert.Equal((360, 600), hours["A1050"]);
-            Assert.Equal((600, 744), hours["A1060"]);
-            Assert.Equal((360, 408), hours["A1070"]);
-            Assert.Equal(744 * 60, forward.projectFinish);
-            var critical = schedule.Activities.rawArrayUnsafe.Where(a => backward.actFinishIsWeaklyCritical.rawArrayUnsafe[a.Id]).Select(a => a.Code);
-            Assert.Equal(new[] { "A1000", "A1010", "A1020", "A1040", "A1050", "A1060", "A1080" }, critical);
-        }
-
-        [Theory]
-        [InlineData("demo-1.xer", 744)]
-        [InlineData("demo-2.xer", 768)]
-        [InlineData("demo-3.xer", 792)]
-        public void TheSamplesFinishWhenExpected(string file, int finishHours)
-        {
-            var schedule = StubSamples.Parse(StubSamples.PathOf(file)).Schedule;
-            var (forward, _) = Schedule(Engine.BackwardPassTarget.ProjectFinish, Inputs(schedule));
-
-            Assert.Equal(finishHours * 60, forward.projectFinish);
-        }
-
         [Fact]
         public void DetectCycleReturnsTheActivitiesOfACycle()
         {

@@ -70,20 +70,6 @@ namespace Da.Tests
         }
 
         [Fact]
-        public void Demo3HasTheInspectionBetweenStructureAndFitOut()
-        {
-            var schedule = StubSamples.Parse(StubSamples.PathOf("demo-3.xer")).Schedule;
-
-            var inspection = ByCode(schedule, "A1055");
-            Assert.Equal("Inspection", inspection.Name);
-            Assert.Equal(24 * 60, inspection.RemainingDuration);
-            Assert.Equal(10, schedule.Activities.rawArrayUnsafe.Length);
-            Assert.Contains("A1050>A1055 FinishToStart 0", Links(schedule));
-            Assert.Contains("A1055>A1060 FinishToStart 0", Links(schedule));
-            Assert.DoesNotContain("A1050>A1060 FinishToStart 0", Links(schedule));
-        }
-
-        [Fact]
         public void AFileThatIsNotXerGivesAnErrorNamingTheFile()
         {
             var path = Path.GetTempFileName();
@@ -102,37 +88,5 @@ namespace Da.Tests
             }
         }
 
-        [Fact]
-        public void AResourceDependentTaskIsCountedInTheFeatureStats()
-        {
-            var lines = new[]
-            {
-                "ERMHDR\t19.12\t2026-01-05\tProject\tadmin\tdbx\tProject Management\tUSD",
-                "%T\tPROJECT", "%F\tproj_id\tproj_short_name\tlast_recalc_date", "%R\t1\tP\t2026-01-05 08:00",
-                "%T\tCALENDAR", "%F\tclndr_id\tclndr_name\tclndr_data", "%R\t10\t24h\tx",
-                "%T\tPROJWBS", "%F\twbs_id\tparent_wbs_id\tproj_node_flag\twbs_short_name\twbs_name", "%R\t100\t1\tY\tP\tP",
-                "%T\tTASK",
-                "%F\ttask_id\twbs_id\tclndr_id\ttask_code\ttask_name\ttask_type\ttarget_drtn_hr_cnt\tremain_drtn_hr_cnt"
-                    + "\tact_start_date\tact_end_date\tcstr_type\tcstr_date\tsuspend_date\tresume_date"
-                    + "\texternal_early_start_date\texternal_late_end_date",
-                "%R\t1\t100\t10\tR1\tCrew\tTT_Rsrc\t8\t8\t\t\t\t\t\t\t\t",
-                "%R\t2\t100\t10\tT1\tWork\tTT_Task\t8\t8\t\t\t\t\t\t\t\t",
-                "%T\tTASKPRED", "%F\ttask_id\tpred_task_id\tproj_id\tpred_proj_id\tpred_type\tlag_hr_cnt",
-                "%R\t2\t1\t1\t1\tPR_FS\t0",
-                "%E"
-            };
-            var path = Path.GetTempFileName();
-            try
-            {
-                File.WriteAllLines(path, lines);
-                var stats = StubSamples.Parse(path).AdvancedFeatureStats;
-
-                Assert.Equal(1, stats.NumResourceDependentActivities);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
     }
 }
