@@ -356,7 +356,7 @@ namespace Da
                 }
                 var expected = before.dpb.rawArrayUnsafe[a] < int.MaxValue ? 0 : before.doz.rawArrayUnsafe[a];
                 if (start < int.MaxValue)
-                    expected = Math.Max(0, expected - Math.Max(0, after.dop - Math.Max(before.dop, start)));
+                    expected = Simulation.remainingAfterProgress(expected, start, before.dop, after.dop);
                 if (after.doz.rawArrayUnsafe[a] != expected)
                     forecasts.Add(SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(a, after.doz.rawArrayUnsafe[a])));
             }

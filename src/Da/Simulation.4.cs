@@ -127,7 +127,7 @@ namespace Da
                     foreach (var act in acts)
                     {
                         if (act.exists && act.actualStart < int.MaxValue && act.actualFinish == int.MaxValue)
-                            act.remainingDuration = Math.Max(0, act.remainingDuration - Math.Max(0, moved.item - Math.Max(inputs.dataDate, act.actualStart)));
+                            act.remainingDuration = remainingAfterProgress(act.remainingDuration, act.actualStart, inputs.dataDate, moved.item);
                     }
                     inputs.dataDate = moved.item;
                     return null;
@@ -135,6 +135,14 @@ namespace Da
                     return applyAndAnnotateSyntheticEvent(unifiedSchedule, snapshots, structures, inputs, rand, ((SimulationStep.Revision)step).item1);
             }
         }
+
+        /// <summary>
+        /// The remaining duration of an activity started at actualStart once the data date moves
+        /// from one date to the next: it uses up the time since the later of its start and the old
+        /// data date.
+        /// </summary>
+        internal static int remainingAfterProgress(int remainingDuration, int actualStart, int fromDataDate, int toDataDate) =>
+            Math.Max(0, remainingDuration - Math.Max(0, toDataDate - Math.Max(fromDataDate, actualStart)));
 
         /// <summary>Replays the simulation's steps up to and including the pointer's onto inputs standing at the period's start.</summary>
         internal static void playBackSimulation(UnifiedSchedule<ProcessedCalendar> unifiedSchedule, TypedIndexArray<ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.StructureTree> structures, SimulationPtr simPtr, ScheduleInputs<UnifiedCalendarVersion> inputs)
