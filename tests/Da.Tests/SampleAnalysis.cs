@@ -36,4 +36,19 @@ namespace Da.Tests
 
         internal Simulation.DiffSimulation Period(int period) => partitioned.simulated.simulations.rawArrayUnsafe[period];
     }
+
+    /// <summary>The sample snapshots under stubs/xer, found by walking up from the test binaries.</summary>
+    internal static class StubSamples
+    {
+        public static string PathOf(string fileName)
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                var folder = Path.Combine(dir.FullName, "stubs", "xer");
+                if (Directory.Exists(folder))
+                    return Path.Combine(folder, fileName);
+            }
+            throw new DirectoryNotFoundException("no stubs/xer above " + AppContext.BaseDirectory);
+        }
+    }
 }
