@@ -155,11 +155,13 @@ public static partial class Program
 	{
 		return FSharp.Control.Tasks.TaskBuilder.run(
 			FuncConvert.FromFunc<Unit, FSharp.Control.Tasks.TaskBuilder.Step<Types.Cancellable<DelayCalculation.PartitionedDataset>>>(_ =>
+				FSharp.Control.Tasks.TaskBuilder.Step<Types.Cancellable<DelayCalculation.PartitionedDataset>>.NewAwait(ganttStoppingTask.GetAwaiter(),
+				FuncConvert.FromFunc<Unit, FSharp.Control.Tasks.TaskBuilder.Step<Types.Cancellable<DelayCalculation.PartitionedDataset>>>(__ =>
 				resimulateWithTargetStep(
 					appCtx, model, dataset, newTarget, progress,
 					new CancellationSession(),
 					(int)(60.0 * dataset.datasetModelGuiControlSettings.nearCriticalMaxHours),
-					appCtx.calendarPartitionSettings.cpsUnit, unitVar0)));
+					appCtx.calendarPartitionSettings.cpsUnit, unitVar0)))));
 	}
 
 	internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>>
@@ -215,11 +217,13 @@ public static partial class Program
 	{
 		return FSharp.Control.Tasks.TaskBuilder.run(
 			FuncConvert.FromFunc<Unit, FSharp.Control.Tasks.TaskBuilder.Step<Types.Cancellable<DelayCalculation.PartitionedDataset>>>(_ =>
+				FSharp.Control.Tasks.TaskBuilder.Step<Types.Cancellable<DelayCalculation.PartitionedDataset>>.NewAwait(ganttStoppingTask.GetAwaiter(),
+				FuncConvert.FromFunc<Unit, FSharp.Control.Tasks.TaskBuilder.Step<Types.Cancellable<DelayCalculation.PartitionedDataset>>>(__ =>
 				resimulateWithNearCriticalStep(
 					appCtx, model, dataset, nearCriticalMaxMinutes, progress,
 					new CancellationSession(),
 					dataset.datasetModelGuiControlSettings.backwardPassTarget,
-					appCtx.calendarPartitionSettings.cpsUnit, unitVar0)));
+					appCtx.calendarPartitionSettings.cpsUnit, unitVar0)))));
 	}
 
 	internal static Task<Types.Cancellable<DelayCalculation.PartitionedDataset>>

@@ -135,6 +135,25 @@ namespace Da.Tests
         }
 
         [Fact]
+        public void ReanalysisStartsOnlyOnceTheGanttProcessingHasStopped()
+        {
+            var (appCtx, opened) = Open();
+            var progress = new Progress<DelayCalculation.CalculationProgress>();
+            var stoppings = new[] { new System.Threading.Tasks.TaskCompletionSource(), new System.Threading.Tasks.TaskCompletionSource() };
+
+            var byTarget = Program.resimulateWithTargetAfterGanttStops(appCtx, opened, Dataset(opened),
+                BackwardPassTarget.NewActivity(Act(opened, "A1050")), progress, stoppings[0].Task, null);
+            Assert.False(byTarget.IsCompleted);
+            stoppings[0].SetResult();
+            Assert.True(byTarget.Result.IsCompleted);
+
+            var byLimit = Program.resimulateWithNearCriticalAfterGanttStops(appCtx, opened, Dataset(opened), 90, progress, stoppings[1].Task, null);
+            Assert.False(byLimit.IsCompleted);
+            stoppings[1].SetResult();
+            Assert.True(byLimit.Result.IsCompleted);
+        }
+
+        [Fact]
         public void CancelNearCriticalEditRestoresTheLimitTheDatasetWasAnalysedWith()
         {
             // 90 minutes, so integer division (1 hour) would show.
