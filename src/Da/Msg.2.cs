@@ -214,9 +214,9 @@ namespace Da
 
             public class OnReportExportComplete : Msg
             {
-                internal readonly Types.Cancellable<FSharpValueOption<e.l.Report.ExportError>> item;
+                internal readonly Types.Cancellable<FSharpValueOption<Report.ExportError>> item;
 
-                internal OnReportExportComplete(Types.Cancellable<FSharpValueOption<e.l.Report.ExportError>> item) : base(12)
+                internal OnReportExportComplete(Types.Cancellable<FSharpValueOption<Report.ExportError>> item) : base(12)
                 {
                     this.item = item;
                 }

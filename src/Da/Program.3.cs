@@ -1,7 +1,6 @@
 using Microsoft.FSharp.Core;
 using System;
 using System.Diagnostics;
-using e.l;
 
 namespace Da
 {

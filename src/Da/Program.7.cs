@@ -75,8 +75,8 @@ public static partial class Program
 			case 11: // ExportReport
 				return Tuple.Create(copy(model, modalDisplay: ModalDisplay.ReportExport),
 					ofTask(() => saveReportAsync(appCtx, null),
-						_ => exportCompleted(FSharpValueOption<e.l.Report.ExportError>.ValueNone),
-						ex => exportCompleted(FSharpValueOption<e.l.Report.ExportError>.NewValueSome(new e.l.Report.ExportError(ex.Message)))));
+						_ => exportCompleted(FSharpValueOption<Report.ExportError>.ValueNone),
+						ex => exportCompleted(FSharpValueOption<Report.ExportError>.NewValueSome(new Report.ExportError(ex.Message)))));
 			case 12: // OnReportExportComplete
 				return Tuple.Create(copy(model, modalDisplay: exportOutcome(appCtx, model, ((Msg.OnReportExportComplete)msg).item)), Elmish.Cmd.none<Msg>());
 			case 13: // CancelReportExport
@@ -201,7 +201,7 @@ public static partial class Program
 		return new DatasetModel(
 			msg.item2, msg.item3,
 			new SimulationSettings(parameters.target, FSharpValueOption<int>.ValueNone, 0.0, parameters.nearCriticalMax / 60.0),
-			analysed.unified.schedule.dok.dne, appCtx.acLoadedDataset.Value, analysed, msg.item4, e.l.Report.buildReportData(analysed),
+			analysed.unified.schedule.dok.dne, appCtx.acLoadedDataset.Value, analysed, msg.item4, Report.buildReportData(analysed),
 			new Annotations.NetworkViewState(periods, 4.0, 1.0,
 				new Annotations.AnnotationState(msg.item3, "No delay annotation", pages, 0, new Dictionary<int, int>()),
 				Array.Empty<string>(), Array.Empty<string>(), false),
@@ -209,17 +209,17 @@ public static partial class Program
 	}
 
 	/// <summary>The modal that tells how the report export ended.</summary>
-	static ModalDisplay exportOutcome(Types.ApplicationContext appCtx, Model model, Types.Cancellable<FSharpValueOption<e.l.Report.ExportError>> outcome)
+	static ModalDisplay exportOutcome(Types.ApplicationContext appCtx, Model model, Types.Cancellable<FSharpValueOption<Report.ExportError>> outcome)
 	{
-		if (!(outcome is Types.Cancellable<FSharpValueOption<e.l.Report.ExportError>>.Completed completed))
+		if (!(outcome is Types.Cancellable<FSharpValueOption<Report.ExportError>>.Completed completed))
 			return ModalDisplay.NoModal;
 		return ModalDisplay.NewSimpleMessage(completed.Item.IsSome
 			? completed.Item.Value.reason
-			: "Report written to " + e.l.Report.reportFilePath(appCtx.outputFolderPath, model.dataset.Value.datasetName));
+			: "Report written to " + Report.reportFilePath(appCtx.outputFolderPath, model.dataset.Value.datasetName));
 	}
 
-	static Msg exportCompleted(FSharpValueOption<e.l.Report.ExportError> error) =>
-		Msg.NewOnReportExportComplete(Types.Cancellable<FSharpValueOption<e.l.Report.ExportError>>.NewCompleted(error));
+	static Msg exportCompleted(FSharpValueOption<Report.ExportError> error) =>
+		Msg.NewOnReportExportComplete(Types.Cancellable<FSharpValueOption<Report.ExportError>>.NewCompleted(error));
 
 	static Func<Types.Cancellable<T>, Msg> completedOrNoOp<T>(Func<T, Msg> ofCompleted) =>
 		result => result is Types.Cancellable<T>.Completed completed ? ofCompleted(completed.Item) : Msg.NoOp;
@@ -237,7 +237,7 @@ public static partial class Program
 	static DatasetModel withAnalysis(DatasetModel dataset, SimulationSettings settings, DelayCalculation.PartitionedDataset timelineState) =>
 		new DatasetModel(
 			dataset.datasetId, dataset.datasetName, settings, dataset.processedCalendars, dataset.loadedDataset, timelineState,
-			dataset.scheduleInputsOutputsCache, e.l.Report.buildReportData(timelineState), dataset.networkModel, dataset.ganttModel, dataset.creationContext,
+			dataset.scheduleInputsOutputsCache, Report.buildReportData(timelineState), dataset.networkModel, dataset.ganttModel, dataset.creationContext,
 			dataset.priorCreationOptions);
 
 	/// <summary>

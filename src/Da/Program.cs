@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using static Primavera.Scheduling.Engine;
 using Da.Shared;
-using static e.l.Report;
+using static Da.Report;
 
 namespace Da;
 

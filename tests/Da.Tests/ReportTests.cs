@@ -22,7 +22,7 @@ namespace Da.Tests
             var (appCtx, model) = Initialized(SampleAnalysis.Demo.Value, folder);
             var dataset = model.dataset.Value;
 
-            var rows = e.l.Report.saveReportToExcel(dataset);
+            var rows = Report.saveReportToExcel(dataset);
 
             using var workbook = new XLWorkbook(Path.Combine(folder, dataset.datasetName + ".xlsx"));
             var periods = workbook.Worksheet("Periods");
@@ -60,7 +60,7 @@ namespace Da.Tests
 
             var exporting = Program.update(appCtx, Program.Msg.ExportReport, model);
             var completed = (Program.Msg.OnReportExportComplete)Dispatched(exporting.Item2);
-            var error = ((Types.Cancellable<FSharpValueOption<e.l.Report.ExportError>>.Completed)completed.item).Item;
+            var error = ((Types.Cancellable<FSharpValueOption<Report.ExportError>>.Completed)completed.item).Item;
             var shown = Program.update(appCtx, completed, exporting.Item1).Item1;
 
             Assert.True(error.IsSome);

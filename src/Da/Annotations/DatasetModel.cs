@@ -13,7 +13,7 @@ namespace Da.Annotations
         public DatasetModel(Guid datasetId, string datasetName, SimulationSettings datasetModelGuiControlSettings,
             TypedIndexArray<ProcessedCalendar> processedCalendars, DelayCalculation.LoadedDataset loadedDataset,
             DelayCalculation.PartitionedDataset timelineState, DelayCalculation.ScheduleInputsOutputsCache scheduleInputsOutputsCache,
-            e.l.Report.ReportData reportData, NetworkViewState networkModel, T ganttModel, Types.ApplicationContext creationContext,
+            Report.ReportData reportData, NetworkViewState networkModel, T ganttModel, Types.ApplicationContext creationContext,
             Simulation.SimulationParameters priorCreationOptions)
         {
             this.datasetId = datasetId;
@@ -39,7 +39,7 @@ namespace Da.Annotations
         /// <summary>The analysed dataset.</summary>
         public DelayCalculation.PartitionedDataset timelineState { get; }
         public DelayCalculation.ScheduleInputsOutputsCache scheduleInputsOutputsCache { get; }
-        public e.l.Report.ReportData reportData { get; }
+        public Report.ReportData reportData { get; }
         public NetworkViewState networkModel { get; }
         public T ganttModel { get; }
         /// <summary>The context the dataset was created in; the report goes to its output folder.</summary>

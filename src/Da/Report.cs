@@ -4,9 +4,8 @@ using System.Linq;
 using ClosedXML.Excel;
 using Da.Shared;
 using Da.Views;
-using e;
 
-namespace e.l;
+namespace Da;
 
 public static class Report
 {

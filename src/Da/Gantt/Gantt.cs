@@ -2,7 +2,7 @@ using Da.Shared;
 
 using global::System.Collections.Generic;
 
-namespace e.l;
+namespace Da.Gantt;
 
 static class Gantt
 {
