@@ -3,21 +3,21 @@ using System;
 namespace Da.Customization
 {
     /// <summary>
-    /// One period's diff (dgb, between snapshots dga and dga + 1 of the analysis) with its synthetic
-    /// events (dgc) in the order they are replayed.
+    /// One period's diff (snapshotsDiff, between snapshots periodId and periodId + 1 of the analysis) with its synthetic
+    /// events (events) in the order they are replayed.
     /// </summary>
     [Serializable]
     public sealed class CustomizedDiff
     {
-        internal int dga;
-        internal DiffedSnapshots dgb;
-        internal SyntheticEvent[] dgc;
+        internal int periodId;
+        internal DiffedSnapshots snapshotsDiff;
+        internal SyntheticEvent[] events;
 
         public CustomizedDiff(int periodId, DiffedSnapshots diff, SyntheticEvent[] events)
         {
-            dga = periodId;
-            dgb = diff;
-            dgc = events;
+            this.periodId = periodId;
+            snapshotsDiff = diff;
+            this.events = events;
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Da {
       /// </summary>
       internal ScheduleCalculationOutputs createUpdatedOutputs<a>(CustomizedDataset dataset, DiffSimulation simulation,
         ScheduleInputs<a> inputs) {
-        var unifiedNetwork = unifiedSchedule.doj;
+        var unifiedNetwork = unifiedSchedule.network;
         var outputs = createScheduleOutputs(unifiedNetwork.dependencies, unifiedNetwork.durations);
         schedule(simulation.parameters.target, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
         return outputs;
@@ -85,11 +85,11 @@ namespace Da {
     {
       public ScheduleInputsOutputsCache @this;
       public ValueTuple<int, int> key;
-      public override Unit Invoke(CachedScheduleInputs csi)
+      public override Unit Invoke(CachedScheduleInputs cachedInputs)
       {
         // Checks the inputs back in under the captured key with the flag set to true. The
         // Unflagged variants below pass false.
-        this.@this.checkInInputs(true, key, csi.inputs);
+        this.@this.checkInInputs(true, key, cachedInputs.inputs);
         // Null is the runtime value of F# unit.
         return null;
       }
@@ -100,9 +100,9 @@ namespace Da {
     {
       public ScheduleInputsOutputsCache @this;
       public ValueTuple<int, int> key;
-      public override Unit Invoke(CachedScheduleOutputs cso)
+      public override Unit Invoke(CachedScheduleOutputs cachedOutputs)
       {
-        this.@this.checkInOutputs(true, key, cso.outputs);
+        this.@this.checkInOutputs(true, key, cachedOutputs.outputs);
         return null;
       }
     }
@@ -172,9 +172,9 @@ namespace Da {
     {
       public ScheduleInputsOutputsCache @this;
       public ValueTuple<int, int> key;
-      public override Unit Invoke(CachedScheduleInputs csi)
+      public override Unit Invoke(CachedScheduleInputs cachedInputs)
       {
-        this.@this.checkInInputs(false, key, csi.inputs);
+        this.@this.checkInInputs(false, key, cachedInputs.inputs);
         return null;
       }
     }
@@ -184,9 +184,9 @@ namespace Da {
     {
       public ScheduleInputsOutputsCache @this;
       public ValueTuple<int, int> key;
-      public override Unit Invoke(CachedScheduleOutputs cso)
+      public override Unit Invoke(CachedScheduleOutputs cachedOutputs)
       {
-        this.@this.checkInOutputs(false, key, cso.outputs);
+        this.@this.checkInOutputs(false, key, cachedOutputs.outputs);
         return null;
       }
     }
@@ -196,9 +196,9 @@ namespace Da {
     {
       public ScheduleInputsOutputsCache @this;
       public ValueTuple<int, int> key;
-      public override Unit Invoke(CachedScheduleOutputs cso)
+      public override Unit Invoke(CachedScheduleOutputs cachedOutputs)
       {
-        this.@this.checkInOutputs(false, key, cso.outputs);
+        this.@this.checkInOutputs(false, key, cachedOutputs.outputs);
         return null;
       }
     }

@@ -24,12 +24,12 @@ namespace Da {
             /// references are seen here. Equality and hashing read all six fields.
             /// </summary>
             public WbsOutputs(TypedIndexArray<int> nodeRemStarts, TypedIndexArray<int> nodeRemFinishes, TypedIndexArray<int> nodeActualStarts, TypedIndexArray<int> nodeActualFinishes, TypedIndexArray<List<CriticalInterval>> nodeDrivingPathsBuffers, List<CriticalInterval> tempDrivingPathsBuffer) {
-                cnj = nodeRemStarts;
-                cnk = nodeRemFinishes;
-                cnl = nodeActualStarts;
-                cnm = nodeActualFinishes;
-                cnn = nodeDrivingPathsBuffers;
-                cno = tempDrivingPathsBuffer;
+                remStarts = nodeRemStarts;
+                remFinishes = nodeRemFinishes;
+                actualStarts = nodeActualStarts;
+                actualFinishes = nodeActualFinishes;
+                criticalIntervals = nodeDrivingPathsBuffers;
+                tempIntervals = tempDrivingPathsBuffer;
             }
 
             public override string ToString() {
@@ -41,15 +41,15 @@ namespace Da {
                     int num = 0;
                     // Fields are folded in from the last one back to the first, each step
                     // computing constant + (fieldHash + (num << 6) + (num >> 2)). With num
-                    // starting at 0, the first step is just constant + hash of cno. The fold is
+                    // starting at 0, the first step is just constant + hash of tempIntervals. The fold is
                     // order-sensitive, so adding, removing or reordering a field changes every
                     // hash.
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<List<CriticalInterval>>(comp, cno) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<List<CriticalInterval>>>(comp, cnn) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, cnm) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, cnl) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, cnk) + ((num << 6) + (num >> 2)));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, cnj) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<List<CriticalInterval>>(comp, tempIntervals) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<List<CriticalInterval>>>(comp, criticalIntervals) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, actualFinishes) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, actualStarts) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, remFinishes) + ((num << 6) + (num >> 2)));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<TypedIndexArray<int>>(comp, remStarts) + ((num << 6) + (num >> 2)));
                     return num;
                 }
                 return 0;
@@ -65,12 +65,12 @@ namespace Da {
                 if (this != null) {
                     WbsOutputs obj2 = obj as WbsOutputs;
                     if (obj2 != null) {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cnj, obj2.cnj)) {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cnk, obj2.cnk)) {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cnl, obj2.cnl)) {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cnm, obj2.cnm)) {
-                                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cnn, obj2.cnn)) {
-                                            return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cno, obj2.cno);
+                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, remStarts, obj2.remStarts)) {
+                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, remFinishes, obj2.remFinishes)) {
+                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, actualStarts, obj2.actualStarts)) {
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, actualFinishes, obj2.actualFinishes)) {
+                                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, criticalIntervals, obj2.criticalIntervals)) {
+                                            return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, tempIntervals, obj2.tempIntervals);
                                         }
                                         return false;
                                     }
@@ -91,12 +91,12 @@ namespace Da {
             public bool Equals(WbsOutputs obj) {
                 if (this != null) {
                     if (obj != null) {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cnj, obj.cnj)) {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cnk, obj.cnk)) {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cnl, obj.cnl)) {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cnm, obj.cnm)) {
-                                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cnn, obj.cnn)) {
-                                            return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(cno, obj.cno);
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(remStarts, obj.remStarts)) {
+                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(remFinishes, obj.remFinishes)) {
+                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(actualStarts, obj.actualStarts)) {
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(actualFinishes, obj.actualFinishes)) {
+                                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(criticalIntervals, obj.criticalIntervals)) {
+                                            return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(tempIntervals, obj.tempIntervals);
                                         }
                                         return false;
                                     }
@@ -497,11 +497,11 @@ namespace Da {
             }
 
             /// <summary>
-            /// Builds the cache key. An absent dfy becomes -1, so a pointer with no dfy and dfz 5
-            /// maps to (-1, 5). A present dfy of -1 would map to that same key.
+            /// Builds the cache key. An absent lastEventIdx becomes -1, so a pointer with no lastEventIdx and periodId 5
+            /// maps to (-1, 5). A present lastEventIdx of -1 would map to that same key.
             /// </summary>
             internal ValueTuple<int, int> simPtrToKey(Simulation.SimulationPtr simPtr) {
-                return new ValueTuple<int, int>(UtilFs.ValueOption.getOrElse<int>(-1, simPtr.dfy), simPtr.dfz);
+                return new ValueTuple<int, int>(UtilFs.ValueOption.getOrElse<int>(-1, simPtr.lastEventIdx), simPtr.periodId);
             }
 
             [CompilationArgumentCounts(new int[] {
@@ -512,7 +512,7 @@ namespace Da {
                 // Inputs start at the period start taken from the pointer. The playback then
                 // applies steps up to simPtr on top of that state, so the two calls must run in
                 // this order.
-                ScheduleInputs<Types.UnifiedCalendarVersion> scheduleInputs = createScheduleInputs(dataset, simPtr.simulation.diff.dga);
+                ScheduleInputs<Types.UnifiedCalendarVersion> scheduleInputs = createScheduleInputs(dataset, simPtr.simulation.diff.periodId);
                 Simulation.playBackSimulation(unifiedSchedule, dataset.snapshots, dataset.analyzed.structures, simPtr, scheduleInputs);
                 return scheduleInputs;
             }
@@ -534,7 +534,7 @@ namespace Da {
             internal ScheduleInputs<Types.UnifiedCalendarVersion> setInputsToSimPtr(CustomizedDataset dataset, Simulation.SimulationPtr simPtr, ScheduleInputs<Types.UnifiedCalendarVersion> inputs) {
                 // Mutates the given instance in place and returns it. The rewind must come first,
                 // because playback applies steps on top of whatever state the inputs already hold.
-                rewindScheduleInputs<Types.UnifiedCalendarVersion>(dataset, simPtr.simulation.diff.dga, inputs);
+                rewindScheduleInputs<Types.UnifiedCalendarVersion>(dataset, simPtr.simulation.diff.periodId, inputs);
                 Simulation.playBackSimulation(unifiedSchedule, dataset.snapshots, dataset.analyzed.structures, simPtr, inputs);
                 return inputs;
             }

@@ -164,13 +164,13 @@ namespace Da
       internal HashSet<string> namesField;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public DateTime cmb;
+      public DateTime earliestActualFinishField;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal List<(UnificationActivity, Primavera.RelationshipType)> predecessorsField;
 
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public VisitState cme;
+      public VisitState visitStateField;
 
       [CompilationMapping(SourceConstructFlags.Field, 0)]
       public string code { get { return this.codeField; } }
@@ -179,7 +179,7 @@ namespace Da
       public HashSet<string> names { get { return this.namesField; } }
 
       [CompilationMapping(SourceConstructFlags.Field, 2)]
-      public DateTime earliestActualFinish { get { return this.cmb; } set { this.cmb = value; } }
+      public DateTime earliestActualFinish { get { return this.earliestActualFinishField; } set { this.earliestActualFinishField = value; } }
 
       /// <summary>
       /// Each entry pairs a predecessor activity with the relationship type that links it to this
@@ -189,7 +189,7 @@ namespace Da
       public List<(UnificationActivity, Primavera.RelationshipType)> predecessors { get { return this.predecessorsField; } }
 
       [CompilationMapping(SourceConstructFlags.Field, 4)]
-      public VisitState visitState { get { return this.cme; } set { this.cme = value; } }
+      public VisitState visitState { get { return this.visitStateField; } set { this.visitStateField = value; } }
 
       /// <summary>
       /// Collections are stored as given and not copied, so the caller's later changes show through
@@ -199,9 +199,9 @@ namespace Da
       {
         this.codeField = code;
         this.namesField = names;
-        this.cmb = earliestActualFinish;
+        this.earliestActualFinishField = earliestActualFinish;
         this.predecessorsField = predecessors;
-        this.cme = visitState;
+        this.visitStateField = visitState;
       }
 
       public override string ToString() => ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<UnificationActivity, string>>(new PrintfFormat<FSharpFunc<UnificationActivity, string>, Unit, string, string, UnificationActivity>("%+A")).Invoke(this);
@@ -217,9 +217,9 @@ namespace Da
           // visitState and earliestActualFinish are settable and take part in hashing and
           // equality. Changing either while the activity sits in a hashed set or as a dictionary
           // key leaves it stored under its old hash.
-          num = -1640531527 + (x.cme.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (x.visitStateField.GetHashCode(comp) + ((num << 6) + (num >> 2)));
           num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<List<(UnificationActivity, Primavera.RelationshipType)>>(comp, x.predecessorsField) + ((num << 6) + (num >> 2)));
-          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, x.cmb) + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, x.earliestActualFinishField) + ((num << 6) + (num >> 2)));
           num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<HashSet<string>>(comp, x.namesField) + ((num << 6) + (num >> 2)));
           // A null code hashes as 0 rather than throwing.
           num = -1640531527 + ((x.codeField != null ? x.codeField.GetHashCode() : 0) + ((num << 6) + (num >> 2)));
@@ -242,9 +242,9 @@ namespace Da
           // first.
           if (string.Equals(x_1.codeField, y.codeField))
             if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<HashSet<string>>(comp, x_1.namesField, y.namesField))
-              if (DateTime.Equals(x_1.cmb, y.cmb))
+              if (DateTime.Equals(x_1.earliestActualFinishField, y.earliestActualFinishField))
                 if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<List<(UnificationActivity, Primavera.RelationshipType)>>(comp, x_1.predecessorsField, y.predecessorsField))
-                  return x_1.cme.Equals(y.cme, comp);
+                  return x_1.visitStateField.Equals(y.visitStateField, comp);
                 else
                   return false;
               else
@@ -269,9 +269,9 @@ namespace Da
           var y = obj;
           if (string.Equals(x_1.codeField, y.codeField))
             if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<HashSet<string>>(x_1.namesField, y.namesField))
-              if (DateTime.Equals(x_1.cmb, y.cmb))
+              if (DateTime.Equals(x_1.earliestActualFinishField, y.earliestActualFinishField))
                 if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<List<(UnificationActivity, Primavera.RelationshipType)>>(x_1.predecessorsField, y.predecessorsField))
-                  return x_1.cme.Equals(y.cme);
+                  return x_1.visitStateField.Equals(y.visitStateField);
                 else
                   return false;
               else
@@ -296,13 +296,13 @@ namespace Da
       {
       }
 
-      public override DateTime Invoke(SnapshotToLoad s) => s.projectInfo.dmm;
+      public override DateTime Invoke(SnapshotToLoad s) => s.projectInfo.dataDate;
 
       internal static readonly SnapshotDataDate Instance = new SnapshotDataDate();
     }
 
     [Serializable]
-    internal sealed partial class ReadSnapshotFile : FSharpFunc<string, Tuple<string, aly<byte[], DateTime, long>>>
+    internal sealed partial class ReadSnapshotFile : FSharpFunc<string, Tuple<string, SnapshotFile<byte[], DateTime, long>>>
     {
       [DebuggerNonUserCode]
       internal ReadSnapshotFile()
@@ -320,13 +320,13 @@ namespace Da
       {
       }
 
-      public override string Invoke(SnapshotToLoad s) => s.projectInfo.dmj;
+      public override string Invoke(SnapshotToLoad s) => s.projectInfo.filePath;
 
       internal static readonly SnapshotFilePath Instance = new SnapshotFilePath();
     }
 
     [Serializable]
-    internal sealed class FileEntryIdentity : FSharpFunc<Tuple<string, aly<byte[], DateTime, long>>, Tuple<string, aly<byte[], DateTime, long>>>
+    internal sealed class FileEntryIdentity : FSharpFunc<Tuple<string, SnapshotFile<byte[], DateTime, long>>, Tuple<string, SnapshotFile<byte[], DateTime, long>>>
     {
       [DebuggerNonUserCode]
       internal FileEntryIdentity()
@@ -336,13 +336,13 @@ namespace Da
       /// <summary>
       /// Returns its argument unchanged.
       /// </summary>
-      public override Tuple<string, aly<byte[], DateTime, long>> Invoke(Tuple<string, aly<byte[], DateTime, long>> x) => x;
+      public override Tuple<string, SnapshotFile<byte[], DateTime, long>> Invoke(Tuple<string, SnapshotFile<byte[], DateTime, long>> x) => x;
 
       internal static readonly FileEntryIdentity Instance = new FileEntryIdentity();
     }
 
     [Serializable]
-    internal sealed class CachedSnapshotDataDate : FSharpFunc<alz<Guid, SnapshotToLoad>, DateTime>
+    internal sealed class CachedSnapshotDataDate : FSharpFunc<CacheKeyedSnapshot<Guid, SnapshotToLoad>, DateTime>
     {
       [DebuggerNonUserCode]
       internal CachedSnapshotDataDate()
@@ -352,13 +352,13 @@ namespace Da
       /// <summary>
       /// This is the same data date as SnapshotDataDate, reached through the cache-keyed wrapper.
       /// </summary>
-      public override DateTime Invoke(alz<Guid, SnapshotToLoad> s) => s.snapshot.projectInfo.dmm;
+      public override DateTime Invoke(CacheKeyedSnapshot<Guid, SnapshotToLoad> s) => s.snapshot.projectInfo.dataDate;
 
       internal static readonly CachedSnapshotDataDate Instance = new CachedSnapshotDataDate();
     }
 
     [Serializable]
-    internal sealed class LoadSnapshot : FSharpFunc<alz<Guid, SnapshotToLoad>, FSharpResult<Primavera.XerParser.Output, LoadFailure>>
+    internal sealed class LoadSnapshot : FSharpFunc<CacheKeyedSnapshot<Guid, SnapshotToLoad>, FSharpResult<Primavera.XerParser.Output, LoadFailure>>
     {
       public Types.ApplicationContext appCtx;
       public System.Threading.CancellationToken token;
@@ -381,7 +381,7 @@ namespace Da
       /// parsing fresh otherwise, then rejects it if it uses unsupported advanced features or has a
       /// dependency cycle. A cached output goes through the same checks as a fresh one.
       /// </summary>
-      public override FSharpResult<Primavera.XerParser.Output, LoadFailure> Invoke(alz<Guid, SnapshotToLoad> s)
+      public override FSharpResult<Primavera.XerParser.Output, LoadFailure> Invoke(CacheKeyedSnapshot<Guid, SnapshotToLoad> s)
       {
         FSharpResult<Primavera.XerParser.Output, Primavera.XerParser.ParseScheduleError> scheduleOutput;
         {
@@ -389,7 +389,7 @@ namespace Da
           // totalParsedRead sums cache read time, not parse time.
           var sw = System.Diagnostics.Stopwatch.StartNew();
           var info = Helpers.convertToProjectInfo(s.snapshot.projectInfo);
-          var valueOpt = Database.tryReadCachedParsedSchedule(appCtx.dmh, info, s.cacheId);
+          var valueOpt = Database.tryReadCachedParsedSchedule(appCtx.parsedSchedules, info, s.cacheId);
           sw.Stop();
           // The counters are shared references passed in by the caller. The lock stops the
           // read-modify-write of Value from losing updates when several loads run at once.
@@ -604,7 +604,7 @@ namespace Da
       /// The data date may be ValueNone, which CombineDates treats as absent rather than as a
       /// failure.
       /// </summary>
-      public override FSharpValueOption<DateTime> Invoke(Types.ProjectInfoSDA info) => info.dmo;
+      public override FSharpValueOption<DateTime> Invoke(Types.ProjectInfoSDA info) => info.knownDataDate;
     }
   }
 }

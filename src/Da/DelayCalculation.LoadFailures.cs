@@ -225,7 +225,7 @@ namespace Da
 
             [Serializable]
             [SpecialName]
-            [DebuggerTypeProxy(typeof(LoadFailure.aio))]
+            [DebuggerTypeProxy(typeof(LoadFailure.ParseErrorDebugTypeProxy))]
             [DebuggerDisplay("{__DebugDisplay(),nq}")]
             public class ParseError : LoadFailure
             {
@@ -252,7 +252,7 @@ namespace Da
 
             [Serializable]
             [SpecialName]
-            [DebuggerTypeProxy(typeof(LoadFailure.aip))]
+            [DebuggerTypeProxy(typeof(LoadFailure.UsesUnsupportedFeaturesDebugTypeProxy))]
             [DebuggerDisplay("{__DebugDisplay(),nq}")]
             public partial class UsesUnsupportedFeatures : LoadFailure
             {

@@ -32,9 +32,9 @@ public static partial class DelayCalculation {
             public Activity[] Item { get { return this.item; } }
         }
 
-        internal sealed class aio { }
+        internal sealed class ParseErrorDebugTypeProxy { }
 
-        internal sealed class aip { }
+        internal sealed class UsesUnsupportedFeaturesDebugTypeProxy { }
     }
 
     /// <summary>A data structure holding the load failures found for each snapshot.</summary>

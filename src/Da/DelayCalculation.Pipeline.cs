@@ -33,18 +33,18 @@ namespace Da
             public override Simulation.DiffSimulation Invoke(CustomizedDiff diff)
             {
                 token.ThrowIfCancellationRequested();
-                var reportFraction = periodProgressReporter(reportPercent, fractionCompleteByPeriod, invNumPeriods, diff.dga);
+                var reportFraction = periodProgressReporter(reportPercent, fractionCompleteByPeriod, invNumPeriods, diff.periodId);
                 var schedule = dataset.unified.schedule;
                 var structures = dataset.analyzed.structures;
                 if (cacheMode.IsNoCache)
                 {
-                    return Simulation.simulateDiff(schedule, dataset.snapshots, structures, diff, simParams, createScheduleInputs(dataset, diff.dga),
-                        createScheduleOutputs(schedule.doj.dependencies, schedule.doj.durations), createScheduleOutputs(schedule.doj.dependencies, schedule.doj.durations), reportFraction);
+                    return Simulation.simulateDiff(schedule, dataset.snapshots, structures, diff, simParams, createScheduleInputs(dataset, diff.periodId),
+                        createScheduleOutputs(schedule.network.dependencies, schedule.network.durations), createScheduleOutputs(schedule.network.dependencies, schedule.network.durations), reportFraction);
                 }
                 var sw = Stopwatch.StartNew();
-                var inputs = checkOutInputsForWrite(inputsCache, dataset, diff.dga);
-                var outputs = checkOutOutputsForWrite(inputsCache, diff.dga);
-                var previousOutputs = checkOutOutputsForWrite(inputsCache, diff.dga);
+                var inputs = checkOutInputsForWrite(inputsCache, dataset, diff.periodId);
+                var outputs = checkOutOutputsForWrite(inputsCache, diff.periodId);
+                var previousOutputs = checkOutOutputsForWrite(inputsCache, diff.periodId);
                 sw.Stop();
                 totalCacheReadMs.Value += sw.ElapsedMilliseconds;
                 try
@@ -74,7 +74,7 @@ namespace Da
             ArrayModule.IterateIndexed(new AddPeriodClosure(fractionCompleteByPeriod), diffs);
             var simulations = ArrayModule.Map(new SimulateDiffClosure(appCtx, token, cache, cacheMode, reportPercent, dataset, fractionCompleteByPeriod,
                 diffs.Length == 0 ? 0.0 : 1.0 / diffs.Length, simParams, new FSharpRef<long>(0)), diffs);
-            var isActInAnyDrivingPath = new bool[dataset.unified.schedule.doj.dependencies.rawArrayUnsafe.Length];
+            var isActInAnyDrivingPath = new bool[dataset.unified.schedule.network.dependencies.rawArrayUnsafe.Length];
             var percentCompleteByPeriod = Enumerable.Range(0, simulations.Length).ToDictionary(k => k, _ => 0.0);
             for (var k = 0; k < simulations.Length; k++)
             {
@@ -96,7 +96,7 @@ namespace Da
             var aggregation = TimelineAggregation.aggregate(timeline.dataDates, periodDelays, partitionScheme, partitioned, partitionParameter, timeline.unitMinutes);
             var first = timeline.dataDates[0];
             var last = timeline.dataDates[timeline.dataDates.Length - 1];
-            var workingIntervals = simulated.unified.schedule.dok.dne.rawArrayUnsafe
+            var workingIntervals = simulated.unified.schedule.calendars.processed.rawArrayUnsafe
                 .Select(calendar => new ReadOnlyMemory<CalendarWorkingInterval>(calendar.WorkingIntervals(first, last))).ToArray();
             return new PartitionedDataset(simulated, simulated.customized, simulated.analyzed, simulated.diffed, simulated.unified, timeline, aggregation,
                 new TypedIndexArray<ReadOnlyMemory<CalendarWorkingInterval>>(workingIntervals), sw.Elapsed);
@@ -105,8 +105,8 @@ namespace Da
         /// <summary>The timeline of the unified snapshots, named by the setting or else by the primary snapshot's file.</summary>
         internal static Timeline createTimeline(string timelineFileName, Types.ProjectInfoSDA primaryProject, UnifiedDataset unified, int unitMinutes, string unitName)
         {
-            return new Timeline(timelineFileName ?? Path.GetFileNameWithoutExtension(primaryProject.dmj), unitMinutes, unitName,
-                unified.snapshots.rawArrayUnsafe.Select(s => s.dop).ToArray());
+            return new Timeline(timelineFileName ?? Path.GetFileNameWithoutExtension(primaryProject.filePath), unitMinutes, unitName,
+                unified.snapshots.rawArrayUnsafe.Select(s => s.dataDate).ToArray());
         }
 
         /// <summary>

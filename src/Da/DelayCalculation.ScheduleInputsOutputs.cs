@@ -67,18 +67,18 @@ namespace Da
         }
 
         /// <summary>
-        /// Per WBS node (including what lies below it): the earliest remaining start (cnj), latest
-        /// remaining finish (cnk), earliest actual start (cnl) and latest actual finish (cnm), and
-        /// its driving and near-critical intervals sorted by start (cnn); cno is scratch space.
+        /// Per WBS node (including what lies below it): the earliest remaining start (remStarts), latest
+        /// remaining finish (remFinishes), earliest actual start (actualStarts) and latest actual finish (actualFinishes), and
+        /// its driving and near-critical intervals sorted by start (criticalIntervals); tempIntervals is scratch space.
         /// </summary>
         public sealed partial class WbsOutputs
         {
-            internal TypedIndexArray<int> cnj;
-            internal TypedIndexArray<int> cnk;
-            internal TypedIndexArray<int> cnl;
-            internal TypedIndexArray<int> cnm;
-            internal TypedIndexArray<List<CriticalInterval>> cnn;
-            internal List<CriticalInterval> cno;
+            internal TypedIndexArray<int> remStarts;
+            internal TypedIndexArray<int> remFinishes;
+            internal TypedIndexArray<int> actualStarts;
+            internal TypedIndexArray<int> actualFinishes;
+            internal TypedIndexArray<List<CriticalInterval>> criticalIntervals;
+            internal List<CriticalInterval> tempIntervals;
         }
 
         public partial class ScheduleInputsOutputsCache
@@ -181,7 +181,7 @@ namespace Da
         internal static Tuple<CachedScheduleOutputs, FSharpFunc<CachedScheduleOutputs, Unit>> checkOutOutputsForWrite(ScheduleInputsOutputsCache cache, int periodId)
         {
             var key = (-1, periodId);
-            var network = cache.unifiedSchedule.doj;
+            var network = cache.unifiedSchedule.network;
             var outputs = cache.outputsUnusedPool.Count > 0 ? cache.outputsUnusedPool.Pop() : createScheduleOutputs(network.dependencies, network.durations);
             cache.outputsWriteAccessCheckOuts.TryGetValue(key, out var checkOuts);
             cache.outputsWriteAccessCheckOuts[key] = checkOuts + 1;
@@ -192,9 +192,9 @@ namespace Da
         internal static ScheduleInputs<Types.UnifiedCalendarVersion> createScheduleInputs(CustomizedDataset dataset, int periodId)
         {
             var schedule = dataset.unified.schedule;
-            var numActs = schedule.doj.dependencies.rawArrayUnsafe.Length;
-            var numRels = schedule.doj.dny.rawArrayUnsafe.Length;
-            var numCals = dataset.snapshots.rawArrayUnsafe[0].dot.rawArrayUnsafe.Length;
+            var numActs = schedule.network.dependencies.rawArrayUnsafe.Length;
+            var numRels = schedule.network.rels.rawArrayUnsafe.Length;
+            var numCals = dataset.snapshots.rawArrayUnsafe[0].calendars.rawArrayUnsafe.Length;
             var numNodes = schedule.unifiedWbs.nodes.rawArrayUnsafe.Length;
             var inputs = new ScheduleInputs<Types.UnifiedCalendarVersion>
             {
@@ -218,48 +218,48 @@ namespace Da
             var schedule = dataset.unified.schedule;
             var snapshot = dataset.snapshots.rawArrayUnsafe[periodId];
             var structure = dataset.structuresByProject.rawArrayUnsafe[periodId];
-            var handles = schedule.doj.dependencies.rawArrayUnsafe;
-            inputs.dataDate = snapshot.dop;
+            var handles = schedule.network.dependencies.rawArrayUnsafe;
+            inputs.dataDate = snapshot.dataDate;
             var acts = inputs.activities.rawArrayUnsafe;
             for (var actId = 0; actId < acts.Length; actId++)
             {
                 var act = acts[actId];
-                var (constraintType, constraintDate) = Helpers.mapActivityConstraint(schedule.doi, snapshot.dox.rawArrayUnsafe[actId]);
+                var (constraintType, constraintDate) = Helpers.mapActivityConstraint(schedule.baseDate, snapshot.activityConstraints.rawArrayUnsafe[actId]);
                 act.id = actId;
-                act.exists = snapshot.dou.rawArrayUnsafe[actId];
-                act.calendarId = snapshot.dov.rawArrayUnsafe[actId];
-                act.predsOffset_activityType = (handles[actId].dnw << 3) + (int)snapshot.dow.rawArrayUnsafe[actId];
-                act.numPreds = handles[actId].dnx;
-                act.actualStart = snapshot.dpa.rawArrayUnsafe[actId];
-                act.actualFinish = snapshot.dpb.rawArrayUnsafe[actId];
-                act.remainingDuration = act.actualFinish < int.MaxValue ? 0 : snapshot.doz.rawArrayUnsafe[actId];
+                act.exists = snapshot.activityExists.rawArrayUnsafe[actId];
+                act.calendarId = snapshot.activityCalendars.rawArrayUnsafe[actId];
+                act.predsOffset_activityType = (handles[actId].firstRelId << 3) + (int)snapshot.activityTypes.rawArrayUnsafe[actId];
+                act.numPreds = handles[actId].count;
+                act.actualStart = snapshot.actualStarts.rawArrayUnsafe[actId];
+                act.actualFinish = snapshot.actualFinishes.rawArrayUnsafe[actId];
+                act.remainingDuration = act.actualFinish < int.MaxValue ? 0 : snapshot.remainingDurations.rawArrayUnsafe[actId];
                 act.constraintType = constraintType;
                 act.constraintDate = constraintDate;
             }
-            var rels = schedule.doj.dny.rawArrayUnsafe;
+            var rels = schedule.network.rels.rawArrayUnsafe;
             var preds = inputs.predecessors.rawArrayUnsafe;
             for (var r = 0; r < preds.Length; r++)
             {
-                preds[r].exists = snapshot.dpg.rawArrayUnsafe[r];
-                preds[r].predId = rels[r].dnt;
-                preds[r].type = rels[r].dnv;
-                preds[r].lag = snapshot.dph.rawArrayUnsafe[r];
+                preds[r].exists = snapshot.relExists.rawArrayUnsafe[r];
+                preds[r].predId = rels[r].predActId;
+                preds[r].type = rels[r].type;
+                preds[r].lag = snapshot.relLags.rawArrayUnsafe[r];
             }
-            var calendars = snapshot.dot.rawArrayUnsafe;
+            var calendars = snapshot.calendars.rawArrayUnsafe;
             for (var c = 0; c < calendars.Length; c++)
             {
-                inputs.calendars.rawArrayUnsafe[c] = schedule.dok.dne.rawArrayUnsafe[calendars[c].dms];
-                inputs.calendarVersions.rawArrayUnsafe[c] = (a)(object)schedule.dok.dnd.rawArrayUnsafe[calendars[c].dmu];
+                inputs.calendars.rawArrayUnsafe[c] = schedule.calendars.processed.rawArrayUnsafe[calendars[c].calendar];
+                inputs.calendarVersions.rawArrayUnsafe[c] = (a)(object)schedule.calendars.versions.rawArrayUnsafe[calendars[c].version];
             }
-            inputs.structure = structure.dih;
-            inputs.topoSortedActivityIds = structure.dii;
+            inputs.structure = structure.index;
+            inputs.topoSortedActivityIds = structure.topoSortedActivityIds;
             inputs.topoSortedAlapActivityIds.Clear();
             inputs.topoSortedAlapActivityIds.AddRange(Enumerable.Range(0, acts.Length));
-            UtilFs.Collections.ResizeArray.sortBy<int, int>(new apg(structure), inputs.topoSortedAlapActivityIds);
-            snapshot.dpc.rawArrayUnsafe.CopyTo(inputs.activityWbsNodes.rawArrayUnsafe, 0);
-            snapshot.dpd.rawArrayUnsafe.CopyTo(inputs.activityNames.rawArrayUnsafe, 0);
-            snapshot.dor.rawArrayUnsafe.CopyTo(inputs.wbsNodeExists.rawArrayUnsafe, 0);
-            snapshot.dos.rawArrayUnsafe.CopyTo(inputs.wbsNodeNames.rawArrayUnsafe, 0);
+            UtilFs.Collections.ResizeArray.sortBy<int, int>(new AlapRank(structure), inputs.topoSortedAlapActivityIds);
+            snapshot.activityWbsNodes.rawArrayUnsafe.CopyTo(inputs.activityWbsNodes.rawArrayUnsafe, 0);
+            snapshot.activityNames.rawArrayUnsafe.CopyTo(inputs.activityNames.rawArrayUnsafe, 0);
+            snapshot.wbsNodeExists.rawArrayUnsafe.CopyTo(inputs.wbsNodeExists.rawArrayUnsafe, 0);
+            snapshot.wbsNodeNames.rawArrayUnsafe.CopyTo(inputs.wbsNodeNames.rawArrayUnsafe, 0);
         }
 
         /// <summary>New outputs with buffers for every activity of the network.</summary>
@@ -289,11 +289,11 @@ namespace Da
         /// </summary>
         internal static void calculateWbsOutputs<a>(ScheduleInputs<a> inputs, ScheduleCalculationOutputs outputs, Types.UnifiedWbs unifiedWbs, int nearCriticalMax, WbsOutputs wbsOutputs)
         {
-            var remStarts = wbsOutputs.cnj.rawArrayUnsafe;
-            var remFinishes = wbsOutputs.cnk.rawArrayUnsafe;
-            var actualStarts = wbsOutputs.cnl.rawArrayUnsafe;
-            var actualFinishes = wbsOutputs.cnm.rawArrayUnsafe;
-            var intervals = wbsOutputs.cnn.rawArrayUnsafe;
+            var remStarts = wbsOutputs.remStarts.rawArrayUnsafe;
+            var remFinishes = wbsOutputs.remFinishes.rawArrayUnsafe;
+            var actualStarts = wbsOutputs.actualStarts.rawArrayUnsafe;
+            var actualFinishes = wbsOutputs.actualFinishes.rawArrayUnsafe;
+            var intervals = wbsOutputs.criticalIntervals.rawArrayUnsafe;
             System.Array.Fill(remStarts, int.MaxValue);
             System.Array.Fill(remFinishes, int.MinValue);
             System.Array.Fill(actualStarts, int.MaxValue);
@@ -315,9 +315,9 @@ namespace Da
                 var nearCritical = !critical && status != ActivityStatus.TaskCompleted && lateFinish < int.MaxValue
                     && lateFinish - finish <= nearCriticalMax;
                 var node = FSharpValueOption<Types.UnifiedWbsNode>.NewValueSome(unifiedWbs.nodes.rawArrayUnsafe[inputs.activityWbsNodes.rawArrayUnsafe[actId]]);
-                for (; node.IsSome; node = node.Value.dnm)
+                for (; node.IsSome; node = node.Value.parent)
                 {
-                    var n = node.Value.dnh;
+                    var n = node.Value.globalId;
                     if (status != ActivityStatus.TaskCompleted)
                     {
                         remStarts[n] = Math.Min(remStarts[n], start);
@@ -331,7 +331,7 @@ namespace Da
                         intervals[n].Add(new CriticalInterval(start, finish, nearCritical));
                 }
             }
-            var merged = wbsOutputs.cno;
+            var merged = wbsOutputs.tempIntervals;
             foreach (var list in intervals)
             {
                 list.Sort(CriticalIntervalStartComparison.Invoke);

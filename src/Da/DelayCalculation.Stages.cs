@@ -17,10 +17,10 @@ namespace Da
     {
         internal sealed partial class ReadSnapshotFile
         {
-            public override Tuple<string, aly<byte[], DateTime, long>> Invoke(string path)
+            public override Tuple<string, SnapshotFile<byte[], DateTime, long>> Invoke(string path)
             {
                 var bytes = File.ReadAllBytes(path);
-                return Tuple.Create(path, new aly<byte[], DateTime, long>(bytes, File.GetLastWriteTimeUtc(path), bytes.LongLength));
+                return Tuple.Create(path, new SnapshotFile<byte[], DateTime, long>(bytes, File.GetLastWriteTimeUtc(path), bytes.LongLength));
             }
         }
 
@@ -50,19 +50,19 @@ namespace Da
         {
             var sw = Stopwatch.StartNew();
             var load = new LoadSnapshot(appCtx, token, new XerParser.Options(), new FSharpRef<long>(0), new FSharpRef<long>(0));
-            var loaded = new List<(alz<Guid, SnapshotToLoad> snapshot, XerParser.Output output)>();
+            var loaded = new List<(CacheKeyedSnapshot<Guid, SnapshotToLoad> snapshot, XerParser.Output output)>();
             var problems = new List<Tuple<SnapshotToLoad, LoadFailure>>();
             for (var i = 0; i < appCtx.snapshotPaths.Length; i++)
             {
                 var toLoad = new SnapshotToLoad(i, i, new Types.ProjectInfoSDA(appCtx.snapshotPaths[i], DateTime.MinValue, FSharpValueOption<DateTime>.ValueNone));
                 var file = ReadSnapshotFile.Instance.Invoke(SnapshotFilePath.Instance.Invoke(toLoad));
-                var snapshot = new alz<Guid, SnapshotToLoad>(new Guid(MD5.HashData(file.Item2.item1)), toLoad);
+                var snapshot = new CacheKeyedSnapshot<Guid, SnapshotToLoad>(new Guid(MD5.HashData(file.Item2.item1)), toLoad);
                 var result = load.Invoke(snapshot);
                 if (result.IsError)
                     problems.Add(Tuple.Create(toLoad, result.ErrorValue));
                 else
                 {
-                    appCtx.dmh[snapshot.cacheId] = result.ResultValue;
+                    appCtx.parsedSchedules[snapshot.cacheId] = result.ResultValue;
                     loaded.Add((snapshot, result.ResultValue));
                 }
             }
@@ -70,7 +70,7 @@ namespace Da
                 return FSharpResult<LoadedDataset, LoadFailureInfo>.NewError(new LoadFailureInfo(problems.ToArray()));
 
             var sorted = loaded.OrderBy(l => OutputDataDate.Instance.Invoke((l.snapshot.snapshot.xerNodeId, l.output))).ToArray();
-            var projectInfos = sorted.Select(l => new Types.ProjectInfoSDA(l.snapshot.snapshot.projectInfo.dmj, l.output.DataDate, FSharpValueOption<DateTime>.NewValueSome(l.output.DataDate))).ToArray();
+            var projectInfos = sorted.Select(l => new Types.ProjectInfoSDA(l.snapshot.snapshot.projectInfo.filePath, l.output.DataDate, FSharpValueOption<DateTime>.NewValueSome(l.output.DataDate))).ToArray();
             var baseDate = projectInfos.Select(new ProjectDataDate().Invoke).Aggregate(FSharpValueOption<DateTime>.ValueNone, CombineDates.Instance.Invoke);
             var snapshotIds = sorted.Select(l => l.snapshot.cacheId).ToArray();
             var datasetId = new Guid(MD5.HashData(snapshotIds.SelectMany(id => id.ToByteArray()).ToArray())).ToString();
@@ -290,11 +290,11 @@ namespace Da
             for (var k = 0; k < snapshots.Length; k++)
             {
                 var s = snapshots[k];
-                var match = representatives.FindIndex(r => r.dou.rawArrayUnsafe.SequenceEqual(s.dou.rawArrayUnsafe) && r.dpg.rawArrayUnsafe.SequenceEqual(s.dpg.rawArrayUnsafe));
+                var match = representatives.FindIndex(r => r.activityExists.rawArrayUnsafe.SequenceEqual(s.activityExists.rawArrayUnsafe) && r.relExists.rawArrayUnsafe.SequenceEqual(s.relExists.rawArrayUnsafe));
                 if (match < 0)
                 {
                     match = structures.Count;
-                    structures.Add(ScheduleStructure.analyzeStructure(match, unified.schedule.doj, s));
+                    structures.Add(ScheduleStructure.analyzeStructure(match, unified.schedule.network, s));
                     representatives.Add(s);
                 }
                 byProject[k] = structures[match];
@@ -324,19 +324,19 @@ namespace Da
         {
             var before = diff.before;
             var after = diff.after;
-            var rels = analyzed.unified.schedule.doj.dny.rawArrayUnsafe;
-            var structure = analyzed.structuresByProject.rawArrayUnsafe[before.dom];
-            var position = new int[structure.dii.Length];
-            for (var i = 0; i < structure.dii.Length; i++)
-                position[structure.dii[i]] = i;
+            var rels = analyzed.unified.schedule.network.rels.rawArrayUnsafe;
+            var structure = analyzed.structuresByProject.rawArrayUnsafe[before.index];
+            var position = new int[structure.topoSortedActivityIds.Length];
+            for (var i = 0; i < structure.topoSortedActivityIds.Length; i++)
+                position[structure.topoSortedActivityIds[i]] = i;
             var events = new List<SyntheticEvent>();
             var batches = diff.structureChanges;
             var ordered = 0;
-            while (ordered < batches.Length && batches[ordered].addedRels.All(r => position[rels[r].dnt] < position[rels[r].dnu]))
-                events.Add(SyntheticEvent.NewStructureChanged(new StructureChangedEvent(after.dom, batches[ordered++])));
+            while (ordered < batches.Length && batches[ordered].addedRels.All(r => position[rels[r].predActId] < position[rels[r].succActId]))
+                events.Add(SyntheticEvent.NewStructureChanged(new StructureChangedEvent(after.index, batches[ordered++])));
             if (ordered < batches.Length)
-                events.Add(SyntheticEvent.NewStructureInverted(new StructureInvertedEvent(after.dom, batches.Skip(ordered).ToArray(), structure.dih,
-                    analyzed.structuresByProject.rawArrayUnsafe[after.dom].dih)));
+                events.Add(SyntheticEvent.NewStructureInverted(new StructureInvertedEvent(after.index, batches.Skip(ordered).ToArray(), structure.index,
+                    analyzed.structuresByProject.rawArrayUnsafe[after.index].index)));
             if (diff.calendarEdits.Length == 1)
                 events.Add(SyntheticEvent.NewCalendarEdited(diff.calendarEdits[0]));
             events.AddRange(diff.calendarReassignments.Select(SyntheticEvent.NewCalendarReassigned));
@@ -344,25 +344,25 @@ namespace Da
             events.AddRange(diff.lagChanges.Select(SyntheticEvent.NewActivityPredLogicChanged));
             events.AddRange(diff.constraintChanges.Select(SyntheticEvent.NewActivityOwnLogicChanged));
             var forecasts = new List<SyntheticEvent>();
-            for (var a = 0; a < before.dou.rawArrayUnsafe.Length; a++)
+            for (var a = 0; a < before.activityExists.rawArrayUnsafe.Length; a++)
             {
-                if (!before.dou.rawArrayUnsafe[a] || !after.dou.rawArrayUnsafe[a] || after.dpb.rawArrayUnsafe[a] < int.MaxValue)
+                if (!before.activityExists.rawArrayUnsafe[a] || !after.activityExists.rawArrayUnsafe[a] || after.actualFinishes.rawArrayUnsafe[a] < int.MaxValue)
                     continue;
-                var start = after.dpa.rawArrayUnsafe[a];
-                if (start == int.MaxValue && before.doy.rawArrayUnsafe[a] != after.doy.rawArrayUnsafe[a])
+                var start = after.actualStarts.rawArrayUnsafe[a];
+                if (start == int.MaxValue && before.originalDurations.rawArrayUnsafe[a] != after.originalDurations.rawArrayUnsafe[a])
                 {
-                    events.Add(SyntheticEvent.NewOriginalDurationChanged(new OriginalDurationChangedEvent(after.dom, a)));
+                    events.Add(SyntheticEvent.NewOriginalDurationChanged(new OriginalDurationChangedEvent(after.index, a)));
                     continue;
                 }
-                var expected = before.dpb.rawArrayUnsafe[a] < int.MaxValue ? 0 : before.doz.rawArrayUnsafe[a];
+                var expected = before.actualFinishes.rawArrayUnsafe[a] < int.MaxValue ? 0 : before.remainingDurations.rawArrayUnsafe[a];
                 if (start < int.MaxValue)
-                    expected = Simulation.remainingAfterProgress(expected, start, before.dop, after.dop);
-                if (after.doz.rawArrayUnsafe[a] != expected)
-                    forecasts.Add(SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(a, after.doz.rawArrayUnsafe[a])));
+                    expected = Simulation.remainingAfterProgress(expected, start, before.dataDate, after.dataDate);
+                if (after.remainingDurations.rawArrayUnsafe[a] != expected)
+                    forecasts.Add(SyntheticEvent.NewForecastDurationChanged(new ForecastDurationChangedEvent(a, after.remainingDurations.rawArrayUnsafe[a])));
             }
             events.AddRange(forecasts);
             events.AddRange(diff.improperStarts.Select(e => e.activityId).Concat(diff.improperFinishes.Select(e => e.activityId)).Distinct()
-                .Select(a => SyntheticEvent.NewOffForecast(new OffForecastEvent(a, after.dpa.rawArrayUnsafe[a], after.dpb.rawArrayUnsafe[a]))));
+                .Select(a => SyntheticEvent.NewOffForecast(new OffForecastEvent(a, after.actualStarts.rawArrayUnsafe[a], after.actualFinishes.rawArrayUnsafe[a]))));
             events.AddRange(diff.wbsNodeChanges.Select(SyntheticEvent.NewActivityWbsNodeChanged));
             events.AddRange(diff.nameChanges.Select(SyntheticEvent.NewActivityNameChanged));
             if (diff.calendarEdits.Length > 1)

@@ -88,12 +88,12 @@ namespace Da
                         node.ShortCode,
                         fullCode,
                         nameId,
-                        parentNode.dnj + 1,
+                        parentNode.depth + 1,
                         FSharpValueOption<Types.UnifiedWbsNode>.NewValueSome(parentNode),
                         new List<Types.UnifiedWbsNode>());
 
                     globalNodesById.Add(globalId, current);
-                    parentNode.dnl.Add(current);
+                    parentNode.children.Add(current);
                 }
             }
 
@@ -202,43 +202,43 @@ namespace Da
             var structureChangeQuestions = new List<WbsNodeAddedOrRemovedEvent>();
             var wbsNodeNameQuestions = new List<WbsNodeNameChangedEvent>();
 
-            var bActData = before.dou.rawArrayUnsafe;
+            var bActData = before.activityExists.rawArrayUnsafe;
 
-            var aActData = after.dou.rawArrayUnsafe;
+            var aActData = after.activityExists.rawArrayUnsafe;
 
-            var bActCalendars = before.dov.rawArrayUnsafe;
+            var bActCalendars = before.activityCalendars.rawArrayUnsafe;
 
-            var aActCalendars = after.dov.rawArrayUnsafe;
+            var aActCalendars = after.activityCalendars.rawArrayUnsafe;
 
-            var bActTypes = before.dow.rawArrayUnsafe;
+            var bActTypes = before.activityTypes.rawArrayUnsafe;
 
-            var aActTypes = after.dow.rawArrayUnsafe;
+            var aActTypes = after.activityTypes.rawArrayUnsafe;
 
-            var bActConstraints = before.dox.rawArrayUnsafe;
+            var bActConstraints = before.activityConstraints.rawArrayUnsafe;
 
-            var aActConstraints = after.dox.rawArrayUnsafe;
+            var aActConstraints = after.activityConstraints.rawArrayUnsafe;
 
-            var bActStarts = before.dpa.rawArrayUnsafe;
+            var bActStarts = before.actualStarts.rawArrayUnsafe;
 
-            var aActStarts = after.dpa.rawArrayUnsafe;
+            var aActStarts = after.actualStarts.rawArrayUnsafe;
 
-            var bActFinishes = before.dpb.rawArrayUnsafe;
+            var bActFinishes = before.actualFinishes.rawArrayUnsafe;
 
-            var aActFinishes = after.dpb.rawArrayUnsafe;
+            var aActFinishes = after.actualFinishes.rawArrayUnsafe;
 
-            var bActWbsNodes = before.dpc.rawArrayUnsafe;
+            var bActWbsNodes = before.activityWbsNodes.rawArrayUnsafe;
 
-            var aActWbsNodes = after.dpc.rawArrayUnsafe;
+            var aActWbsNodes = after.activityWbsNodes.rawArrayUnsafe;
 
-            var bActNames = before.dpd.rawArrayUnsafe;
+            var bActNames = before.activityNames.rawArrayUnsafe;
 
-            var aActNames = after.dpd.rawArrayUnsafe;
+            var aActNames = after.activityNames.rawArrayUnsafe;
 
-            var all = dataset.schedule.doi;
+            var all = dataset.schedule.baseDate;
 
-            var bCalendars = before.dot.rawArrayUnsafe;
+            var bCalendars = before.calendars.rawArrayUnsafe;
 
-            var aCalendars = after.dot.rawArrayUnsafe;
+            var aCalendars = after.calendars.rawArrayUnsafe;
 
             for (var calIndex = 0; calIndex < bCalendars.Length; calIndex++)
             {
@@ -250,15 +250,15 @@ namespace Da
                 // differs.
                 if (!bCalendar.Equals(aCalendar, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    calenQuestions.Add(new CalendarEditedEvent(calIndex, bCalendars[calIndex].dms, bCalendars[calIndex].dmu, aCalendars[calIndex].dms, aCalendars[calIndex].dmu));
+                    calenQuestions.Add(new CalendarEditedEvent(calIndex, bCalendars[calIndex].calendar, bCalendars[calIndex].version, aCalendars[calIndex].calendar, aCalendars[calIndex].version));
                 }
             }
 
-            var bDataDate = before.dop;
+            var bDataDate = before.dataDate;
 
-            var aDataDate = after.dop;
+            var aDataDate = after.dataDate;
 
-            var currDate = after.dom;
+            var currDate = after.index;
 
             // Both snapshots are indexed by the same unified activity ids. Attributes are compared
             // only when the activity exists in both; otherwise it is listed as added or removed.
@@ -375,11 +375,11 @@ namespace Da
 
             // int.MinValue in the second value of each pair means it is absent. An entry that
             // disappears is reported with both new values empty.
-            foreach (var kvp in before.dpe)
+            foreach (var kvp in before.suspendResumes)
             {
                 var (bAid, bSid) = kvp.Value;
 
-                if (after.dpe.TryGetValue(kvp.Key, out var afterValue))
+                if (after.suspendResumes.TryGetValue(kvp.Key, out var afterValue))
                 {
                     var (aAid, aSid) = afterValue;
 
@@ -406,9 +406,9 @@ namespace Da
 
             // This pass catches entries present only after. Keys in both snapshots were already
             // handled above.
-            foreach (var kvp in after.dpe)
+            foreach (var kvp in after.suspendResumes)
             {
-                if (!before.dpe.ContainsKey(kvp.Key))
+                if (!before.suspendResumes.ContainsKey(kvp.Key))
                 {
                     var (aid, sid) = kvp.Value;
 
@@ -421,13 +421,13 @@ namespace Da
                 }
             }
 
-            var bWbsEx = before.dor.rawArrayUnsafe;
+            var bWbsEx = before.wbsNodeExists.rawArrayUnsafe;
 
-            var aWbsEx = after.dor.rawArrayUnsafe;
+            var aWbsEx = after.wbsNodeExists.rawArrayUnsafe;
 
-            var bWbsNames = before.dos.rawArrayUnsafe;
+            var bWbsNames = before.wbsNodeNames.rawArrayUnsafe;
 
-            var aWbsNames = after.dos.rawArrayUnsafe;
+            var aWbsNames = after.wbsNodeNames.rawArrayUnsafe;
 
             for (var nodeIndex = 0; nodeIndex < bWbsEx.Length; nodeIndex++)
             {
@@ -447,23 +447,23 @@ namespace Da
                 }
                 else if (bExists)
                 {
-                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.dom, false));
+                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.index, false));
                 }
                 else if (aExists)
                 {
-                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.dom, true));
+                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.index, true));
                 }
             }
 
-            var beforePreds = before.dpg.rawArrayUnsafe;
+            var beforePreds = before.relExists.rawArrayUnsafe;
 
-            var afterPreds = after.dpg.rawArrayUnsafe;
+            var afterPreds = after.relExists.rawArrayUnsafe;
 
-            var bLags = before.dph.rawArrayUnsafe;
+            var bLags = before.relLags.rawArrayUnsafe;
 
-            var aLags = after.dph.rawArrayUnsafe;
+            var aLags = after.relLags.rawArrayUnsafe;
 
-            var globalPredRels = dataset.schedule.doj.dny;
+            var globalPredRels = dataset.schedule.network.rels;
 
             // Relationship indexes are global relationship ids, so lag changes can be reported
             // with the endpoints from the unified relationship.
@@ -479,7 +479,7 @@ namespace Da
                     {
                         var globalRel = globalPredRels.rawArrayUnsafe[predRelIndex];
 
-                        actLagQuestions.Add(new LagChangedEvent(globalRel.dns, globalRel.dnt, globalRel.dnu, bLags[predRelIndex], aLags[predRelIndex]));
+                        actLagQuestions.Add(new LagChangedEvent(globalRel.relId, globalRel.predActId, globalRel.succActId, bLags[predRelIndex], aLags[predRelIndex]));
                     }
                 }
                 else if (bRelExists && !aRelExists)
@@ -494,19 +494,19 @@ namespace Da
 
             // Removed activities are grouped against the earlier snapshot and added ones against
             // the later one, because each exists only in that one.
-            var fragBefore = ScheduleStructure.getFragnets(removedActivities, dataset.schedule.doj, before);
+            var fragBefore = ScheduleStructure.getFragnets(removedActivities, dataset.schedule.network, before);
 
-            var fragAfter = ScheduleStructure.getFragnets(addedActivities, dataset.schedule.doj, after);
+            var fragAfter = ScheduleStructure.getFragnets(addedActivities, dataset.schedule.network, after);
 
             // The after fragnets come before the before fragnets in this call.
-            var structureChanges = ScheduleStructure.batchStructureChanges(dataset.schedule.doj, fragAfter, fragBefore, addedRels, removedRels);
+            var structureChanges = ScheduleStructure.batchStructureChanges(dataset.schedule.network, fragAfter, fragBefore, addedRels, removedRels);
 
             UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityStartedEvent, int>(a => a.i), actStartQuestions);
 
             UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityFinishedEvent, int>(a => a.i), actFinishQuestions);
 
             // Ordered by the boolean key, with false before true.
-            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.aty), structureChangeQuestions);
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.added), structureChangeQuestions);
 
             return new DiffedSnapshots(
                 id,
@@ -538,11 +538,11 @@ namespace Da
             UtilFs.Collections.TypedIndexArray<int> actWbsNodes,
             Types.UnifiedRel succRel)
         {
-            var predNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.dnt]];
+            var predNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.predActId]];
 
-            var succNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.dnu]];
+            var succNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.succActId]];
 
-            return WbsTrees.getDeepestCommonAncestor(predNode, succNode).dnj;
+            return WbsTrees.getDeepestCommonAncestor(predNode, succNode).depth;
         }
 
         /// <summary>
@@ -557,17 +557,17 @@ namespace Da
             {
                 var firstRel = succRels.ElementAt(0);
 
-                var firstNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[firstRel.dnt]];
+                var firstNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[firstRel.predActId]];
 
                 return succRels
                     .Skip(1)
                     .Aggregate(firstNode, (prevAncestor, succRel) =>
                     {
-                        var succNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.dnu]];
+                        var succNode = globalWbsNodes.rawArrayUnsafe[actWbsNodes.rawArrayUnsafe[succRel.succActId]];
 
                         return WbsTrees.getDeepestCommonAncestor(prevAncestor, succNode);
                     })
-                    .dnk;
+                    .nameId;
             });
         }
 
@@ -581,7 +581,7 @@ namespace Da
 
                 var wbsNode = globalWbsNodes.rawArrayUnsafe[pWbs];
 
-                return wbsNode.dnn;
+                return wbsNode.fullCode;
             });
         }
 
@@ -598,7 +598,7 @@ namespace Da
 
                 var wbsNode = globalWbsNodes.rawArrayUnsafe[pWbs];
 
-                return $"{wbsNode.dnn} ({wbsNode.dnk})";
+                return $"{wbsNode.fullCode} ({wbsNode.nameId})";
             });
         }
 

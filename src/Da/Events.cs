@@ -7,58 +7,58 @@ namespace Da
     // The changes found between two consecutive snapshots. Activity, WBS node, relationship and
     // calendar ids are unified ids; dates are minutes from the unified schedule's base date.
 
-    /// <summary>The structure change batch arw, applied against snapshot arv.</summary>
+    /// <summary>The structure change batch, applied against the snapshot.</summary>
     [Serializable]
     public sealed class StructureChangedEvent
     {
-        internal int arv;
-        internal ScheduleStructure.StructureChangeBatch arw;
+        internal int snapshot;
+        internal ScheduleStructure.StructureChangeBatch batch;
 
         public StructureChangedEvent(int snapshot, ScheduleStructure.StructureChangeBatch batch)
         {
-            arv = snapshot;
-            arw = batch;
+            this.snapshot = snapshot;
+            this.batch = batch;
         }
     }
 
     /// <summary>
-    /// Batches (ary) applied against snapshot arx that the current structure (arz) cannot order;
-    /// the replay then switches to structure asa.
+    /// Batches applied against the snapshot that the current structure (fromStructure) cannot order;
+    /// the replay then switches to structure toStructure.
     /// </summary>
     [Serializable]
     public sealed class StructureInvertedEvent
     {
-        internal int arx;
-        internal ScheduleStructure.StructureChangeBatch[] ary;
-        internal int arz;
-        internal int asa;
+        internal int snapshot;
+        internal ScheduleStructure.StructureChangeBatch[] batches;
+        internal int fromStructure;
+        internal int toStructure;
 
         public StructureInvertedEvent(int snapshot, ScheduleStructure.StructureChangeBatch[] batches, int fromStructure, int toStructure)
         {
-            arx = snapshot;
-            ary = batches;
-            arz = fromStructure;
-            asa = toStructure;
+            this.snapshot = snapshot;
+            this.batches = batches;
+            this.fromStructure = fromStructure;
+            this.toStructure = toStructure;
         }
     }
 
-    /// <summary>Calendar slot asb changes from calendar asc, version asd to calendar ase, version asf.</summary>
+    /// <summary>Calendar slot calIndex changes from calendar oldCalendar, version oldVersion to calendar newCalendar, version newVersion.</summary>
     [Serializable]
     public sealed class CalendarEditedEvent
     {
-        internal int asb;
-        internal int asc;
-        internal int asd;
-        internal int ase;
-        internal int asf;
+        internal int calIndex;
+        internal int oldCalendar;
+        internal int oldVersion;
+        internal int newCalendar;
+        internal int newVersion;
 
         public CalendarEditedEvent(int calIndex, int oldCalendar, int oldVersion, int newCalendar, int newVersion)
         {
-            asb = calIndex;
-            asc = oldCalendar;
-            asd = oldVersion;
-            ase = newCalendar;
-            asf = newVersion;
+            this.calIndex = calIndex;
+            this.oldCalendar = oldCalendar;
+            this.oldVersion = oldVersion;
+            this.newCalendar = newCalendar;
+            this.newVersion = newVersion;
         }
     }
 
@@ -93,32 +93,32 @@ namespace Da
     [Serializable]
     public sealed class ActivityCalendarReassignedEvent
     {
-        internal int ash;
-        internal int asi;
-        internal int asj;
+        internal int activityId;
+        internal int oldCalendar;
+        internal int newCalendar;
 
         public ActivityCalendarReassignedEvent(int activityId, int oldCalendar, int newCalendar)
         {
-            ash = activityId;
-            asi = oldCalendar;
-            asj = newCalendar;
+            this.activityId = activityId;
+            this.oldCalendar = oldCalendar;
+            this.newCalendar = newCalendar;
         }
     }
 
     [Serializable]
     public sealed class ActivityTypeChangedEvent
     {
-        internal int ask;
-        internal int asl;
-        internal ActivityType asm;
-        internal ActivityType asn;
+        internal int snapshot;
+        internal int activityId;
+        internal ActivityType oldType;
+        internal ActivityType newType;
 
         public ActivityTypeChangedEvent(int snapshot, int activityId, ActivityType oldType, ActivityType newType)
         {
-            ask = snapshot;
-            asl = activityId;
-            asm = oldType;
-            asn = newType;
+            this.snapshot = snapshot;
+            this.activityId = activityId;
+            this.oldType = oldType;
+            this.newType = newType;
         }
     }
 
@@ -126,19 +126,19 @@ namespace Da
     [Serializable]
     public sealed class ConstraintChangedEvent
     {
-        internal int aso;
-        internal ActivityConstraint asp;
-        internal (ConstraintType, int) asq;
-        internal ActivityConstraint asr;
-        internal (ConstraintType, int) ass;
+        internal int activityId;
+        internal ActivityConstraint oldConstraint;
+        internal (ConstraintType, int) oldMapped;
+        internal ActivityConstraint newConstraint;
+        internal (ConstraintType, int) newMapped;
 
         public ConstraintChangedEvent(int activityId, ActivityConstraint oldConstraint, (ConstraintType, int) oldMapped, ActivityConstraint newConstraint, (ConstraintType, int) newMapped)
         {
-            aso = activityId;
-            asp = oldConstraint;
-            asq = oldMapped;
-            asr = newConstraint;
-            ass = newMapped;
+            this.activityId = activityId;
+            this.oldConstraint = oldConstraint;
+            this.oldMapped = oldMapped;
+            this.newConstraint = newConstraint;
+            this.newMapped = newMapped;
         }
     }
 
@@ -199,30 +199,30 @@ namespace Da
     [Serializable]
     public sealed class ActivityWbsNodeChangedEvent
     {
-        internal int atl;
-        internal int atm;
-        internal int atn;
+        internal int activityId;
+        internal int oldNode;
+        internal int newNode;
 
         public ActivityWbsNodeChangedEvent(int activityId, int oldNode, int newNode)
         {
-            atl = activityId;
-            atm = oldNode;
-            atn = newNode;
+            this.activityId = activityId;
+            this.oldNode = oldNode;
+            this.newNode = newNode;
         }
     }
 
     [Serializable]
     public sealed class ActivityNameChangedEvent
     {
-        internal int ato;
-        internal int atp;
-        internal int atq;
+        internal int activityId;
+        internal int oldName;
+        internal int newName;
 
         public ActivityNameChangedEvent(int activityId, int oldName, int newName)
         {
-            ato = activityId;
-            atp = oldName;
-            atq = newName;
+            this.activityId = activityId;
+            this.oldName = oldName;
+            this.newName = newName;
         }
     }
 
@@ -245,48 +245,48 @@ namespace Da
         }
     }
 
-    /// <summary>WBS node atw added (aty true) or removed in snapshot atx.</summary>
+    /// <summary>WBS node nodeId added (added true) or removed in the snapshot.</summary>
     [Serializable]
     public sealed class WbsNodeAddedOrRemovedEvent
     {
-        internal int atw;
-        internal int atx;
-        internal bool aty;
+        internal int nodeId;
+        internal int snapshot;
+        internal bool added;
 
         public WbsNodeAddedOrRemovedEvent(int nodeId, int snapshot, bool added)
         {
-            atw = nodeId;
-            atx = snapshot;
-            aty = added;
+            this.nodeId = nodeId;
+            this.snapshot = snapshot;
+            this.added = added;
         }
     }
 
     [Serializable]
     public sealed class WbsNodeNameChangedEvent
     {
-        internal int atz;
-        internal int aua;
-        internal int aub;
+        internal int nodeId;
+        internal int oldName;
+        internal int newName;
 
         public WbsNodeNameChangedEvent(int nodeId, int oldName, int newName)
         {
-            atz = nodeId;
-            aua = oldName;
-            aub = newName;
+            this.nodeId = nodeId;
+            this.oldName = oldName;
+            this.newName = newName;
         }
     }
 
-    /// <summary>The remaining duration of activity atb is forecast anew as atf.</summary>
+    /// <summary>The remaining duration of activity activityId is forecast anew as remainingDuration.</summary>
     [Serializable]
     public sealed class ForecastDurationChangedEvent
     {
-        internal int atb;
-        internal int atf;
+        internal int activityId;
+        internal int remainingDuration;
 
         public ForecastDurationChangedEvent(int activityId, int remainingDuration)
         {
-            atb = activityId;
-            atf = remainingDuration;
+            this.activityId = activityId;
+            this.remainingDuration = remainingDuration;
         }
     }
 

@@ -35,6 +35,6 @@ namespace Da
 
         internal static int toMinutes(DateTime baseDate, DateTime date) => (int)Math.Round((date - baseDate).TotalMinutes);
 
-        internal static XerParser.ProjectInfo convertToProjectInfo(Types.ProjectInfoSDA info) => new XerParser.ProjectInfo(info.dmj);
+        internal static XerParser.ProjectInfo convertToProjectInfo(Types.ProjectInfoSDA info) => new XerParser.ProjectInfo(info.filePath);
     }
 }

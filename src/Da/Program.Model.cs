@@ -753,7 +753,7 @@ namespace Da
 
             /// <summary>
             /// The first six fields are compared here in declaration order. The remaining decision
-            /// is left to Program.ayb.
+            /// is left to Program.modelFieldsFromTimelineListBoxEqual.
             /// </summary>
             public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
             {
@@ -777,7 +777,7 @@ namespace Da
                                             {
                                                 // Reached only when title, pane states, columns,
                                                 // modal, dataset and Gantt controller all match.
-                                                return Program.ayb(this, y, comp, null);
+                                                return Program.modelFieldsFromTimelineListBoxEqual(this, y, comp, null);
                                             }
                                             else
                                             {
@@ -822,7 +822,7 @@ namespace Da
 
             /// <summary>
             /// The typed path checks only the first four fields directly, then passes the rest to
-            /// Program.ayc.
+            /// Program.modelFieldsFromDatasetEqual.
             /// </summary>
             public bool Equals(Model obj)
             {
@@ -842,7 +842,7 @@ namespace Da
                                     {
                                         // Reached only when title, pane states, columns and modal
                                         // all match.
-                                        return Program.ayc(this, obj, null);
+                                        return Program.modelFieldsFromDatasetEqual(this, obj, null);
                                     }
                                     else
                                     {
@@ -895,7 +895,7 @@ namespace Da
         /// Finishes Model.Equals(object, IEqualityComparer): the fields from timelineListBox to
         /// calculationProgressVM, in declaration order, through the comparer.
         /// </summary>
-        internal static bool ayb(Model x, Model y, global::System.Collections.IEqualityComparer comp, global::Microsoft.FSharp.Core.Unit unitVar)
+        internal static bool modelFieldsFromTimelineListBoxEqual(Model x, Model y, global::System.Collections.IEqualityComparer comp, global::Microsoft.FSharp.Core.Unit unitVar)
         {
             return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Controls.SuperListBoxController>(comp, x._timelineListBox, y._timelineListBox)
                 && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Controls.SuperListBoxController>(comp, x._reportTableOfContentsListBox, y._reportTableOfContentsListBox)
@@ -909,13 +909,13 @@ namespace Da
 
         /// <summary>
         /// Finishes Model.Equals(Model) with ER equality: dataset and ganttController here, the
-        /// rest through ayb.
+        /// rest through modelFieldsFromTimelineListBoxEqual.
         /// </summary>
-        internal static bool ayc(Model x, Model y, global::Microsoft.FSharp.Core.Unit unitVar)
+        internal static bool modelFieldsFromDatasetEqual(Model x, Model y, global::Microsoft.FSharp.Core.Unit unitVar)
         {
             return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Core.FSharpValueOption<Annotations.DatasetModel<Gantt.GanttViewState>>>(x._dataset, y._dataset)
                 && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Da.Views.GanttController>(x._ganttController, y._ganttController)
-                && ayb(x, y, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityERComparer, unitVar);
+                && modelFieldsFromTimelineListBoxEqual(x, y, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityERComparer, unitVar);
         }
     }
 }

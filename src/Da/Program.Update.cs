@@ -181,7 +181,7 @@ public static partial class Program
 	/// <summary>Each refused snapshot file on its own line, with the reason.</summary>
 	internal static string describeLoadFailure(DelayCalculation.LoadFailureInfo info) =>
 		string.Join(Environment.NewLine, info.problemsByProject.Select(problem =>
-			problem.Item1.projectInfo.dmj + ": " + problem.Item2 switch
+			problem.Item1.projectInfo.filePath + ": " + problem.Item2 switch
 			{
 				DelayCalculation.LoadFailure.ParseError parseError => parseError.item.Message,
 				DelayCalculation.LoadFailure.HasCycle cycle => "has a cycle: " + string.Join(", ", cycle.item.Select(activity => activity.Code)),
@@ -201,7 +201,7 @@ public static partial class Program
 		return new DatasetModel(
 			msg.item2, msg.item3,
 			new SimulationSettings(parameters.target, FSharpValueOption<int>.ValueNone, 0.0, parameters.nearCriticalMax / 60.0),
-			analysed.unified.schedule.dok.dne, appCtx.acLoadedDataset.Value, analysed, msg.item4, Report.buildReportData(analysed),
+			analysed.unified.schedule.calendars.processed, appCtx.acLoadedDataset.Value, analysed, msg.item4, Report.buildReportData(analysed),
 			new Annotations.NetworkViewState(periods, 4.0, 1.0,
 				new Annotations.AnnotationState(msg.item3, "No delay annotation", pages, 0, new Dictionary<int, int>()),
 				Array.Empty<string>(), Array.Empty<string>(), false),

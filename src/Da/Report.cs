@@ -92,25 +92,25 @@ public static class Report
         var schedule = partitioned.unified.schedule;
         var unitMinutes = (double)partitioned.timeline.unitMinutes;
         var simulations = partitioned.simulated.simulations.rawArrayUnsafe;
-        var periods = simulations.Select(simulation => new PeriodRow(simulation.diff.dga + 1,
-            schedule.doi.AddMinutes(simulation.diff.dgb.before.dop), schedule.doi.AddMinutes(simulation.diff.dgb.after.dop),
-            schedule.doi.AddMinutes(simulation.initialTargetFinish), schedule.doi.AddMinutes(simulation.finalTargetFinish),
+        var periods = simulations.Select(simulation => new PeriodRow(simulation.diff.periodId + 1,
+            schedule.baseDate.AddMinutes(simulation.diff.snapshotsDiff.before.dataDate), schedule.baseDate.AddMinutes(simulation.diff.snapshotsDiff.after.dataDate),
+            schedule.baseDate.AddMinutes(simulation.initialTargetFinish), schedule.baseDate.AddMinutes(simulation.finalTargetFinish),
             (simulation.finalTargetFinish - simulation.initialTargetFinish) / unitMinutes)).ToArray();
         var delays = simulations.SelectMany(simulation =>
         {
-            var after = simulation.diff.dgb.after;
+            var after = simulation.diff.snapshotsDiff.after;
             return simulation.events.rawArrayUnsafe.Where(ev => ev.impact != 0).Select(ev =>
             {
-                var rels = structureChangeRels(ev.ddp);
+                var rels = structureChangeRels(ev.simulationStep);
                 var wbs = ev.activityId >= 0
-                    ? Da.DelayCalculation.GetWbsFullCode(schedule.unifiedWbs.nodes, after.dpc).Invoke(ev.activityId)
+                    ? Da.DelayCalculation.GetWbsFullCode(schedule.unifiedWbs.nodes, after.activityWbsNodes).Invoke(ev.activityId)
                     : rels.Length > 0
-                        ? schedule.unifiedWbs.names[Da.DelayCalculation.GetCommonAncestorNameId(schedule.unifiedWbs.nodes, after.dpc)
-                            .Invoke(rels.Select(rel => schedule.doj.dny.rawArrayUnsafe[rel]))]
+                        ? schedule.unifiedWbs.names[Da.DelayCalculation.GetCommonAncestorNameId(schedule.unifiedWbs.nodes, after.activityWbsNodes)
+                            .Invoke(rels.Select(rel => schedule.network.rels.rawArrayUnsafe[rel]))]
                         : "";
-                return new DelayRow(simulation.diff.dga + 1, eventKind(ev.ddp),
-                    ev.activityId >= 0 ? schedule.doj.activityCodes[ev.activityId] : "",
-                    ev.activityId >= 0 ? schedule.doj.activityNames[after.dpd.rawArrayUnsafe[ev.activityId]] : "",
+                return new DelayRow(simulation.diff.periodId + 1, eventKind(ev.simulationStep),
+                    ev.activityId >= 0 ? schedule.network.activityCodes[ev.activityId] : "",
+                    ev.activityId >= 0 ? schedule.network.activityNames[after.activityNames.rawArrayUnsafe[ev.activityId]] : "",
                     wbs, ev.impact / unitMinutes);
             });
         }).ToArray();
@@ -131,8 +131,8 @@ public static class Report
     {
         var batches = (step as Da.Simulation.SimulationStep.Revision)?.item1 switch
         {
-            Da.SyntheticEvent.StructureChanged changed => new[] { changed.Item.arw },
-            Da.SyntheticEvent.StructureInverted inverted => inverted.Item.ary,
+            Da.SyntheticEvent.StructureChanged changed => new[] { changed.Item.batch },
+            Da.SyntheticEvent.StructureInverted inverted => inverted.Item.batches,
             _ => Array.Empty<Da.ScheduleStructure.StructureChangeBatch>(),
         };
         return batches.SelectMany(batch => batch.addedRels.Concat(batch.removedRels)).ToArray();

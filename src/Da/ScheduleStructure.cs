@@ -9,22 +9,22 @@ namespace Da
     public static class ScheduleStructure
     {
         /// <summary>
-        /// One network structure (dih is its index): every activity in a topological order of the
-        /// structure's relationships (dii), and each activity's rank in an as-late-as-possible
-        /// topological order (dij).
+        /// One network structure (its index): every activity in a topological order of the
+        /// structure's relationships (topoSortedActivityIds), and each activity's rank in an as-late-as-possible
+        /// topological order (alapRanks).
         /// </summary>
         [Serializable]
         public sealed class StructureTree
         {
-            internal int dih;
-            internal int[] dii;
-            internal int[] dij;
+            internal int index;
+            internal int[] topoSortedActivityIds;
+            internal int[] alapRanks;
 
             public StructureTree(int index, int[] topoSortedActivityIds, int[] alapRanks)
             {
-                dih = index;
-                dii = topoSortedActivityIds;
-                dij = alapRanks;
+                this.index = index;
+                this.topoSortedActivityIds = topoSortedActivityIds;
+                this.alapRanks = alapRanks;
             }
         }
 
@@ -68,12 +68,12 @@ namespace Da
             foreach (var id in activityIds)
                 root[id] = id;
             int find(int a) => root[a] == a ? a : root[a] = find(root[a]);
-            var rels = network.dny.rawArrayUnsafe;
+            var rels = network.rels.rawArrayUnsafe;
             for (var relId = 0; relId < rels.Length; relId++)
             {
                 var rel = rels[relId];
-                if (snapshot.dpg.rawArrayUnsafe[relId] && root.ContainsKey(rel.dnt) && root.ContainsKey(rel.dnu))
-                    root[find(rel.dnt)] = find(rel.dnu);
+                if (snapshot.relExists.rawArrayUnsafe[relId] && root.ContainsKey(rel.predActId) && root.ContainsKey(rel.succActId))
+                    root[find(rel.predActId)] = find(rel.succActId);
             }
             return activityIds.GroupBy(find).Select(g => new Fragnet(g.OrderBy(a => a).ToArray())).ToArray();
         }
@@ -85,11 +85,11 @@ namespace Da
         /// </summary>
         internal static StructureChangeBatch[] batchStructureChanges(Types.UnifiedNetwork network, Fragnet[] fragAfter, Fragnet[] fragBefore, List<int> addedRels, List<int> removedRels)
         {
-            var rels = network.dny.rawArrayUnsafe;
+            var rels = network.rels.rawArrayUnsafe;
             var batches = new List<StructureChangeBatch>();
             var claimed = new HashSet<int>();
             int[] touching(List<int> relIds, int[] activities) => relIds
-                .Where(r => !claimed.Contains(r) && (activities.Contains(rels[r].dnt) || activities.Contains(rels[r].dnu)))
+                .Where(r => !claimed.Contains(r) && (activities.Contains(rels[r].predActId) || activities.Contains(rels[r].succActId)))
                 .ToArray();
             foreach (var frag in fragBefore)
             {
@@ -103,12 +103,12 @@ namespace Da
                 claimed.UnionWith(relIds);
                 batches.Add(new StructureChangeBatch(frag.activities, System.Array.Empty<int>(), relIds, System.Array.Empty<int>()));
             }
-            var bySuccessor = addedRels.Concat(removedRels).Where(r => !claimed.Contains(r)).Select(r => rels[r].dnu).Distinct().OrderBy(s => s);
+            var bySuccessor = addedRels.Concat(removedRels).Where(r => !claimed.Contains(r)).Select(r => rels[r].succActId).Distinct().OrderBy(s => s);
             foreach (var succ in bySuccessor)
             {
                 batches.Add(new StructureChangeBatch(System.Array.Empty<int>(), System.Array.Empty<int>(),
-                    addedRels.Where(r => !claimed.Contains(r) && rels[r].dnu == succ).ToArray(),
-                    removedRels.Where(r => !claimed.Contains(r) && rels[r].dnu == succ).ToArray()));
+                    addedRels.Where(r => !claimed.Contains(r) && rels[r].succActId == succ).ToArray(),
+                    removedRels.Where(r => !claimed.Contains(r) && rels[r].succActId == succ).ToArray()));
             }
             return batches.ToArray();
         }
@@ -121,7 +121,7 @@ namespace Da
         internal static StructureTree analyzeStructure(int index, Types.UnifiedNetwork network, Types.ScheduleSnapshot snapshot)
         {
             var numActs = network.dependencies.rawArrayUnsafe.Length;
-            var rels = network.dny.rawArrayUnsafe;
+            var rels = network.rels.rawArrayUnsafe;
             var succs = new List<int>[numActs];
             var preds = new List<int>[numActs];
             for (var a = 0; a < numActs; a++)
@@ -131,10 +131,10 @@ namespace Da
             }
             for (var relId = 0; relId < rels.Length; relId++)
             {
-                if (snapshot.dpg.rawArrayUnsafe[relId])
+                if (snapshot.relExists.rawArrayUnsafe[relId])
                 {
-                    succs[rels[relId].dnt].Add(rels[relId].dnu);
-                    preds[rels[relId].dnu].Add(rels[relId].dnt);
+                    succs[rels[relId].predActId].Add(rels[relId].succActId);
+                    preds[rels[relId].succActId].Add(rels[relId].predActId);
                 }
             }
             var topo = kahn(succs, preds, false);

@@ -10,16 +10,16 @@ namespace Da
     {
         /// <summary>An activity's rank in the structure's as-late-as-possible order.</summary>
         [Serializable]
-        internal sealed class apg : FSharpFunc<int, int>
+        internal sealed class AlapRank : FSharpFunc<int, int>
         {
             public ScheduleStructure.StructureTree structure;
 
-            internal apg(ScheduleStructure.StructureTree structure)
+            internal AlapRank(ScheduleStructure.StructureTree structure)
             {
                 this.structure = structure;
             }
 
-            public override int Invoke(int actId) => structure.dij[actId];
+            public override int Invoke(int actId) => structure.alapRanks[actId];
         }
 
         internal sealed partial class ProgressMatches
@@ -40,11 +40,11 @@ namespace Da
         /// with the same forecast, delta and flags.
         /// </summary>
         [Serializable]
-        internal sealed class aps : FSharpFunc<ActualRecovery, bool>
+        internal sealed class ActualMatches : FSharpFunc<ActualRecovery, bool>
         {
             public Dictionary<int, ValueTuple<int, int, bool, bool, bool>> actuals1ByActId;
 
-            internal aps(Dictionary<int, ValueTuple<int, int, bool, bool, bool>> actuals1ByActId)
+            internal ActualMatches(Dictionary<int, ValueTuple<int, int, bool, bool, bool>> actuals1ByActId)
             {
                 this.actuals1ByActId = actuals1ByActId;
             }
@@ -62,7 +62,7 @@ namespace Da
         /// shared by every pair, refilled here from the first event.
         /// </summary>
         [Serializable]
-        internal sealed class apu : FSharpFunc<Tuple<SimulationEvent, SimulationEvent>, bool>
+        internal sealed class SimEventsEquivalent : FSharpFunc<Tuple<SimulationEvent, SimulationEvent>, bool>
         {
             public Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId;
             public Dictionary<int, ValueTuple<bool, bool>> actStarts1ByActId;
@@ -70,7 +70,7 @@ namespace Da
             public Dictionary<int, ValueTuple<int, int, bool, bool, bool>> actuals1ByActId;
             public Dictionary<int, ValueTuple<short, bool>> progresses1ByActId;
 
-            internal apu(Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId,
+            internal SimEventsEquivalent(Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId,
                 Dictionary<int, ValueTuple<bool, bool>> actStarts1ByActId, Dictionary<int, ValueTuple<bool, bool>> actFinishes1ByActId,
                 Dictionary<int, ValueTuple<int, int, bool, bool, bool>> actuals1ByActId, Dictionary<int, ValueTuple<short, bool>> progresses1ByActId)
             {
@@ -104,7 +104,7 @@ namespace Da
                     actFinishes1ByActId.Add(jump.activityId, (jump.isPostponement, jump.isPartialDriver));
                 return ArrayModule.ForAll(new StartJumpMatches(actStarts1ByActId), simEvent2.startJumps)
                     && ArrayModule.ForAll(new FinishJumpMatches(actFinishes1ByActId), simEvent2.finishJumps)
-                    && dcv(actuals1ByActId, progresses1ByActId, simEvent2.recoveryDetails, simEvent1.recoveryDetails, null);
+                    && areRecoveryDetailsEquivalent(actuals1ByActId, progresses1ByActId, simEvent2.recoveryDetails, simEvent1.recoveryDetails, null);
             }
         }
 
@@ -114,11 +114,11 @@ namespace Da
         /// seen so far.
         /// </summary>
         [Serializable]
-        internal sealed class apx : FSharpFunc<SimulationEvent, FSharpFunc<SimulationEvent, bool>>
+        internal sealed class StatusesUnchanged : FSharpFunc<SimulationEvent, FSharpFunc<SimulationEvent, bool>>
         {
             public Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId;
 
-            internal apx(Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId)
+            internal StatusesUnchanged(Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId)
             {
                 this.actStatuses1ByActId = actStatuses1ByActId;
             }
@@ -138,24 +138,24 @@ namespace Da
         /// and all recovery details.
         /// </summary>
         [Serializable]
-        internal sealed class apv : OptimizedClosures.FSharpFunc<int, SimulationEvent[], SimulationEvent>
+        internal sealed class CollapseChunk : OptimizedClosures.FSharpFunc<int, SimulationEvent[], SimulationEvent>
         {
-            internal static readonly apv dfp = new apv();
+            internal static readonly CollapseChunk Instance = new CollapseChunk();
 
             public override SimulationEvent Invoke(int chunkIdx, SimulationEvent[] chunk)
             {
                 var first = chunk[0];
                 var last = chunk[chunk.Length - 1];
-                return new SimulationEvent(first.ddp, first.activityId, last.targetFinish, chunk.Sum(e => e.impact), last.drivingPathsId,
+                return new SimulationEvent(first.simulationStep, first.activityId, last.targetFinish, chunk.Sum(e => e.impact), last.drivingPathsId,
                     chunk.SelectMany(e => e.activityStatuses).GroupBy(s => s.Item1).Select(g => g.Last()).ToArray(),
                     chunk.SelectMany(e => e.startJumps).GroupBy(j => j.activityId).Select(g => g.Last()).ToArray(),
                     chunk.SelectMany(e => e.finishJumps).GroupBy(j => j.activityId).Select(g => g.Last()).ToArray(),
-                    new RecoveryDetails(chunk.SelectMany(e => e.recoveryDetails.ddj).ToArray(), chunk.SelectMany(e => e.recoveryDetails.ddk).ToArray()));
+                    new RecoveryDetails(chunk.SelectMany(e => e.recoveryDetails.oosProgresses).ToArray(), chunk.SelectMany(e => e.recoveryDetails.actualRecoveries).ToArray()));
             }
         }
 
-        /// <summary>Every field but goEvents, through the comparer, as dcq hashes them.</summary>
-        internal static bool dcr(CachedGo @this, CachedGo other, System.Collections.IEqualityComparer comp, Unit unitVar)
+        /// <summary>Every field but goEvents, through the comparer, as hashCachedGo hashes them.</summary>
+        internal static bool cachedGoEqualsExceptGoEvents(CachedGo @this, CachedGo other, System.Collections.IEqualityComparer comp, Unit unitVar)
         {
             return @this._goEventsFirstIdx == other._goEventsFirstIdx
                 && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this._drivingPaths, other._drivingPaths)
@@ -169,10 +169,10 @@ namespace Da
         }
 
         /// <summary>All ten fields with F# equivalence-relation equality.</summary>
-        internal static bool dcs(CachedGo @this, CachedGo other, Unit unitVar)
+        internal static bool cachedGoEquals(CachedGo @this, CachedGo other, Unit unitVar)
         {
             return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this._goEvents, other._goEvents)
-                && dcr(@this, other, LanguagePrimitives.GenericEqualityERComparer, null);
+                && cachedGoEqualsExceptGoEvents(@this, other, LanguagePrimitives.GenericEqualityERComparer, null);
         }
     }
 }

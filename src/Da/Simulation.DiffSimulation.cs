@@ -19,15 +19,15 @@ namespace Da
                 {
                     return false;
                 }
-                // dea and deb go through F# ER equality, under which NaN equals NaN and structural
+                // delayFraction and pathsId go through F# ER equality, under which NaN equals NaN and structural
                 // values compare by content. The remaining fields use plain ==. Adding a field
                 // without adding it here makes unequal intervals compare equal.
-                return ddz == obj.ddz
-                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dea, obj.dea)
-                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(deb, obj.deb)
-                    && dec == obj.dec
-                    && ded == obj.ded
-                    && dee == obj.dee;
+                return intervalIndex == obj.intervalIndex
+                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(delayFraction, obj.delayFraction)
+                    && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(pathsId, obj.pathsId)
+                    && firstEventIndex == obj.firstEventIndex
+                    && lastEventIndex == obj.lastEventIndex
+                    && withinProgress == obj.withinProgress;
             }
 
             public override bool Equals(object obj)
@@ -94,12 +94,12 @@ namespace Da
             }
 
             /// <summary>
-            /// The hash is delegated to dcq with the given comparer. Any field that dcq reads has
+            /// The hash is delegated to hashCachedGo with the given comparer. Any field that hashCachedGo reads has
             /// to be compared in Equals as well, so that equal instances hash alike.
             /// </summary>
             public int GetHashCode(IEqualityComparer comp)
             {
-                return dcq(comp, this, null);
+                return hashCachedGo(comp, this, null);
             }
 
             public override int GetHashCode()
@@ -115,10 +115,10 @@ namespace Da
                     return false;
                 }
                 // goEvents is checked first with the supplied comparer, which compares the array
-                // element by element, and the rest is passed to dcr. Both sides must be matched by
-                // GetHashCode(comp) via dcq, or hashed collections break.
+                // element by element, and the rest is passed to cachedGoEqualsExceptGoEvents. Both sides must be matched by
+                // GetHashCode(comp) via hashCachedGo, or hashed collections break.
                 return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _goEvents, other._goEvents)
-                    && dcr(this, other, comp, null);
+                    && cachedGoEqualsExceptGoEvents(this, other, comp, null);
             }
 
             public bool Equals(CachedGo obj)
@@ -127,9 +127,9 @@ namespace Da
                 {
                     return false;
                 }
-                // The IEquatable path goes through dcs and never touches the comparer. It has to
+                // The IEquatable path goes through cachedGoEquals and never touches the comparer. It has to
                 // stay consistent with the comparer-based overload above.
-                return dcs(this, obj, null);
+                return cachedGoEquals(this, obj, null);
             }
 
             public override bool Equals(object obj)
@@ -362,9 +362,9 @@ namespace Da
 
             public override bool Invoke(SimulationEvent evt)
             {
-                // The event is dropped when its ddp union case tag is 4 or 5, and every other case
+                // The event is dropped when its simulationStep union case tag is 4 or 5, and every other case
                 // is kept. Reordering the union cases changes which events pass this filter.
-                int tag = evt.ddp.Tag;
+                int tag = evt.simulationStep.Tag;
                 return tag != 4 && tag != 5;
             }
 

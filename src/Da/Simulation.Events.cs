@@ -7,21 +7,21 @@ namespace Da
     public static partial class Simulation
     {
         /// <summary>
-        /// A point of a period's replay: the period (dfz) of the simulation, and the last event
-        /// replayed (dfy), ValueNone at the period's start.
+        /// A point of a period's replay: the period (periodId) of the simulation, and the last event
+        /// replayed (lastEventIdx), ValueNone at the period's start.
         /// </summary>
         [Serializable]
         public sealed class SimulationPtr
         {
             internal DiffSimulation simulation;
-            internal FSharpValueOption<int> dfy;
-            internal int dfz;
+            internal FSharpValueOption<int> lastEventIdx;
+            internal int periodId;
 
             public SimulationPtr(DiffSimulation simulation, FSharpValueOption<int> lastEventIdx, int periodId)
             {
                 this.simulation = simulation;
-                dfy = lastEventIdx;
-                dfz = periodId;
+                this.lastEventIdx = lastEventIdx;
+                this.periodId = periodId;
             }
         }
 
@@ -79,7 +79,7 @@ namespace Da
         }
 
         /// <summary>
-        /// One replayed step (ddp) and what it did: the activity it concerns (-1 for none), the
+        /// One replayed step (simulationStep) and what it did: the activity it concerns (-1 for none), the
         /// target finish after it and its impact on it, the driving paths it left, the activities
         /// whose status changed, the early starts and finishes that jumped, and how the actual
         /// progress it applied compares with the forecast.
@@ -87,7 +87,7 @@ namespace Da
         [Serializable]
         public sealed class SimulationEvent
         {
-            internal SimulationStep ddp;
+            internal SimulationStep simulationStep;
             internal int activityId;
             internal int targetFinish;
             internal int impact;
@@ -101,7 +101,7 @@ namespace Da
                 (int, IntervalStatus, Criticality)[] activityStatuses, StartJump[] startJumps, FinishJump[] finishJumps,
                 RecoveryDetails recoveryDetails)
             {
-                ddp = step;
+                simulationStep = step;
                 this.activityId = activityId;
                 this.targetFinish = targetFinish;
                 this.impact = impact;
@@ -199,13 +199,13 @@ namespace Da
         [Serializable]
         public sealed class RecoveryDetails
         {
-            internal OutOfSequenceActivityProgress[] ddj;
-            internal ActualRecovery[] ddk;
+            internal OutOfSequenceActivityProgress[] oosProgresses;
+            internal ActualRecovery[] actualRecoveries;
 
             public RecoveryDetails(OutOfSequenceActivityProgress[] progresses, ActualRecovery[] actuals)
             {
-                ddj = progresses;
-                ddk = actuals;
+                oosProgresses = progresses;
+                actualRecoveries = actuals;
             }
         }
 
@@ -272,45 +272,45 @@ namespace Da
         }
 
         /// <summary>
-        /// A driving-paths interval (ddz) as reported: its share of the period's delay (dea, NaN when
-        /// the period has none), its driving paths (deb, ValueNone when empty), first (dec) and last
-        /// (ded) event, and whether it lies in the period's progress (dee).
+        /// A driving-paths interval (intervalIndex) as reported: its share of the period's delay (delayFraction, NaN when
+        /// the period has none), its driving paths (pathsId, ValueNone when empty), first (firstEventIndex) and last
+        /// (lastEventIndex) event, and whether it lies in the period's progress (withinProgress).
         /// </summary>
         [Serializable]
         public sealed partial class PostprocessedDrivingPathsInterval : IStructuralEquatable, IComparable<PostprocessedDrivingPathsInterval>, IComparable, IStructuralComparable
         {
-            internal int ddz;
-            internal double dea;
-            internal FSharpValueOption<int> deb;
-            internal int dec;
-            internal int ded;
-            internal bool dee;
+            internal int intervalIndex;
+            internal double delayFraction;
+            internal FSharpValueOption<int> pathsId;
+            internal int firstEventIndex;
+            internal int lastEventIndex;
+            internal bool withinProgress;
 
             public PostprocessedDrivingPathsInterval(int interval, double delayShare, FSharpValueOption<int> drivingPathsId, int firstEventIdx, int lastEventIdx, bool isProgress)
             {
-                ddz = interval;
-                dea = delayShare;
-                deb = drivingPathsId;
-                dec = firstEventIdx;
-                ded = lastEventIdx;
-                dee = isProgress;
+                intervalIndex = interval;
+                delayFraction = delayShare;
+                pathsId = drivingPathsId;
+                firstEventIndex = firstEventIdx;
+                lastEventIndex = lastEventIdx;
+                withinProgress = isProgress;
             }
 
-            public int CompareTo(PostprocessedDrivingPathsInterval obj) => dco(this, obj, null);
+            public int CompareTo(PostprocessedDrivingPathsInterval obj) => comparePostprocessedIntervals(this, obj, null);
 
-            public int CompareTo(object obj) => dco(this, (PostprocessedDrivingPathsInterval)obj, null);
+            public int CompareTo(object obj) => comparePostprocessedIntervals(this, (PostprocessedDrivingPathsInterval)obj, null);
 
-            public int CompareTo(object obj, IComparer comp) => dcp(comp, this, (PostprocessedDrivingPathsInterval)obj, null);
+            public int CompareTo(object obj, IComparer comp) => comparePostprocessedIntervalsWith(comp, this, (PostprocessedDrivingPathsInterval)obj, null);
 
             public int GetHashCode(IEqualityComparer comp)
             {
                 int num = 0;
-                num = -1640531527 + ((dee ? 1 : 0) + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (ded + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (dec + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, deb) + ((num << 6) + (num >> 2)));
-                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, dea) + ((num << 6) + (num >> 2)));
-                return -1640531527 + (ddz + ((num << 6) + (num >> 2)));
+                num = -1640531527 + ((withinProgress ? 1 : 0) + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (lastEventIndex + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (firstEventIndex + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, pathsId) + ((num << 6) + (num >> 2)));
+                num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, delayFraction) + ((num << 6) + (num >> 2)));
+                return -1640531527 + (intervalIndex + ((num << 6) + (num >> 2)));
             }
 
             public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);

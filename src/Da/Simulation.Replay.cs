@@ -30,59 +30,59 @@ namespace Da
             foreach (var a in batch.addedActivities)
             {
                 var act = acts[a];
-                var (constraintType, constraintDate) = Helpers.mapActivityConstraint(unifiedSchedule.doi, snapshot.dox.rawArrayUnsafe[a]);
+                var (constraintType, constraintDate) = Helpers.mapActivityConstraint(unifiedSchedule.baseDate, snapshot.activityConstraints.rawArrayUnsafe[a]);
                 act.exists = true;
-                act.calendarId = snapshot.dov.rawArrayUnsafe[a];
-                act.predsOffset_activityType = (act.predsOffset_activityType & -8) + (int)snapshot.dow.rawArrayUnsafe[a];
-                act.actualStart = snapshot.dpa.rawArrayUnsafe[a];
-                act.actualFinish = snapshot.dpb.rawArrayUnsafe[a];
-                act.remainingDuration = act.actualFinish < int.MaxValue ? 0 : snapshot.doz.rawArrayUnsafe[a];
+                act.calendarId = snapshot.activityCalendars.rawArrayUnsafe[a];
+                act.predsOffset_activityType = (act.predsOffset_activityType & -8) + (int)snapshot.activityTypes.rawArrayUnsafe[a];
+                act.actualStart = snapshot.actualStarts.rawArrayUnsafe[a];
+                act.actualFinish = snapshot.actualFinishes.rawArrayUnsafe[a];
+                act.remainingDuration = act.actualFinish < int.MaxValue ? 0 : snapshot.remainingDurations.rawArrayUnsafe[a];
                 act.constraintType = constraintType;
                 act.constraintDate = constraintDate;
-                schedule.activityWbsNodes.rawArrayUnsafe[a] = snapshot.dpc.rawArrayUnsafe[a];
-                schedule.activityNames.rawArrayUnsafe[a] = snapshot.dpd.rawArrayUnsafe[a];
+                schedule.activityWbsNodes.rawArrayUnsafe[a] = snapshot.activityWbsNodes.rawArrayUnsafe[a];
+                schedule.activityNames.rawArrayUnsafe[a] = snapshot.activityNames.rawArrayUnsafe[a];
             }
             foreach (var r in batch.addedRels)
             {
                 preds[r].exists = true;
-                preds[r].lag = snapshot.dph.rawArrayUnsafe[r];
+                preds[r].lag = snapshot.relLags.rawArrayUnsafe[r];
             }
         }
 
         /// <summary>A relationship's lag changes.</summary>
-        internal static AnnotatedSyntheticEvent dch(TypedIndexArray<ScheduleStructure.StructureTree> structures, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateLagChange(TypedIndexArray<ScheduleStructure.StructureTree> structures, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
         {
             var ev = ((SyntheticEvent.ActivityPredLogicChanged)@event).Item;
             schedule.predecessors.rawArrayUnsafe[ev.relId].lag = ev.newLag;
             var incrSimDate = rand.Next(5);
-            return AnnotatedSyntheticEvent.NewAnnotatedActivityPredLogicChanged(new aqh<int, int, LagChangedEvent>(rand.Next(5), incrSimDate, ev));
+            return AnnotatedSyntheticEvent.NewAnnotatedActivityPredLogicChanged(new DrawAnnotatedEvent<int, int, LagChangedEvent>(rand.Next(5), incrSimDate, ev));
         }
 
         /// <summary>An activity's constraint changes to the new one, in minutes.</summary>
-        internal static AnnotatedSyntheticEvent dci(TypedIndexArray<ScheduleSnapshot> snapshots, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateConstraintChange(TypedIndexArray<ScheduleSnapshot> snapshots, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
         {
             var ev = ((SyntheticEvent.ActivityOwnLogicChanged)@event).Item;
-            var inputs = schedule.activities.rawArrayUnsafe[ev.aso];
-            (inputs.constraintType, inputs.constraintDate) = ev.ass;
+            var inputs = schedule.activities.rawArrayUnsafe[ev.activityId];
+            (inputs.constraintType, inputs.constraintDate) = ev.newMapped;
             var incrSimDate = rand.Next(5);
-            return AnnotatedSyntheticEvent.NewAnnotatedActivityOwnLogicChanged(new aqh<int, int, ConstraintChangedEvent>(rand.Next(5), incrSimDate, ev));
+            return AnnotatedSyntheticEvent.NewAnnotatedActivityOwnLogicChanged(new DrawAnnotatedEvent<int, int, ConstraintChangedEvent>(rand.Next(5), incrSimDate, ev));
         }
 
         /// <summary>
         /// A not-started activity's duration changes: its remaining duration becomes the
         /// snapshot's, unless the activity is completed.
         /// </summary>
-        internal static AnnotatedSyntheticEvent dcj(TypedIndexArray<ScheduleSnapshot> snapshots, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateOriginalDurationChange(TypedIndexArray<ScheduleSnapshot> snapshots, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
         {
             var ev = ((SyntheticEvent.OriginalDurationChanged)@event).Item;
             var inputs = schedule.activities.rawArrayUnsafe[ev.activityId];
-            inputs.remainingDuration = inputs.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[ev.snapshot].doz.rawArrayUnsafe[inputs.id];
+            inputs.remainingDuration = inputs.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[ev.snapshot].remainingDurations.rawArrayUnsafe[inputs.id];
             var incrSimDate = rand.Next(5);
-            return AnnotatedSyntheticEvent.NewAnnotatedOriginalDurationChanged(new aqj<int, int, OriginalDurationChangedEvent>(rand.Next(5), incrSimDate, ev));
+            return AnnotatedSyntheticEvent.NewAnnotatedOriginalDurationChanged(new DrawAnnotatedDurationOrNameChange<int, int, OriginalDurationChangedEvent>(rand.Next(5), incrSimDate, ev));
         }
 
         /// <summary>An activity's actual dates become those of the event; a finished activity has no remaining duration.</summary>
-        internal static AnnotatedSyntheticEvent dck(ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateOffForecast(ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
         {
             var ev = ((SyntheticEvent.OffForecast)@event).Item;
             var inputs = schedule.activities.rawArrayUnsafe[ev.activityId];
@@ -91,19 +91,19 @@ namespace Da
             if (inputs.actualFinish < int.MaxValue)
                 inputs.remainingDuration = 0;
             var incrSimDate = rand.Next(5);
-            return AnnotatedSyntheticEvent.NewAnnotatedOffForecast(new aqh<int, int, OffForecastEvent>(rand.Next(5), incrSimDate, ev));
+            return AnnotatedSyntheticEvent.NewAnnotatedOffForecast(new DrawAnnotatedEvent<int, int, OffForecastEvent>(rand.Next(5), incrSimDate, ev));
         }
 
         /// <summary>Several calendars edited at once, each like CalendarEdited; no draws.</summary>
-        internal static AnnotatedSyntheticEvent dcl(UnifiedSchedule<ProcessedCalendar> unifiedSchedule, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
+        internal static AnnotatedSyntheticEvent applyAndAnnotateCalendarAssignmentEdits(UnifiedSchedule<ProcessedCalendar> unifiedSchedule, ScheduleInputs<UnifiedCalendarVersion> schedule, Random rand, SyntheticEvent @event, Unit unitVar)
         {
             var edits = ((SyntheticEvent.CalendarAssignmentEdits)@event).Item;
             foreach (var calEdited in edits)
             {
-                schedule.calendars.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dne.rawArrayUnsafe[calEdited.ase];
-                schedule.calendarVersions.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dnd.rawArrayUnsafe[calEdited.asf];
+                schedule.calendars.rawArrayUnsafe[calEdited.calIndex] = unifiedSchedule.calendars.processed.rawArrayUnsafe[calEdited.newCalendar];
+                schedule.calendarVersions.rawArrayUnsafe[calEdited.calIndex] = unifiedSchedule.calendars.versions.rawArrayUnsafe[calEdited.newVersion];
             }
-            return AnnotatedSyntheticEvent.NewAnnotatedCalendarAssignmentEdits(new aqi<CalendarEditedEvent[], int>(edits, 0));
+            return AnnotatedSyntheticEvent.NewAnnotatedCalendarAssignmentEdits(new DrawlessAnnotatedEvent<CalendarEditedEvent[], int>(edits, 0));
         }
 
         /// <summary>
@@ -147,10 +147,10 @@ namespace Da
         /// <summary>Replays the simulation's steps up to and including the pointer's onto inputs standing at the period's start.</summary>
         internal static void playBackSimulation(UnifiedSchedule<ProcessedCalendar> unifiedSchedule, TypedIndexArray<ScheduleSnapshot> snapshots, TypedIndexArray<ScheduleStructure.StructureTree> structures, SimulationPtr simPtr, ScheduleInputs<UnifiedCalendarVersion> inputs)
         {
-            var rand = new Random(simPtr.dfz);
-            var last = simPtr.dfy.IsSome ? simPtr.dfy.Value : -1;
+            var rand = new Random(simPtr.periodId);
+            var last = simPtr.lastEventIdx.IsSome ? simPtr.lastEventIdx.Value : -1;
             for (var i = 0; i <= last; i++)
-                applyStep(unifiedSchedule, snapshots, structures, inputs, rand, simPtr.simulation.events.rawArrayUnsafe[i].ddp);
+                applyStep(unifiedSchedule, snapshots, structures, inputs, rand, simPtr.simulation.events.rawArrayUnsafe[i].simulationStep);
         }
 
         /// <summary>The activity a synthetic event concerns, or -1 when it concerns no single activity.</summary>
@@ -158,15 +158,15 @@ namespace Da
         {
             switch (@event)
             {
-                case SyntheticEvent.CalendarReassigned e: return e.Item.ash;
-                case SyntheticEvent.ActivityTypeChanged e: return e.Item.asl;
+                case SyntheticEvent.CalendarReassigned e: return e.Item.activityId;
+                case SyntheticEvent.ActivityTypeChanged e: return e.Item.activityId;
                 case SyntheticEvent.ActivityPredLogicChanged e: return e.Item.succActId;
-                case SyntheticEvent.ActivityOwnLogicChanged e: return e.Item.aso;
+                case SyntheticEvent.ActivityOwnLogicChanged e: return e.Item.activityId;
                 case SyntheticEvent.OriginalDurationChanged e: return e.Item.activityId;
-                case SyntheticEvent.ForecastDurationChanged e: return e.Item.atb;
+                case SyntheticEvent.ForecastDurationChanged e: return e.Item.activityId;
                 case SyntheticEvent.OffForecast e: return e.Item.activityId;
-                case SyntheticEvent.ActivityWbsNodeChanged e: return e.Item.atl;
-                case SyntheticEvent.ActivityNameChanged e: return e.Item.ato;
+                case SyntheticEvent.ActivityWbsNodeChanged e: return e.Item.activityId;
+                case SyntheticEvent.ActivityNameChanged e: return e.Item.activityId;
                 default: return -1;
             }
         }
@@ -185,15 +185,15 @@ namespace Da
         {
             var target = parameters.target;
             // On one date the finishes come before the starts, but an activity starts before it finishes.
-            var goSteps = diff.dgb.starts.Select(s => (date: s.i, order: diff.dgb.finishes.Any(f => f.activityId == s.activityId && f.i == s.i) ? 0 : 2,
+            var goSteps = diff.snapshotsDiff.starts.Select(s => (date: s.i, order: diff.snapshotsDiff.finishes.Any(f => f.activityId == s.activityId && f.i == s.i) ? 0 : 2,
                     step: (SimulationStep)new SimulationStep.ActualStart(s)))
-                .Concat(diff.dgb.finishes.Select(f => (date: f.i, order: 1, step: (SimulationStep)new SimulationStep.ActualFinish(f))))
+                .Concat(diff.snapshotsDiff.finishes.Select(f => (date: f.i, order: 1, step: (SimulationStep)new SimulationStep.ActualFinish(f))))
                 .OrderBy(x => x.date).ThenBy(x => x.order).Select(x => x.step)
-                .Append(new SimulationStep.DataDateMoved(diff.dgb.after.dop)).ToArray();
+                .Append(new SimulationStep.DataDateMoved(diff.snapshotsDiff.after.dataDate)).ToArray();
             var numGoEvents = goSteps.Length;
-            var numSteps = numGoEvents + diff.dgc.Length;
+            var numSteps = numGoEvents + diff.events.Length;
             var acts = inputs.activities.rawArrayUnsafe;
-            var rand = new Random(diff.dga);
+            var rand = new Random(diff.periodId);
 
             Engine.schedule(target, inputs, outputs.buffers, outputs.forwardPass, outputs.backwardPass);
             var initialTargetFinish = getTargetFinish(target, inputs, outputs.forwardPass);
@@ -241,7 +241,7 @@ namespace Da
                 }
                 else
                 {
-                    var ev = diff.dgc[i - numGoEvents];
+                    var ev = diff.events[i - numGoEvents];
                     step = new SimulationStep.Revision(ev, applyAndAnnotateSyntheticEvent(unifiedSchedule, snapshots, structures, inputs, rand, ev));
                     activityId = syntheticEventActivity(ev);
                 }
@@ -291,9 +291,9 @@ namespace Da
             var revisionBatches = new List<(int, ScheduleRevisionBatch)>();
             for (var i = numGoEvents; i < numSteps;)
             {
-                var kind = diff.dgc[i - numGoEvents].Tag;
+                var kind = diff.events[i - numGoEvents].Tag;
                 var last = i;
-                while (last + 1 < numSteps && diff.dgc[last + 1 - numGoEvents].Tag == kind)
+                while (last + 1 < numSteps && diff.events[last + 1 - numGoEvents].Tag == kind)
                     last++;
                 revisionBatches.Add((i, new ScheduleRevisionBatch(kind, last - i + 1, events.Skip(i).Take(last - i + 1).Sum(e => e.impact))));
                 i = last + 1;
@@ -311,8 +311,8 @@ namespace Da
             return new DiffSimulation(diff, parameters, new TypedIndexArray<SimulationEvent>(events.ToArray()), 0, numGoEvents,
                 revisionBatches.Select(b => new ValueTuple<int, ScheduleRevisionBatch>(b.Item1, b.Item2)).ToArray(),
                 new TypedIndexArray<int[]>(drivingPaths.ToArray()), intervals.ToArray(), postprocessed, allDrivingPathActivities,
-                diff.dgb.starts, diff.dgb.finishes, 0, numGoEvents, initialTargetFinish, targetFinishAfterGo, previousTargetFinish,
-                diff.dgc.Length, previousTargetFinish - targetFinishAfterGo, maxProjectFinish, maxActivityFloat,
+                diff.snapshotsDiff.starts, diff.snapshotsDiff.finishes, 0, numGoEvents, initialTargetFinish, targetFinishAfterGo, previousTargetFinish,
+                diff.events.Length, previousTargetFinish - targetFinishAfterGo, maxProjectFinish, maxActivityFloat,
                 consumptionIntervals.ToArray(), oosInstants.ToArray());
         }
 
@@ -345,7 +345,7 @@ namespace Da
                 var a = act.id;
                 var status = (IntervalStatus)(int)fwd.actStatuses.rawArrayUnsafe[a];
                 var lateFinish = bwd.actRemLateFinishes.rawArrayUnsafe[a];
-                var criticality = dcu(bwd.actStartIsWeaklyCritical.rawArrayUnsafe[a] || bwd.actFinishIsWeaklyCritical.rawArrayUnsafe[a] ? 0
+                var criticality = toCriticality(bwd.actStartIsWeaklyCritical.rawArrayUnsafe[a] || bwd.actFinishIsWeaklyCritical.rawArrayUnsafe[a] ? 0
                     : status != IntervalStatus.Completed && lateFinish < int.MaxValue && lateFinish - fwd.actRemEarlyFinishes.rawArrayUnsafe[a] <= nearCriticalMax ? 1 : 2);
                 if (!statuses.TryGetValue(a, out var recorded) || recorded != (status, criticality))
                 {

@@ -19,35 +19,35 @@ namespace Da
                 case global::Da.SyntheticEvent.Tags.StructureChanged:
                     {
                         var changed = ((global::Da.StructureChangedEvent)((global::Da.SyntheticEvent.StructureChanged)@event).Item);
-                        applyStructureChangeBatch(unifiedSchedule, schedule, snapshots.rawArrayUnsafe[changed.arv], changed.arw);
+                        applyStructureChangeBatch(unifiedSchedule, schedule, snapshots.rawArrayUnsafe[changed.snapshot], changed.batch);
                         {
                             // The second random draw is taken before the first one inside the
                             // constructor call, so the annotation's second field comes from the
                             // earlier draw. Reordering these calls changes the values produced for
                             // a given seed.
                             var after = rand.Next(5);
-                            return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new global::Da.aqh<int, int, global::Da.StructureChangedEvent>(rand.Next(5), after, changed));
+                            return AnnotatedSyntheticEvent.NewAnnotatedStructureChanged(new global::Da.DrawAnnotatedEvent<int, int, global::Da.StructureChangedEvent>(rand.Next(5), after, changed));
                         }
                     }
                 case global::Da.SyntheticEvent.Tags.StructureInverted:
                     {
                         var inverted = ((global::Da.StructureInvertedEvent)((global::Da.SyntheticEvent.StructureInverted)@event).Item);
-                        var snap = snapshots.rawArrayUnsafe[inverted.arx];
+                        var snap = snapshots.rawArrayUnsafe[inverted.snapshot];
                         // Every batch is replayed against the same snapshot, in array order,
                         // before the structure index is switched below.
-                        foreach (var batch in inverted.ary) { applyStructureChangeBatch(unifiedSchedule, schedule, snap, batch); }
-                        var structure = structures.rawArrayUnsafe[inverted.asa];
+                        foreach (var batch in inverted.batches) { applyStructureChangeBatch(unifiedSchedule, schedule, snap, batch); }
+                        var structure = structures.rawArrayUnsafe[inverted.toStructure];
                         // The structure index, the topological order and the ALAP order are
                         // updated together. Leaving any one of them stale would desynchronise the
                         // schedule from the structure it claims to use.
-                        schedule.structure = inverted.asa;
-                        schedule.topoSortedActivityIds = structure.dii;
+                        schedule.structure = inverted.toStructure;
+                        schedule.topoSortedActivityIds = structure.topoSortedActivityIds;
                         // The ALAP list is re-sorted in place using a key taken from the new
                         // structure, rather than being replaced.
-                        UtilFs.Collections.ResizeArray.sortBy<int, int>(new global::Da.Simulation.apg(structure), schedule.topoSortedAlapActivityIds);
+                        UtilFs.Collections.ResizeArray.sortBy<int, int>(new global::Da.Simulation.AlapRank(structure), schedule.topoSortedAlapActivityIds);
                         {
                             var after = rand.Next(5);
-                            return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new global::Da.aqh<int, int, global::Da.StructureInvertedEvent>(rand.Next(5), after, inverted));
+                            return AnnotatedSyntheticEvent.NewAnnotatedStructureInverted(new global::Da.DrawAnnotatedEvent<int, int, global::Da.StructureInvertedEvent>(rand.Next(5), after, inverted));
                         }
                     }
                 case global::Da.SyntheticEvent.Tags.CalendarEdited:
@@ -55,84 +55,84 @@ namespace Da
                         var calEdited = ((global::Da.CalendarEditedEvent)((global::Da.SyntheticEvent.CalendarEdited)@event).Item);
                         // The calendar and its version are both copied from the unified schedule
                         // into the same slot, so the two arrays stay aligned per calendar index.
-                        schedule.calendars.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dne.rawArrayUnsafe[calEdited.ase];
-                        schedule.calendarVersions.rawArrayUnsafe[calEdited.asb] = unifiedSchedule.dok.dnd.rawArrayUnsafe[calEdited.asf];
+                        schedule.calendars.rawArrayUnsafe[calEdited.calIndex] = unifiedSchedule.calendars.processed.rawArrayUnsafe[calEdited.newCalendar];
+                        schedule.calendarVersions.rawArrayUnsafe[calEdited.calIndex] = unifiedSchedule.calendars.versions.rawArrayUnsafe[calEdited.newVersion];
                         // Calendar edits carry a fixed zero instead of random draws and consume
                         // nothing from the random source.
-                        return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new global::Da.aqi<global::Da.CalendarEditedEvent, int>(calEdited, 0));
+                        return AnnotatedSyntheticEvent.NewAnnotatedCalendarEdited(new global::Da.DrawlessAnnotatedEvent<global::Da.CalendarEditedEvent, int>(calEdited, 0));
                     }
                 case global::Da.SyntheticEvent.Tags.CalendarReassigned:
                     {
                         var ev = ((global::Da.ActivityCalendarReassignedEvent)((global::Da.SyntheticEvent.CalendarReassigned)@event).Item);
-                        schedule.activities.rawArrayUnsafe[ev.ash].calendarId = ev.asj;
+                        schedule.activities.rawArrayUnsafe[ev.activityId].calendarId = ev.newCalendar;
                         var incrSimDate = rand.Next(5);
-                        return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new global::Da.aqh<int, int, global::Da.ActivityCalendarReassignedEvent>(rand.Next(5), incrSimDate, ev));
+                        return AnnotatedSyntheticEvent.NewAnnotatedCalendarReassigned(new global::Da.DrawAnnotatedEvent<int, int, global::Da.ActivityCalendarReassignedEvent>(rand.Next(5), incrSimDate, ev));
                     }
                 case global::Da.SyntheticEvent.Tags.ActivityTypeChanged:
                     {
                         var ev = ((global::Da.ActivityTypeChangedEvent)((global::Da.SyntheticEvent.ActivityTypeChanged)@event).Item);
-                        var inputs = schedule.activities.rawArrayUnsafe[ev.asl];
+                        var inputs = schedule.activities.rawArrayUnsafe[ev.activityId];
                         // The low three bits of this packed field hold the activity type. Masking
                         // with -8 clears them and keeps the predecessor offset in the upper bits.
                         // This assumes the new type value fits in three bits (0..7); a larger
                         // value would spill into the offset.
-                        inputs.predsOffset_activityType = (inputs.predsOffset_activityType & -8) + (int)ev.asn;
+                        inputs.predsOffset_activityType = (inputs.predsOffset_activityType & -8) + (int)ev.newType;
                         // An actual finish below int.MaxValue marks the activity as completed, so
                         // its remaining duration is forced to zero. Otherwise the remaining
                         // duration is restored from the referenced snapshot's value for this
                         // activity id.
-                        inputs.remainingDuration = inputs.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[ev.ask].doz.rawArrayUnsafe[inputs.id];
+                        inputs.remainingDuration = inputs.actualFinish < int.MaxValue ? 0 : snapshots.rawArrayUnsafe[ev.snapshot].remainingDurations.rawArrayUnsafe[inputs.id];
                         var incrSimDate = rand.Next(5);
-                        return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new global::Da.aqh<int, int, global::Da.ActivityTypeChangedEvent>(rand.Next(5), incrSimDate, ev));
+                        return AnnotatedSyntheticEvent.NewAnnotatedActivityTypeChanged(new global::Da.DrawAnnotatedEvent<int, int, global::Da.ActivityTypeChangedEvent>(rand.Next(5), incrSimDate, ev));
                     }
                 case global::Da.SyntheticEvent.Tags.ActivityPredLogicChanged:
-                    return dch(structures, schedule, rand, @event, null);
+                    return applyAndAnnotateLagChange(structures, schedule, rand, @event, null);
                 case global::Da.SyntheticEvent.Tags.ActivityOwnLogicChanged:
-                    return dci(snapshots, schedule, rand, @event, null);
+                    return applyAndAnnotateConstraintChange(snapshots, schedule, rand, @event, null);
                 case global::Da.SyntheticEvent.Tags.OriginalDurationChanged:
-                    return dcj(snapshots, schedule, rand, @event, null);
+                    return applyAndAnnotateOriginalDurationChange(snapshots, schedule, rand, @event, null);
                 case global::Da.SyntheticEvent.Tags.ForecastDurationChanged:
                     {
                         var evPre = (global::Da.ForecastDurationChangedEvent)((global::Da.SyntheticEvent.ForecastDurationChanged)@event).Item;
-                        var inputs = schedule.activities.rawArrayUnsafe[evPre.atb];
+                        var inputs = schedule.activities.rawArrayUnsafe[evPre.activityId];
                         // As with a type change, a completed activity keeps zero remaining
                         // duration, and the forecast only applies to unfinished activities.
-                        inputs.remainingDuration = inputs.actualFinish < int.MaxValue ? 0 : evPre.atf;
+                        inputs.remainingDuration = inputs.actualFinish < int.MaxValue ? 0 : evPre.remainingDuration;
                         var incrSimDate = rand.Next(5);
-                        return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new global::Da.aqj<int, int, global::Da.ForecastDurationChangedEvent>(rand.Next(5), incrSimDate, evPre));
+                        return AnnotatedSyntheticEvent.NewAnnotatedForecastDurationChanged(new global::Da.DrawAnnotatedDurationOrNameChange<int, int, global::Da.ForecastDurationChangedEvent>(rand.Next(5), incrSimDate, evPre));
                     }
                 case global::Da.SyntheticEvent.Tags.OffForecast:
-                    return dck(schedule, rand, @event, null);
+                    return applyAndAnnotateOffForecast(schedule, rand, @event, null);
                 case global::Da.SyntheticEvent.Tags.ActivityWbsNodeChanged:
                     {
                         var ev = ((global::Da.ActivityWbsNodeChangedEvent)((global::Da.SyntheticEvent.ActivityWbsNodeChanged)@event).Item);
-                        schedule.activityWbsNodes.rawArrayUnsafe[ev.atl] = ev.atn;
+                        schedule.activityWbsNodes.rawArrayUnsafe[ev.activityId] = ev.newNode;
                         var incrSimDate = rand.Next(5);
-                        return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new global::Da.aqh<int, int, global::Da.ActivityWbsNodeChangedEvent>(rand.Next(5), incrSimDate, ev));
+                        return AnnotatedSyntheticEvent.NewAnnotatedActivityWbsNodeChanged(new global::Da.DrawAnnotatedEvent<int, int, global::Da.ActivityWbsNodeChangedEvent>(rand.Next(5), incrSimDate, ev));
                     }
                 case global::Da.SyntheticEvent.Tags.ActivityNameChanged:
                     {
                         var evPre = (global::Da.ActivityNameChangedEvent)((global::Da.SyntheticEvent.ActivityNameChanged)@event).Item;
-                        schedule.activityNames.rawArrayUnsafe[evPre.ato] = evPre.atq;
+                        schedule.activityNames.rawArrayUnsafe[evPre.activityId] = evPre.newName;
                         var incrSimDate = rand.Next(5);
-                        return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new global::Da.aqj<int, int, global::Da.ActivityNameChangedEvent>(rand.Next(5), incrSimDate, evPre));
+                        return AnnotatedSyntheticEvent.NewAnnotatedActivityNameChanged(new global::Da.DrawAnnotatedDurationOrNameChange<int, int, global::Da.ActivityNameChangedEvent>(rand.Next(5), incrSimDate, evPre));
                     }
                 case global::Da.SyntheticEvent.Tags.CalendarAssignmentEdits:
-                    return dcl(unifiedSchedule, schedule, rand, @event, null);
+                    return applyAndAnnotateCalendarAssignmentEdits(unifiedSchedule, schedule, rand, @event, null);
                 case global::Da.SyntheticEvent.Tags.WbsNodeAddedOrRemoved:
                     {
                         var ev = (global::Da.WbsNodeAddedOrRemovedEvent)((global::Da.SyntheticEvent.WbsNodeAddedOrRemoved)@event).Item;
                         // The name is refreshed from the snapshot whether the node is being added
                         // or removed, so the name array always matches that snapshot.
-                        schedule.wbsNodeExists.rawArrayUnsafe[ev.atw] = ev.aty;
-                        schedule.wbsNodeNames.rawArrayUnsafe[ev.atw] = snapshots.rawArrayUnsafe[ev.atx].dos.rawArrayUnsafe[ev.atw];
+                        schedule.wbsNodeExists.rawArrayUnsafe[ev.nodeId] = ev.added;
+                        schedule.wbsNodeNames.rawArrayUnsafe[ev.nodeId] = snapshots.rawArrayUnsafe[ev.snapshot].wbsNodeNames.rawArrayUnsafe[ev.nodeId];
                         // WBS node events pass through unannotated and consume no random draws.
                         return AnnotatedSyntheticEvent.NewAnnotatedWbsNodeAddedOrRemoved(ev);
                     }
                 case global::Da.SyntheticEvent.Tags.WbsNodeNameChanged:
                     {
                         var ev = ((global::Da.WbsNodeNameChangedEvent)((global::Da.SyntheticEvent.WbsNodeNameChanged)@event).Item);
-                        schedule.wbsNodeNames.rawArrayUnsafe[ev.atz] = ev.aub;
+                        schedule.wbsNodeNames.rawArrayUnsafe[ev.nodeId] = ev.newName;
                         return AnnotatedSyntheticEvent.NewAnnotatedWbsNodeNameChanged(ev);
                     }
                 default:
@@ -149,14 +149,14 @@ namespace Da
         /// flag, with false ordering before true. It uses the generic comparer for the optional
         /// field.
         /// </summary>
-        internal static int dco(PostprocessedDrivingPathsInterval @this, PostprocessedDrivingPathsInterval obj, Unit unitVar)
+        internal static int comparePostprocessedIntervals(PostprocessedDrivingPathsInterval @this, PostprocessedDrivingPathsInterval obj, Unit unitVar)
         {
             int num = 0;
             global::System.Collections.IComparer genericComparer = LanguagePrimitives.GenericComparer;
 
 #pragma warning disable 618
-            FSharpValueOption<int> fastId = @this.deb;
-            FSharpValueOption<int> fastId1 = obj.deb;
+            FSharpValueOption<int> fastId = @this.pathsId;
+            FSharpValueOption<int> fastId1 = obj.pathsId;
             // The comparison of the optional field goes through the comparer, so how a missing
             // value orders against a present one is decided by the option type.
             int num1 = fastId.CompareTo((object)fastId1, genericComparer);
@@ -169,8 +169,8 @@ namespace Da
 
 #pragma warning disable 618
 
-            int num3 = @this.dec;
-            int num4 = obj.dec;
+            int num3 = @this.firstEventIndex;
+            int num4 = obj.firstEventIndex;
             int num5;
             if (num3 < num4)
             {
@@ -193,8 +193,8 @@ namespace Da
 
 #pragma warning disable 618
 
-            int num7 = @this.ded;
-            int num8 = obj.ded;
+            int num7 = @this.lastEventIndex;
+            int num8 = obj.lastEventIndex;
             int num9;
             if (num7 < num8)
             {
@@ -215,8 +215,8 @@ namespace Da
                 return num6;
 #pragma warning disable 618
 
-            bool flag1 = @this.dee;
-            bool flag2 = obj.dee;
+            bool flag1 = @this.withinProgress;
+            bool flag2 = obj.withinProgress;
             if (flag1 != flag2)
             {
                 // not equal
@@ -234,22 +234,22 @@ namespace Da
         }
 
         /// <summary>
-        /// This applies the same ordering as dco, except that the caller supplies the comparer used
+        /// This applies the same ordering as comparePostprocessedIntervals, except that the caller supplies the comparer used
         /// for the optional field. The two methods must be kept in step.
         /// </summary>
-        internal static int dcp(global::System.Collections.IComparer comp, PostprocessedDrivingPathsInterval @this, PostprocessedDrivingPathsInterval objTemp, Unit unitVar)
+        internal static int comparePostprocessedIntervalsWith(global::System.Collections.IComparer comp, PostprocessedDrivingPathsInterval @this, PostprocessedDrivingPathsInterval objTemp, Unit unitVar)
         {
 #pragma warning disable 618
             #region Code
-            FSharpValueOption<int> fastId = @this.deb;
-            FSharpValueOption<int> fastId1 = objTemp.deb;
+            FSharpValueOption<int> fastId = @this.pathsId;
+            FSharpValueOption<int> fastId1 = objTemp.pathsId;
             int num1 = fastId.CompareTo((object)fastId1, comp);
             if (num1 < 0)
                 return num1;
             if (num1 > 0)
                 return num1;
-            int num3 = @this.dec;
-            int num4 = objTemp.dec;
+            int num3 = @this.firstEventIndex;
+            int num4 = objTemp.firstEventIndex;
             int num5;
             if (num3 < num4)
             {
@@ -265,8 +265,8 @@ namespace Da
                 return num5;
             if (num5 > 0)
                 return num5;
-            int num6 = @this.ded;
-            int num7 = objTemp.ded;
+            int num6 = @this.lastEventIndex;
+            int num7 = objTemp.lastEventIndex;
             int num8;
             if (num6 < num7)
             {
@@ -283,8 +283,8 @@ namespace Da
             if (num8 > 0)
                 return num8;
             int num9 = 0;
-            bool flag = @this.dee;
-            bool flag1 = objTemp.dee;
+            bool flag = @this.withinProgress;
+            bool flag1 = objTemp.withinProgress;
             if (flag != flag1)
             {
                 // not equal
@@ -308,7 +308,7 @@ namespace Da
         /// order of fields matters to the result, reordering these lines changes every hash, and
         /// any persisted or cached hash would stop matching.
         /// </summary>
-        internal static int dcq(global::System.Collections.IEqualityComparer comp, CachedGo @this, Unit unitVar)
+        internal static int hashCachedGo(global::System.Collections.IEqualityComparer comp, CachedGo @this, Unit unitVar)
         {
             int num = 0;
 
@@ -359,7 +359,7 @@ namespace Da
         }
         /// <summary>
         /// An activity is counted as driving if either its start or its finish is weakly critical.
-        /// The result is ascending by activity id, which dct relies on for its merge walk.
+        /// The result is ascending by activity id, which cachedCoversDrivingPaths relies on for its merge walk.
         /// </summary>
         public static int[] getDrivingPaths(global::Primavera.Scheduling.BackwardPassOutput backwardPass)
         {
@@ -385,7 +385,7 @@ namespace Da
         /// only when that activity is completed. For example, with cached [1,3,5] and paths [1,5],
         /// the check passes only if activity 3 has an actual finish. Paths [1,2] fail at 2.
         /// </summary>
-        internal static bool dct(int[] drivingPaths, global::UtilFs.Collections.TypedIndexArray<global::Primavera.Scheduling.ActivityInputs> currActivities, int[] cached, Unit unitVar)
+        internal static bool cachedCoversDrivingPaths(int[] drivingPaths, global::UtilFs.Collections.TypedIndexArray<global::Primavera.Scheduling.ActivityInputs> currActivities, int[] cached, Unit unitVar)
         {
             bool flag = true;
             int num = 0;
@@ -453,7 +453,7 @@ namespace Da
             while (skipped && num < cache.Count)
             {
                 int[] cached = cache[num];
-                if (cached.Length < drivingPaths.Length || !Simulation.dct(drivingPaths, currActs, cached, null))
+                if (cached.Length < drivingPaths.Length || !Simulation.cachedCoversDrivingPaths(drivingPaths, currActs, cached, null))
                 {
                     ++num;
                 }
@@ -511,7 +511,7 @@ namespace Da
         /// <summary>
         /// This maps 0, 1 and 2 to the three criticality levels. Any other value throws.
         /// </summary>
-        internal static Criticality dcu(int n)
+        internal static Criticality toCriticality(int n)
         {
             switch (n)
             {
@@ -534,10 +534,10 @@ namespace Da
         /// and checked against every entry of details2. The equal-length test together with the
         /// forall check makes the match exact, provided activity ids are unique.
         /// </summary>
-        internal static bool dcv(global::System.Collections.Generic.Dictionary<int, global::System.ValueTuple<int, int, bool, bool, bool>> actuals1ByActId, global::System.Collections.Generic.Dictionary<int, global::System.ValueTuple<short, bool>> progresses1ByActId, RecoveryDetails details2, RecoveryDetails details1, Unit unitVar)
+        internal static bool areRecoveryDetailsEquivalent(global::System.Collections.Generic.Dictionary<int, global::System.ValueTuple<int, int, bool, bool, bool>> actuals1ByActId, global::System.Collections.Generic.Dictionary<int, global::System.ValueTuple<short, bool>> progresses1ByActId, RecoveryDetails details2, RecoveryDetails details1, Unit unitVar)
         {
             bool forall;
-            bool flag = details1.ddj.Length == details2.ddj.Length && details1.ddk.Length == details2.ddk.Length;
+            bool flag = details1.oosProgresses.Length == details2.oosProgresses.Length && details1.actualRecoveries.Length == details2.actualRecoveries.Length;
             if (!flag)
             {
                 return false;
@@ -545,14 +545,14 @@ namespace Da
             else
             {
                 progresses1ByActId.Clear();
-                var ddj = details1.ddj;
-                foreach (var ddj1 in ddj)
+                var oosProgresses = details1.oosProgresses;
+                foreach (var ddj1 in oosProgresses)
                 {
                     // Dictionary.Add throws on a repeated activity id, so each list must hold each
                     // activity at most once.
                     progresses1ByActId.Add(ddj1.activityId, new ValueTuple<short, bool>(ddj1.progressAmount, ddj1.hasImpact));
                 }
-                forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.ProgressMatches(progresses1ByActId), details2.ddj);
+                forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.ProgressMatches(progresses1ByActId), details2.oosProgresses);
             }
             if (!forall)
             {
@@ -561,8 +561,8 @@ namespace Da
             else
             {
                 actuals1ByActId.Clear();
-                var ddk = details1.ddk;
-                foreach (var ddk1 in ddk)
+                var actualRecoveries = details1.actualRecoveries;
+                foreach (var ddk1 in actualRecoveries)
                 {
                     actuals1ByActId.Add(ddk1.activityId, new ValueTuple<int, int, bool, bool, bool>(
                         ddk1.forecast,
@@ -571,7 +571,7 @@ namespace Da
                         ddk1.forcedStart,
                         ddk1.hasImpact));
                 }
-                return global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.aps(actuals1ByActId), details2.ddk);
+                return global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.ActualMatches(actuals1ByActId), details2.actualRecoveries);
             }
         }
         public static bool areSimEventSequencesEquivalent(SimulationEvent[] simEvents1, SimulationEvent[] simEvents2)
@@ -593,7 +593,7 @@ namespace Da
                 var progresses1ByActId = new global::System.Collections.Generic.Dictionary<int, ValueTuple<short, bool>>();
                 // Zip requires equal lengths, which the check above guarantees.
                 var zip = Microsoft.FSharp.Collections.ArrayModule.Zip(simEvents1, simEvents2);
-                var forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.apu(
+                var forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.SimEventsEquivalent(
                     actStatuses1ByActId,
                     actStarts1ByActId,
                     actFinishes1ByActId,
@@ -607,8 +607,8 @@ namespace Da
             var actStatuses1ByActId = new global::System.Collections.Generic.Dictionary<int, ValueTuple<IntervalStatus, Criticality>>();
             // The status map is shared across the whole chunking pass, so each chunk's grouping
             // can depend on what earlier events recorded in it.
-            var simEventsChunked = UtilFs.Collections.Array.chunk(new global::Da.Simulation.apx(actStatuses1ByActId), simEvents);
-            var simEventsNormalized = global::Microsoft.FSharp.Collections.ArrayModule.MapIndexed(global::Da.Simulation.apv.dfp, simEventsChunked);
+            var simEventsChunked = UtilFs.Collections.Array.chunk(new global::Da.Simulation.StatusesUnchanged(actStatuses1ByActId), simEvents);
+            var simEventsNormalized = global::Microsoft.FSharp.Collections.ArrayModule.MapIndexed(global::Da.Simulation.CollapseChunk.Instance, simEventsChunked);
             return simEventsNormalized;
         }
 

@@ -277,43 +277,43 @@ namespace Da
         public abstract int Tag { get; }
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 0)]
-        public static AnnotatedSyntheticEvent NewAnnotatedStructureChanged(aqh<int, int, StructureChangedEvent> item) => new Case<aqh<int, int, StructureChangedEvent>>(SyntheticEvent.Tags.StructureChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedStructureChanged(DrawAnnotatedEvent<int, int, StructureChangedEvent> item) => new Case<DrawAnnotatedEvent<int, int, StructureChangedEvent>>(SyntheticEvent.Tags.StructureChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 1)]
-        public static AnnotatedSyntheticEvent NewAnnotatedStructureInverted(aqh<int, int, StructureInvertedEvent> item) => new Case<aqh<int, int, StructureInvertedEvent>>(SyntheticEvent.Tags.StructureInverted, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedStructureInverted(DrawAnnotatedEvent<int, int, StructureInvertedEvent> item) => new Case<DrawAnnotatedEvent<int, int, StructureInvertedEvent>>(SyntheticEvent.Tags.StructureInverted, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 2)]
-        public static AnnotatedSyntheticEvent NewAnnotatedCalendarEdited(aqi<CalendarEditedEvent, int> item) => new Case<aqi<CalendarEditedEvent, int>>(SyntheticEvent.Tags.CalendarEdited, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedCalendarEdited(DrawlessAnnotatedEvent<CalendarEditedEvent, int> item) => new Case<DrawlessAnnotatedEvent<CalendarEditedEvent, int>>(SyntheticEvent.Tags.CalendarEdited, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 3)]
-        public static AnnotatedSyntheticEvent NewAnnotatedCalendarReassigned(aqh<int, int, ActivityCalendarReassignedEvent> item) => new Case<aqh<int, int, ActivityCalendarReassignedEvent>>(SyntheticEvent.Tags.CalendarReassigned, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedCalendarReassigned(DrawAnnotatedEvent<int, int, ActivityCalendarReassignedEvent> item) => new Case<DrawAnnotatedEvent<int, int, ActivityCalendarReassignedEvent>>(SyntheticEvent.Tags.CalendarReassigned, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 4)]
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityTypeChanged(aqh<int, int, ActivityTypeChangedEvent> item) => new Case<aqh<int, int, ActivityTypeChangedEvent>>(SyntheticEvent.Tags.ActivityTypeChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityTypeChanged(DrawAnnotatedEvent<int, int, ActivityTypeChangedEvent> item) => new Case<DrawAnnotatedEvent<int, int, ActivityTypeChangedEvent>>(SyntheticEvent.Tags.ActivityTypeChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 5)]
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityPredLogicChanged(aqh<int, int, LagChangedEvent> item) => new Case<aqh<int, int, LagChangedEvent>>(SyntheticEvent.Tags.ActivityPredLogicChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityPredLogicChanged(DrawAnnotatedEvent<int, int, LagChangedEvent> item) => new Case<DrawAnnotatedEvent<int, int, LagChangedEvent>>(SyntheticEvent.Tags.ActivityPredLogicChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 6)]
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityOwnLogicChanged(aqh<int, int, ConstraintChangedEvent> item) => new Case<aqh<int, int, ConstraintChangedEvent>>(SyntheticEvent.Tags.ActivityOwnLogicChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityOwnLogicChanged(DrawAnnotatedEvent<int, int, ConstraintChangedEvent> item) => new Case<DrawAnnotatedEvent<int, int, ConstraintChangedEvent>>(SyntheticEvent.Tags.ActivityOwnLogicChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 7)]
-        public static AnnotatedSyntheticEvent NewAnnotatedOriginalDurationChanged(aqj<int, int, OriginalDurationChangedEvent> item) => new Case<aqj<int, int, OriginalDurationChangedEvent>>(SyntheticEvent.Tags.OriginalDurationChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedOriginalDurationChanged(DrawAnnotatedDurationOrNameChange<int, int, OriginalDurationChangedEvent> item) => new Case<DrawAnnotatedDurationOrNameChange<int, int, OriginalDurationChangedEvent>>(SyntheticEvent.Tags.OriginalDurationChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 8)]
-        public static AnnotatedSyntheticEvent NewAnnotatedForecastDurationChanged(aqj<int, int, ForecastDurationChangedEvent> item) => new Case<aqj<int, int, ForecastDurationChangedEvent>>(SyntheticEvent.Tags.ForecastDurationChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedForecastDurationChanged(DrawAnnotatedDurationOrNameChange<int, int, ForecastDurationChangedEvent> item) => new Case<DrawAnnotatedDurationOrNameChange<int, int, ForecastDurationChangedEvent>>(SyntheticEvent.Tags.ForecastDurationChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 9)]
-        public static AnnotatedSyntheticEvent NewAnnotatedOffForecast(aqh<int, int, OffForecastEvent> item) => new Case<aqh<int, int, OffForecastEvent>>(SyntheticEvent.Tags.OffForecast, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedOffForecast(DrawAnnotatedEvent<int, int, OffForecastEvent> item) => new Case<DrawAnnotatedEvent<int, int, OffForecastEvent>>(SyntheticEvent.Tags.OffForecast, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 10)]
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityWbsNodeChanged(aqh<int, int, ActivityWbsNodeChangedEvent> item) => new Case<aqh<int, int, ActivityWbsNodeChangedEvent>>(SyntheticEvent.Tags.ActivityWbsNodeChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityWbsNodeChanged(DrawAnnotatedEvent<int, int, ActivityWbsNodeChangedEvent> item) => new Case<DrawAnnotatedEvent<int, int, ActivityWbsNodeChangedEvent>>(SyntheticEvent.Tags.ActivityWbsNodeChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 11)]
-        public static AnnotatedSyntheticEvent NewAnnotatedActivityNameChanged(aqj<int, int, ActivityNameChangedEvent> item) => new Case<aqj<int, int, ActivityNameChangedEvent>>(SyntheticEvent.Tags.ActivityNameChanged, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedActivityNameChanged(DrawAnnotatedDurationOrNameChange<int, int, ActivityNameChangedEvent> item) => new Case<DrawAnnotatedDurationOrNameChange<int, int, ActivityNameChangedEvent>>(SyntheticEvent.Tags.ActivityNameChanged, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 12)]
-        public static AnnotatedSyntheticEvent NewAnnotatedCalendarAssignmentEdits(aqi<CalendarEditedEvent[], int> item) => new Case<aqi<CalendarEditedEvent[], int>>(SyntheticEvent.Tags.CalendarAssignmentEdits, item);
+        public static AnnotatedSyntheticEvent NewAnnotatedCalendarAssignmentEdits(DrawlessAnnotatedEvent<CalendarEditedEvent[], int> item) => new Case<DrawlessAnnotatedEvent<CalendarEditedEvent[], int>>(SyntheticEvent.Tags.CalendarAssignmentEdits, item);
 
         [CompilationMapping(SourceConstructFlags.UnionCase, 13)]
         public static AnnotatedSyntheticEvent NewAnnotatedWbsNodeAddedOrRemoved(WbsNodeAddedOrRemovedEvent item) => new Case<WbsNodeAddedOrRemovedEvent>(SyntheticEvent.Tags.WbsNodeAddedOrRemoved, item);
@@ -339,13 +339,13 @@ namespace Da
 
     /// <summary>An event annotated with two draws: (second draw, first draw, event).</summary>
     [Serializable]
-    public sealed class aqh<T1, T2, T3>
+    public sealed class DrawAnnotatedEvent<T1, T2, T3>
     {
         internal T1 item1;
         internal T2 item2;
         internal T3 item3;
 
-        public aqh(T1 item1, T2 item2, T3 item3)
+        public DrawAnnotatedEvent(T1 item1, T2 item2, T3 item3)
         {
             this.item1 = item1;
             this.item2 = item2;
@@ -353,15 +353,15 @@ namespace Da
         }
     }
 
-    /// <summary>The shape of aqh, for the duration and name changes.</summary>
+    /// <summary>The shape of DrawAnnotatedEvent, for the duration and name changes.</summary>
     [Serializable]
-    public sealed class aqj<T1, T2, T3>
+    public sealed class DrawAnnotatedDurationOrNameChange<T1, T2, T3>
     {
         internal T1 item1;
         internal T2 item2;
         internal T3 item3;
 
-        public aqj(T1 item1, T2 item2, T3 item3)
+        public DrawAnnotatedDurationOrNameChange(T1 item1, T2 item2, T3 item3)
         {
             this.item1 = item1;
             this.item2 = item2;
@@ -371,12 +371,12 @@ namespace Da
 
     /// <summary>An event annotated without draws: (event, 0).</summary>
     [Serializable]
-    public sealed class aqi<T1, T2>
+    public sealed class DrawlessAnnotatedEvent<T1, T2>
     {
         internal T1 item1;
         internal T2 item2;
 
-        public aqi(T1 item1, T2 item2)
+        public DrawlessAnnotatedEvent(T1 item1, T2 item2)
         {
             this.item1 = item1;
             this.item2 = item2;

@@ -5,14 +5,14 @@ namespace Da
         /// <summary>The deepest node that lies on both nodes' paths to the root.</summary>
         internal static Types.UnifiedWbsNode getDeepestCommonAncestor(Types.UnifiedWbsNode a, Types.UnifiedWbsNode b)
         {
-            while (a.dnj > b.dnj)
-                a = a.dnm.Value;
-            while (b.dnj > a.dnj)
-                b = b.dnm.Value;
+            while (a.depth > b.depth)
+                a = a.parent.Value;
+            while (b.depth > a.depth)
+                b = b.parent.Value;
             while (a != b)
             {
-                a = a.dnm.Value;
-                b = b.dnm.Value;
+                a = a.parent.Value;
+                b = b.parent.Value;
             }
             return a;
         }

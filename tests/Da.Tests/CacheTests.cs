@@ -26,7 +26,7 @@ namespace Da.Tests
             var second = Read(cache, dataDateMoved);
 
             Assert.Same(first, second);
-            Assert.Equal(demo.partitioned.customized.snapshots.rawArrayUnsafe[1].dop, first.Value.dataDate);
+            Assert.Equal(demo.partitioned.customized.snapshots.rawArrayUnsafe[1].dataDate, first.Value.dataDate);
             Assert.Equal(0, Read(cache, 0).Value.activities.rawArrayUnsafe[demo.Act("A1000")].actualStart);
             cache.checkInInputs(false, cache.simPtrToKey(After(dataDateMoved)), first.Value);
             cache.checkInInputs(false, cache.simPtrToKey(After(dataDateMoved)), first.Value);

@@ -33,11 +33,11 @@ namespace Da.Tests
         public void CachedPathsCoverNewPathsOnlyWhereTheMissingActivitiesAreCompleted()
         {
             var cached = new[] { 1, 3, 5 };
-            Assert.False(dct(new[] { 1, 5 }, Inputs(6).activities, cached, null));
-            Assert.True(dct(new[] { 1, 5 }, Inputs(6, 3).activities, cached, null));
-            Assert.False(dct(new[] { 1, 2 }, Inputs(6, 3, 5).activities, cached, null));
-            Assert.False(dct(new[] { 1, 3, 5, 6 }, Inputs(7).activities, cached, null));
-            Assert.True(dct(new[] { 1 }, Inputs(6, 3, 5).activities, cached, null));
+            Assert.False(cachedCoversDrivingPaths(new[] { 1, 5 }, Inputs(6).activities, cached, null));
+            Assert.True(cachedCoversDrivingPaths(new[] { 1, 5 }, Inputs(6, 3).activities, cached, null));
+            Assert.False(cachedCoversDrivingPaths(new[] { 1, 2 }, Inputs(6, 3, 5).activities, cached, null));
+            Assert.False(cachedCoversDrivingPaths(new[] { 1, 3, 5, 6 }, Inputs(7).activities, cached, null));
+            Assert.True(cachedCoversDrivingPaths(new[] { 1 }, Inputs(6, 3, 5).activities, cached, null));
         }
 
         [Fact]
@@ -83,9 +83,9 @@ namespace Da.Tests
                 new[] { Event(0, new[] { statuses[0], (2, IntervalStatus.NotStarted, Criticality.Critical) }) }));
             Assert.False(areSimEventSequencesEquivalent(new[] { Event(0, statuses, jump) }, new[] { Event(0, statuses, new[] { new StartJump(2, false, false) }) }));
             Assert.False(areSimEventSequencesEquivalent(new[] { Event(0, statuses, jump, recovery) },
-                new[] { Event(0, statuses, jump, new RecoveryDetails(new[] { new OutOfSequenceActivityProgress(1, 60, true) }, recovery.ddk)) }));
+                new[] { Event(0, statuses, jump, new RecoveryDetails(new[] { new OutOfSequenceActivityProgress(1, 60, true) }, recovery.actualRecoveries)) }));
             Assert.False(areSimEventSequencesEquivalent(new[] { Event(0, statuses, jump, recovery) },
-                new[] { Event(0, statuses, jump, new RecoveryDetails(recovery.ddj, new[] { new ActualRecovery(1, 10, 6, true, false, true) })) }));
+                new[] { Event(0, statuses, jump, new RecoveryDetails(recovery.oosProgresses, new[] { new ActualRecovery(1, 10, 6, true, false, true) })) }));
         }
 
         [Fact]

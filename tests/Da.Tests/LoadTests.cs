@@ -14,8 +14,8 @@ namespace Da.Tests
         {
             var demo = SampleAnalysis.Demo.Value;
 
-            Assert.Equal(new[] { "demo-1", "demo-2", "demo-3" }, demo.loaded.projectInfos.rawArrayUnsafe.Select(p => Path.GetFileNameWithoutExtension(p.dmj)));
-            Assert.Equal(new[] { 5, 12, 19 }, demo.loaded.projectInfos.rawArrayUnsafe.Select(p => p.dmm.Day));
+            Assert.Equal(new[] { "demo-1", "demo-2", "demo-3" }, demo.loaded.projectInfos.rawArrayUnsafe.Select(p => Path.GetFileNameWithoutExtension(p.filePath)));
+            Assert.Equal(new[] { 5, 12, 19 }, demo.loaded.projectInfos.rawArrayUnsafe.Select(p => p.dataDate.Day));
             Assert.Equal(3, demo.loaded.schedules.rawArrayUnsafe.Length);
             Assert.Equal(new DateTime(2026, 1, 5, 8, 0, 0), demo.loaded.baseDate);
         }
@@ -27,7 +27,7 @@ namespace Da.Tests
             var first = DelayCalculation.loadDataset(appCtx, CancellationToken.None).ResultValue;
             var second = DelayCalculation.loadDataset(appCtx, CancellationToken.None).ResultValue;
 
-            Assert.Equal(2, appCtx.dmh.Count);
+            Assert.Equal(2, appCtx.parsedSchedules.Count);
             Assert.Same(first.schedules.rawArrayUnsafe[1], second.schedules.rawArrayUnsafe[1]);
             Assert.NotSame(first.schedules.rawArrayUnsafe[1], DelayCalculation.loadDataset(SampleAnalysis.Context("demo-1.xer", "demo-2.xer"), CancellationToken.None).ResultValue.schedules.rawArrayUnsafe[1]);
         }
@@ -45,7 +45,7 @@ namespace Da.Tests
             File.WriteAllText(cycle, demo1.Replace("%E", "%R\t2099\t1040\t1050\t1\t1\tPR_FS\t0\n%E"));
 
             var failures = DelayCalculation.loadDataset(SampleAnalysis.Context(notXer, "demo-1.xer", resourceDependent, cycle), CancellationToken.None)
-                .ErrorValue.problemsByProject.ToDictionary(p => p.Item1.projectInfo.dmj, p => p.Item2);
+                .ErrorValue.problemsByProject.ToDictionary(p => p.Item1.projectInfo.filePath, p => p.Item2);
 
             Assert.Equal(new[] { notXer, resourceDependent, cycle }, failures.Keys);
             Assert.Equal(notXer, ((DelayCalculation.LoadFailure.ParseError)failures[notXer]).Item.FilePath);

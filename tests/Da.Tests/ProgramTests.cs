@@ -62,7 +62,7 @@ namespace Da.Tests
         private static Annotations.DatasetModel<Gantt.GanttViewState> Dataset(Program.Model model) => model.dataset.Value;
 
         private static int Act(Program.Model model, string code) =>
-            Array.IndexOf(Dataset(model).timelineState.unified.schedule.doj.activityCodes, code);
+            Array.IndexOf(Dataset(model).timelineState.unified.schedule.network.activityCodes, code);
 
         private static Simulation.DiffSimulation[] Periods(Program.Model model) =>
             Dataset(model).timelineState.simulated.simulations.rawArrayUnsafe;
@@ -240,7 +240,7 @@ namespace Da.Tests
             var otherModal = With(model, Program.ModalDisplay.NewSimpleMessage("x"));
             var comparer = LanguagePrimitives.GenericEqualityComparer;
 
-            // Equals(Model) goes through ayc, Equals(object, comparer) through ayb.
+            // Equals(Model) goes through modelFieldsFromDatasetEqual, Equals(object, comparer) through modelFieldsFromTimelineListBoxEqual.
             Assert.True(model.Equals(sameFields) && model.Equals(sameFields, comparer));
             Assert.False(model.Equals(newDataset) || model.Equals(newDataset, comparer));
             Assert.False(model.Equals(otherModal) || model.Equals(otherModal, comparer));

@@ -32,7 +32,7 @@ namespace Da.Tests
         internal Types.UnifiedSchedule<Primavera.Scheduling.Calendars.ProcessedCalendar> schedule => partitioned.unified.schedule;
 
         /// <summary>The unified id of the activity with this code.</summary>
-        internal int Act(string code) => System.Array.IndexOf(schedule.doj.activityCodes, code);
+        internal int Act(string code) => System.Array.IndexOf(schedule.network.activityCodes, code);
 
         internal Simulation.DiffSimulation Period(int period) => partitioned.simulated.simulations.rawArrayUnsafe[period];
     }

@@ -15,7 +15,7 @@ namespace Da.Tests
         private static readonly CustomizedDataset customized = demo.partitioned.customized;
 
         private static Simulation.SimulationEvent Revision(Simulation.DiffSimulation period, int tag, string code) =>
-            period.events.rawArrayUnsafe.Single(e => e.ddp is Simulation.SimulationStep.Revision r && r.item1.Tag == tag && e.activityId == demo.Act(code));
+            period.events.rawArrayUnsafe.Single(e => e.simulationStep is Simulation.SimulationStep.Revision r && r.item1.Tag == tag && e.activityId == demo.Act(code));
 
         [Fact]
         public void ASlipOnTheDrivingPathDelaysTheTargetByItsMinutesAndOneOffItDoesNot()
@@ -82,16 +82,16 @@ namespace Da.Tests
             inputs.calendars.rawArrayUnsafe[0] = null;
             inputs.calendarVersions.rawArrayUnsafe[0] = null;
             Apply(inputs, SyntheticEvent.NewCalendarEdited(new CalendarEditedEvent(0, 0, 0, 0, 0)));
-            Assert.Same(demo.schedule.dok.dne.rawArrayUnsafe[0], inputs.calendars.rawArrayUnsafe[0]);
-            Assert.Same(demo.schedule.dok.dnd.rawArrayUnsafe[0], inputs.calendarVersions.rawArrayUnsafe[0]);
+            Assert.Same(demo.schedule.calendars.processed.rawArrayUnsafe[0], inputs.calendars.rawArrayUnsafe[0]);
+            Assert.Same(demo.schedule.calendars.versions.rawArrayUnsafe[0], inputs.calendarVersions.rawArrayUnsafe[0]);
             inputs.calendars.rawArrayUnsafe[0] = null;
             Apply(inputs, SyntheticEvent.NewCalendarAssignmentEdits(new[] { new CalendarEditedEvent(0, 0, 0, 0, 0) }));
-            Assert.Same(demo.schedule.dok.dne.rawArrayUnsafe[0], inputs.calendars.rawArrayUnsafe[0]);
+            Assert.Same(demo.schedule.calendars.processed.rawArrayUnsafe[0], inputs.calendars.rawArrayUnsafe[0]);
 
             inputs.wbsNodeNames.rawArrayUnsafe[1] = -1;
             Apply(inputs, SyntheticEvent.NewWbsNodeAddedOrRemoved(new WbsNodeAddedOrRemovedEvent(1, 1, false)));
             Assert.False(inputs.wbsNodeExists.rawArrayUnsafe[1]);
-            Assert.Equal(customized.snapshots.rawArrayUnsafe[1].dos.rawArrayUnsafe[1], inputs.wbsNodeNames.rawArrayUnsafe[1]);
+            Assert.Equal(customized.snapshots.rawArrayUnsafe[1].wbsNodeNames.rawArrayUnsafe[1], inputs.wbsNodeNames.rawArrayUnsafe[1]);
             Apply(inputs, SyntheticEvent.NewWbsNodeNameChanged(new WbsNodeNameChangedEvent(2, 0, 9)));
             Assert.Equal(9, inputs.wbsNodeNames.rawArrayUnsafe[2]);
         }
@@ -99,7 +99,7 @@ namespace Da.Tests
         [Fact]
         public void StructureEventsApplyTheirBatchesAndAnInversionSwitchesTheStructure()
         {
-            var batches = customized.diffs.rawArrayUnsafe[1].dgb.structureChanges;
+            var batches = customized.diffs.rawArrayUnsafe[1].snapshotsDiff.structureChanges;
             var inputs = createScheduleInputs(customized, 1);
             var inspection = demo.Act("A1055");
 
@@ -112,8 +112,8 @@ namespace Da.Tests
             var later = customized.analyzed.structures.rawArrayUnsafe[1];
             Apply(inputs, SyntheticEvent.NewStructureInverted(new StructureInvertedEvent(2, new[] { batches[1] }, 0, 1)));
             Assert.False(inputs.predecessors.rawArrayUnsafe[Assert.Single(batches[1].removedRels)].exists);
-            Assert.Equal((1, later.dii), (inputs.structure, inputs.topoSortedActivityIds));
-            Assert.Equal(Enumerable.Range(0, later.dij.Length).OrderBy(a => later.dij[a]), inputs.topoSortedAlapActivityIds);
+            Assert.Equal((1, later.topoSortedActivityIds), (inputs.structure, inputs.topoSortedActivityIds));
+            Assert.Equal(Enumerable.Range(0, later.alapRanks.Length).OrderBy(a => later.alapRanks[a]), inputs.topoSortedAlapActivityIds);
         }
 
         [Fact]
@@ -123,7 +123,7 @@ namespace Da.Tests
                 simulate(demo.appCtx, CancellationToken.None, new ScheduleInputsOutputsCache(demo.schedule, 2), CacheMode.NoCache,
                     FuncConvert.FromAction<int>(_ => { }), customized, new Simulation.SimulationParameters(Engine.BackwardPassTarget.ProjectFinish, nearCriticalMax))
                     .simulations.rawArrayUnsafe[0], FSharpValueOption<int>.ValueNone, 0);
-            var construction = demo.schedule.unifiedWbs.nodes.rawArrayUnsafe.Single(n => n.dnn.EndsWith("CON")).dnh;
+            var construction = demo.schedule.unifiedWbs.nodes.rawArrayUnsafe.Single(n => n.fullCode.EndsWith("CON")).globalId;
 
             Shared.CriticalInterval[] intervals(Simulation.SimulationPtr ptr)
             {
@@ -134,8 +134,8 @@ namespace Da.Tests
                 var wbsOutputs = readWbsOutputs(cache, ptr, key, new CachedScheduleInputs(inputs), outputs, null).Value;
                 cache.checkInInputsAndOutputs(key, inputs, outputs, wbsOutputs);
                 cache.Clear();
-                Assert.Equal(744 * 60, wbsOutputs.cnk.rawArrayUnsafe[0]);
-                return wbsOutputs.cnn.rawArrayUnsafe[construction].ToArray();
+                Assert.Equal(744 * 60, wbsOutputs.remFinishes.rawArrayUnsafe[0]);
+                return wbsOutputs.criticalIntervals.rawArrayUnsafe[construction].ToArray();
             }
 
             var driving = (240 * 60, 744 * 60, false);

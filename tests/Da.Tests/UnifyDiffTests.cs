@@ -9,30 +9,30 @@ namespace Da.Tests
         private static readonly SampleAnalysis demo = SampleAnalysis.Demo.Value;
         private static readonly Types.UnifiedSchedule<Primavera.Scheduling.Calendars.ProcessedCalendar> schedule = demo.schedule;
 
-        private static string Code(int act) => schedule.doj.activityCodes[act];
+        private static string Code(int act) => schedule.network.activityCodes[act];
 
-        private static string Rel(int rel) => Code(schedule.doj.dny.rawArrayUnsafe[rel].dnt) + ">" + Code(schedule.doj.dny.rawArrayUnsafe[rel].dnu);
+        private static string Rel(int rel) => Code(schedule.network.rels.rawArrayUnsafe[rel].predActId) + ">" + Code(schedule.network.rels.rawArrayUnsafe[rel].succActId);
 
         [Fact]
         public void UnifyingGivesOneActivityPerCodeAndOneWbsNodePerPath()
         {
             var unified = demo.partitioned.unified;
 
-            Assert.Equal(new[] { "A1000", "A1010", "A1020", "A1030", "A1040", "A1050", "A1055", "A1060", "A1070", "A1080" }, schedule.doj.activityCodes.OrderBy(c => c));
-            Assert.Equal(new[] { "*", "*\u200B.CON", "*\u200B.DES" }, schedule.unifiedWbs.nodes.rawArrayUnsafe.Select(n => n.dnn).OrderBy(c => c));
-            Assert.Equal(12, schedule.doj.dny.rawArrayUnsafe.Length);
-            Assert.Equal(new[] { false, false, true }, unified.snapshots.rawArrayUnsafe.Select(s => s.dou.rawArrayUnsafe[demo.Act("A1055")]));
+            Assert.Equal(new[] { "A1000", "A1010", "A1020", "A1030", "A1040", "A1050", "A1055", "A1060", "A1070", "A1080" }, schedule.network.activityCodes.OrderBy(c => c));
+            Assert.Equal(new[] { "*", "*\u200B.CON", "*\u200B.DES" }, schedule.unifiedWbs.nodes.rawArrayUnsafe.Select(n => n.fullCode).OrderBy(c => c));
+            Assert.Equal(12, schedule.network.rels.rawArrayUnsafe.Length);
+            Assert.Equal(new[] { false, false, true }, unified.snapshots.rawArrayUnsafe.Select(s => s.activityExists.rawArrayUnsafe[demo.Act("A1055")]));
             for (var k = 0; k < 3; k++)
             {
                 var mapping = unified.activityIdMappings.rawArrayUnsafe[k].rawArrayUnsafe;
                 Assert.Equal(demo.loaded.schedules.rawArrayUnsafe[k].Activities.rawArrayUnsafe.Select(a => a.Code), mapping.Select(Code));
             }
             var lagged = Enumerable.Range(0, 12).Single(r => Rel(r) == "A1010>A1030");
-            Assert.Equal(new[] { 24 * 60, 48 * 60, 48 * 60 }, unified.snapshots.rawArrayUnsafe.Select(s => s.dph.rawArrayUnsafe[lagged]));
-            foreach (var rel in schedule.doj.dny.rawArrayUnsafe)
+            Assert.Equal(new[] { 24 * 60, 48 * 60, 48 * 60 }, unified.snapshots.rawArrayUnsafe.Select(s => s.relLags.rawArrayUnsafe[lagged]));
+            foreach (var rel in schedule.network.rels.rawArrayUnsafe)
             {
-                var block = schedule.doj.dependencies.rawArrayUnsafe[rel.dnu];
-                Assert.InRange(rel.dns, block.dnw, block.dnw + block.dnx - 1);
+                var block = schedule.network.dependencies.rawArrayUnsafe[rel.succActId];
+                Assert.InRange(rel.relId, block.firstRelId, block.firstRelId + block.count - 1);
             }
         }
 
@@ -47,7 +47,7 @@ namespace Da.Tests
             Assert.Equal(new[] { "A1000@0", "A1010@96" }, first.finishes.Select(e => Code(e.activityId) + "@" + e.i / 60));
             var lag = Assert.Single(first.lagChanges);
             Assert.Equal(("A1010>A1030", 24 * 60, 48 * 60), (Rel(lag.relId), lag.oldLag, lag.newLag));
-            Assert.Equal("A1070", Code(Assert.Single(first.nameChanges).ato));
+            Assert.Equal("A1070", Code(Assert.Single(first.nameChanges).activityId));
             Assert.Empty(first.structureChanges);
             Assert.Empty(first.calendarEdits.Concat<object>(first.calendarReassignments).Concat(first.typeChanges).Concat(first.constraintChanges)
                 .Concat(first.improperStarts).Concat(first.improperFinishes).Concat(first.suspendResumeChanges).Concat(first.wbsNodeChanges)
@@ -66,11 +66,11 @@ namespace Da.Tests
         public void WbsLabelsNameTheActivitiesOwnNode()
         {
             var nodes = schedule.unifiedWbs.nodes;
-            var actWbsNodes = demo.partitioned.unified.snapshots.rawArrayUnsafe[2].dpc;
+            var actWbsNodes = demo.partitioned.unified.snapshots.rawArrayUnsafe[2].activityWbsNodes;
             var fullCode = DelayCalculation.GetWbsFullCode(nodes, actWbsNodes);
-            string node(string code) => nodes.rawArrayUnsafe.Single(n => n.dnn.EndsWith(code)).dnn;
+            string node(string code) => nodes.rawArrayUnsafe.Single(n => n.fullCode.EndsWith(code)).fullCode;
             int rel(string pred, string succ) => Enumerable.Range(0, 12).Single(r => Rel(r) == pred + ">" + succ);
-            int name(string node) => nodes.rawArrayUnsafe.Single(n => n.dnn == node).dnk;
+            int name(string node) => nodes.rawArrayUnsafe.Single(n => n.fullCode == node).nameId;
 
             foreach (var code in new[] { "A1000", "A1010", "A1020" })
                 Assert.Equal(node("DES"), fullCode.Invoke(demo.Act(code)));
@@ -78,11 +78,11 @@ namespace Da.Tests
                 Assert.Equal(node("CON"), fullCode.Invoke(demo.Act(code)));
             Assert.Equal($"{node("DES")} ({name(node("DES"))})", DelayCalculation.GetChainWbsLabel(nodes, actWbsNodes)
                 .Invoke(new[] { new Trees.ChainLink(2, demo.Act("A1040")), new Trees.ChainLink(1, demo.Act("A1020")) }));
-            Assert.Equal(0, DelayCalculation.GetCommonAncestorDepth(nodes, actWbsNodes, schedule.doj.dny.rawArrayUnsafe[rel("A1020", "A1040")]));
-            Assert.Equal(1, DelayCalculation.GetCommonAncestorDepth(nodes, actWbsNodes, schedule.doj.dny.rawArrayUnsafe[rel("A1040", "A1050")]));
+            Assert.Equal(0, DelayCalculation.GetCommonAncestorDepth(nodes, actWbsNodes, schedule.network.rels.rawArrayUnsafe[rel("A1020", "A1040")]));
+            Assert.Equal(1, DelayCalculation.GetCommonAncestorDepth(nodes, actWbsNodes, schedule.network.rels.rawArrayUnsafe[rel("A1040", "A1050")]));
             var nameId = DelayCalculation.GetCommonAncestorNameId(nodes, actWbsNodes);
-            Assert.Equal(name(node("CON")), nameId.Invoke(new[] { rel("A1040", "A1050"), rel("A1050", "A1055") }.Select(r => schedule.doj.dny.rawArrayUnsafe[r])));
-            Assert.Equal(name("*"), nameId.Invoke(new[] { rel("A1040", "A1050"), rel("A1010", "A1020") }.Select(r => schedule.doj.dny.rawArrayUnsafe[r])));
+            Assert.Equal(name(node("CON")), nameId.Invoke(new[] { rel("A1040", "A1050"), rel("A1050", "A1055") }.Select(r => schedule.network.rels.rawArrayUnsafe[r])));
+            Assert.Equal(name("*"), nameId.Invoke(new[] { rel("A1040", "A1050"), rel("A1010", "A1020") }.Select(r => schedule.network.rels.rawArrayUnsafe[r])));
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Da.Types
 
     /// <summary>
     /// The application's settings and shared state: the snapshot files to open, where output goes,
-    /// the parsed-schedule store (dmh), and the dataset currently open.
+    /// the parsed-schedule store (parsedSchedules), and the dataset currently open.
     /// </summary>
     public sealed class ApplicationContext
     {
@@ -61,7 +61,7 @@ namespace Da.Types
         public string outputFolderPath;
 
         /// <summary>Parsed schedules by the cache id of their file, so a file read before is not parsed again.</summary>
-        public ConcurrentDictionary<Guid, Primavera.XerParser.Output> dmh = new();
+        public ConcurrentDictionary<Guid, Primavera.XerParser.Output> parsedSchedules = new();
 
         /// <summary>Processed calendars by calendar version, shared by every dataset opened.</summary>
         public Dictionary<string, ProcessedCalendar> clCalendars = new();

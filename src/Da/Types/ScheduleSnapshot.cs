@@ -7,55 +7,55 @@ using UtilFs.Collections;
 
 namespace Da.Types
 {
-    /// <summary>A calendar slot of a snapshot: the processed calendar (dms) and calendar version (dmu) it holds.</summary>
+    /// <summary>A calendar slot of a snapshot: the processed calendar (calendar) and calendar version (version) it holds.</summary>
     [Serializable]
     public sealed class SnapshotCalendar : IStructuralEquatable
     {
-        internal int dms;
-        internal int dmu;
+        internal int calendar;
+        internal int version;
 
         public SnapshotCalendar(int calendar, int version)
         {
-            dms = calendar;
-            dmu = version;
+            this.calendar = calendar;
+            this.version = version;
         }
 
-        public int GetHashCode(IEqualityComparer comp) => dms * 31 + dmu;
+        public int GetHashCode(IEqualityComparer comp) => calendar * 31 + version;
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
-        public bool Equals(object obj, IEqualityComparer comp) => obj is SnapshotCalendar other && dms == other.dms && dmu == other.dmu;
+        public bool Equals(object obj, IEqualityComparer comp) => obj is SnapshotCalendar other && calendar == other.calendar && version == other.version;
         public override bool Equals(object obj) => Equals(obj, LanguagePrimitives.GenericEqualityComparer);
     }
 
     /// <summary>
-    /// One snapshot expressed in the unified schedule's ids and minutes: its index (dom) and data
-    /// date (dop); per WBS node whether it exists (dor) and its name id (dos); per calendar slot its
-    /// calendar (dot); per activity whether it exists (dou), its calendar slot (dov), type (dow),
-    /// constraint (dox), original (doy) and remaining (doz) duration, actual start (dpa) and finish
-    /// (dpb), int.MaxValue when none, WBS node (dpc) and name id (dpd); the suspended activities
-    /// with their suspend and resume dates (dpe, int.MinValue when not resumed); per relationship
-    /// whether it exists (dpg) and its lag (dph).
+    /// One snapshot expressed in the unified schedule's ids and minutes: its index (index) and data
+    /// date (dataDate); per WBS node whether it exists (wbsNodeExists) and its name id (wbsNodeNames); per calendar slot its
+    /// calendar (calendars); per activity whether it exists (activityExists), its calendar slot (activityCalendars), type (activityTypes),
+    /// constraint (activityConstraints), original (originalDurations) and remaining (remainingDurations) duration, actual start (actualStarts) and finish
+    /// (actualFinishes), int.MaxValue when none, WBS node (activityWbsNodes) and name id (activityNames); the suspended activities
+    /// with their suspend and resume dates (suspendResumes, int.MinValue when not resumed); per relationship
+    /// whether it exists (relExists) and its lag (relLags).
     /// </summary>
     [Serializable]
     public sealed class ScheduleSnapshot
     {
-        internal int dom;
-        internal int dop;
-        internal TypedIndexArray<bool> dor;
-        internal TypedIndexArray<int> dos;
-        internal TypedIndexArray<SnapshotCalendar> dot;
-        internal TypedIndexArray<bool> dou;
-        internal TypedIndexArray<int> dov;
-        internal TypedIndexArray<ActivityType> dow;
-        internal TypedIndexArray<ActivityConstraint> dox;
-        internal TypedIndexArray<int> doy;
-        internal TypedIndexArray<int> doz;
-        internal TypedIndexArray<int> dpa;
-        internal TypedIndexArray<int> dpb;
-        internal TypedIndexArray<int> dpc;
-        internal TypedIndexArray<int> dpd;
-        internal Dictionary<int, (int, int)> dpe;
-        internal TypedIndexArray<bool> dpg;
-        internal TypedIndexArray<int> dph;
+        internal int index;
+        internal int dataDate;
+        internal TypedIndexArray<bool> wbsNodeExists;
+        internal TypedIndexArray<int> wbsNodeNames;
+        internal TypedIndexArray<SnapshotCalendar> calendars;
+        internal TypedIndexArray<bool> activityExists;
+        internal TypedIndexArray<int> activityCalendars;
+        internal TypedIndexArray<ActivityType> activityTypes;
+        internal TypedIndexArray<ActivityConstraint> activityConstraints;
+        internal TypedIndexArray<int> originalDurations;
+        internal TypedIndexArray<int> remainingDurations;
+        internal TypedIndexArray<int> actualStarts;
+        internal TypedIndexArray<int> actualFinishes;
+        internal TypedIndexArray<int> activityWbsNodes;
+        internal TypedIndexArray<int> activityNames;
+        internal Dictionary<int, (int, int)> suspendResumes;
+        internal TypedIndexArray<bool> relExists;
+        internal TypedIndexArray<int> relLags;
 
         public ScheduleSnapshot(int index, int dataDate, TypedIndexArray<bool> wbsNodeExists, TypedIndexArray<int> wbsNodeNames,
             TypedIndexArray<SnapshotCalendar> calendars, TypedIndexArray<bool> activityExists, TypedIndexArray<int> activityCalendars,
@@ -64,24 +64,24 @@ namespace Da.Types
             TypedIndexArray<int> actualFinishes, TypedIndexArray<int> activityWbsNodes, TypedIndexArray<int> activityNames,
             Dictionary<int, (int, int)> suspendResumes, TypedIndexArray<bool> relExists, TypedIndexArray<int> relLags)
         {
-            dom = index;
-            dop = dataDate;
-            dor = wbsNodeExists;
-            dos = wbsNodeNames;
-            dot = calendars;
-            dou = activityExists;
-            dov = activityCalendars;
-            dow = activityTypes;
-            dox = activityConstraints;
-            doy = originalDurations;
-            doz = remainingDurations;
-            dpa = actualStarts;
-            dpb = actualFinishes;
-            dpc = activityWbsNodes;
-            dpd = activityNames;
-            dpe = suspendResumes;
-            dpg = relExists;
-            dph = relLags;
+            this.index = index;
+            this.dataDate = dataDate;
+            this.wbsNodeExists = wbsNodeExists;
+            this.wbsNodeNames = wbsNodeNames;
+            this.calendars = calendars;
+            this.activityExists = activityExists;
+            this.activityCalendars = activityCalendars;
+            this.activityTypes = activityTypes;
+            this.activityConstraints = activityConstraints;
+            this.originalDurations = originalDurations;
+            this.remainingDurations = remainingDurations;
+            this.actualStarts = actualStarts;
+            this.actualFinishes = actualFinishes;
+            this.activityWbsNodes = activityWbsNodes;
+            this.activityNames = activityNames;
+            this.suspendResumes = suspendResumes;
+            this.relExists = relExists;
+            this.relLags = relLags;
         }
     }
 }

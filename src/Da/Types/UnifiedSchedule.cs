@@ -8,78 +8,78 @@ using UtilFs.Collections;
 namespace Da.Types
 {
     /// <summary>
-    /// A WBS node of the unified schedule, keyed by its full code path (dnn): "*" for the root and
-    /// "{parent}\u200B.{short code}" below it. dnj is the depth (root 0), dnk the name id, dnm the
-    /// parent and dnl the children.
+    /// A WBS node of the unified schedule, keyed by its full code path (fullCode): "*" for the root and
+    /// "{parent}\u200B.{short code}" below it, with its depth
+    /// (root 0), name id, parent and children.
     /// </summary>
     [Serializable]
     public sealed class UnifiedWbsNode
     {
-        internal int dnh;
-        internal string dni;
-        internal string dnn;
-        internal int dnk;
-        internal int dnj;
-        internal FSharpValueOption<UnifiedWbsNode> dnm;
-        internal List<UnifiedWbsNode> dnl;
+        internal int globalId;
+        internal string shortCode;
+        internal string fullCode;
+        internal int nameId;
+        internal int depth;
+        internal FSharpValueOption<UnifiedWbsNode> parent;
+        internal List<UnifiedWbsNode> children;
 
         public UnifiedWbsNode(int globalId, string shortCode, string fullCode, int nameId, int depth, FSharpValueOption<UnifiedWbsNode> parent, List<UnifiedWbsNode> children)
         {
-            dnh = globalId;
-            dni = shortCode;
-            dnn = fullCode;
-            dnk = nameId;
-            dnj = depth;
-            dnm = parent;
-            dnl = children;
+            this.globalId = globalId;
+            this.shortCode = shortCode;
+            this.fullCode = fullCode;
+            this.nameId = nameId;
+            this.depth = depth;
+            this.parent = parent;
+            this.children = children;
         }
     }
 
-    /// <summary>A relationship of the unified schedule: id (dns), predecessor (dnt), successor (dnu), type (dnv).</summary>
+    /// <summary>A relationship of the unified schedule: id (relId), predecessor (predActId), successor (succActId), type (type).</summary>
     [Serializable]
     public sealed class UnifiedRel
     {
-        internal int dns;
-        internal int dnt;
-        internal int dnu;
-        internal RelationshipType dnv;
+        internal int relId;
+        internal int predActId;
+        internal int succActId;
+        internal RelationshipType type;
 
         public UnifiedRel(int relId, int predActId, int succActId, RelationshipType type)
         {
-            dns = relId;
-            dnt = predActId;
-            dnu = succActId;
-            dnv = type;
+            this.relId = relId;
+            this.predActId = predActId;
+            this.succActId = succActId;
+            this.type = type;
         }
     }
 
-    /// <summary>The block of relationship ids held for one activity's predecessors: first id (dnw) and count (dnx).</summary>
+    /// <summary>The block of relationship ids held for one activity's predecessors: first id (firstRelId) and count (count).</summary>
     [Serializable]
     public sealed class RelsHandle
     {
-        internal int dnw;
-        internal int dnx;
+        internal int firstRelId;
+        internal int count;
 
         public RelsHandle(int firstRelId, int count)
         {
-            dnw = firstRelId;
-            dnx = count;
+            this.firstRelId = firstRelId;
+            this.count = count;
         }
     }
 
     /// <summary>
     /// Every activity and relationship that appears in any snapshot, under unified ids: the
-    /// relationships by id (dny), each activity's predecessor block, its first known original
+    /// relationships by id (rels), each activity's predecessor block, its first known original
     /// duration, its code, and the activity names by name id.
     /// </summary>
     [Serializable]
     public sealed class UnifiedNetwork
     {
-        internal TypedIndexArray<UnifiedRel> dny;
+        internal TypedIndexArray<UnifiedRel> rels;
 
         public UnifiedNetwork(TypedIndexArray<UnifiedRel> rels, TypedIndexArray<RelsHandle> dependencies, TypedIndexArray<int> durations, string[] activityCodes, string[] activityNames)
         {
-            dny = rels;
+            this.rels = rels;
             this.dependencies = dependencies;
             this.durations = durations;
             this.activityCodes = activityCodes;
@@ -112,38 +112,38 @@ namespace Da.Types
     {
     }
 
-    /// <summary>The calendar versions (dnd) and the calendar processed from each (dne), by version index.</summary>
+    /// <summary>The calendar versions (versions) and the calendar processed from each (processed), by version index.</summary>
     [Serializable]
     public sealed class UnifiedCalendars<TCalendar>
     {
-        internal TypedIndexArray<UnifiedCalendarVersion> dnd;
-        internal TypedIndexArray<TCalendar> dne;
+        internal TypedIndexArray<UnifiedCalendarVersion> versions;
+        internal TypedIndexArray<TCalendar> processed;
 
         public UnifiedCalendars(TypedIndexArray<UnifiedCalendarVersion> versions, TypedIndexArray<TCalendar> calendars)
         {
-            dnd = versions;
-            dne = calendars;
+            this.versions = versions;
+            processed = calendars;
         }
     }
 
     /// <summary>
-    /// The schedule every snapshot is expressed in: the base date that minute 0 stands for (doi),
-    /// the unified network (doj), the calendars (dok) and the WBS.
+    /// The schedule every snapshot is expressed in: the base date that minute 0 stands for (baseDate),
+    /// the unified network (network), the calendars (calendars) and the WBS.
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class UnifiedSchedule<TCalendar> : IEquatable<UnifiedSchedule<TCalendar>>, IStructuralEquatable
     {
-        internal DateTime doi;
-        internal UnifiedNetwork doj;
-        internal UnifiedCalendars<TCalendar> dok;
+        internal DateTime baseDate;
+        internal UnifiedNetwork network;
+        internal UnifiedCalendars<TCalendar> calendars;
         internal UnifiedWbs _unifiedWbs;
 
         public UnifiedSchedule(DateTime baseDate, UnifiedNetwork network, UnifiedCalendars<TCalendar> calendars, UnifiedWbs unifiedWbs)
         {
-            doi = baseDate;
-            doj = network;
-            dok = calendars;
+            this.baseDate = baseDate;
+            this.network = network;
+            this.calendars = calendars;
             _unifiedWbs = unifiedWbs;
         }
 
@@ -153,16 +153,16 @@ namespace Da.Types
         {
             int num = 0;
             num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, _unifiedWbs) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, dok) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, doj) + ((num << 6) + (num >> 2)));
-            return -1640531527 + (doi.GetHashCode() + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, calendars) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, network) + ((num << 6) + (num >> 2)));
+            return -1640531527 + (baseDate.GetHashCode() + ((num << 6) + (num >> 2)));
         }
 
         public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
 
-        public bool Equals(object obj, IEqualityComparer comp) => obj is UnifiedSchedule<TCalendar> other && doi.Equals(other.doi)
-            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, doj, other.doj)
-            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dok, other.dok)
+        public bool Equals(object obj, IEqualityComparer comp) => obj is UnifiedSchedule<TCalendar> other && baseDate.Equals(other.baseDate)
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, network, other.network)
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, calendars, other.calendars)
             && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _unifiedWbs, other._unifiedWbs);
 
         public bool Equals(UnifiedSchedule<TCalendar> obj) => Equals(obj, LanguagePrimitives.GenericEqualityERComparer);

@@ -4,13 +4,13 @@ namespace Da
 {
     /// <summary>A snapshot file as read: its bytes, last write time and length.</summary>
     [Serializable]
-    public sealed class aly<T1, T2, T3>
+    public sealed class SnapshotFile<T1, T2, T3>
     {
         internal T1 item1;
         internal T2 item2;
         internal T3 item3;
 
-        public aly(T1 item1, T2 item2, T3 item3)
+        public SnapshotFile(T1 item1, T2 item2, T3 item3)
         {
             this.item1 = item1;
             this.item2 = item2;
@@ -20,9 +20,9 @@ namespace Da
 
     /// <summary>A snapshot to load with the cache id of its file.</summary>
     [Serializable]
-    public sealed class alz<T1, T2>
+    public sealed class CacheKeyedSnapshot<T1, T2>
     {
-        public alz(T1 cacheId, T2 snapshot)
+        public CacheKeyedSnapshot(T1 cacheId, T2 snapshot)
         {
             this.cacheId = cacheId;
             this.snapshot = snapshot;
