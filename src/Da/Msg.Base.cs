@@ -104,7 +104,7 @@ namespace Da
                     case GoToNetworkActivity a: return eq(a.item, ((GoToNetworkActivity)other).item);
                     case GoToGanttActivity a:
                         var b48 = (GoToGanttActivity)other;
-                        return eq(a.item1, b48.item1) && eq(a._focusBehvaior, b48._focusBehvaior);
+                        return eq(a.item1, b48.item1) && eq(a._focusBehavior, b48._focusBehavior);
                     case ChangeRevisionSortKey a:
                         var b49 = (ChangeRevisionSortKey)other;
                         return eq(a.item1, b49.item1) && a._keyNumber == b49._keyNumber && eq(a.item3, b49.item3);

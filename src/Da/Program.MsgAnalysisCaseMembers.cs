@@ -263,9 +263,9 @@ namespace Da {
         }
         
         [CompilationMapping(SourceConstructFlags.UnionCase, 48)]
-        public static Msg NewGoToGanttActivity(FSharpValueOption<int> item1, ActivityFocusBehavior _focusBehvaior)
+        public static Msg NewGoToGanttActivity(FSharpValueOption<int> item1, ActivityFocusBehavior _focusBehavior)
         {
-            return new Msg.GoToGanttActivity(item1, _focusBehvaior);
+            return new Msg.GoToGanttActivity(item1, _focusBehavior);
         }
         
         [DebuggerNonUserCode]

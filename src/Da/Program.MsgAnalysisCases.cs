@@ -106,16 +106,16 @@ namespace Da
             public class GoToGanttActivity : Msg
             {
                 internal readonly FSharpValueOption<int> item1;
-                internal readonly Da.Shared.ActivityFocusBehavior _focusBehvaior;
+                internal readonly Da.Shared.ActivityFocusBehavior _focusBehavior;
 
                 /// <summary>
                 /// Tag 48; the focus behaviour travels with the optional activity so the handler
                 /// can apply both together.
                 /// </summary>
-                internal GoToGanttActivity(FSharpValueOption<int> item1, Da.Shared.ActivityFocusBehavior _focusBehvaior) : base(48)
+                internal GoToGanttActivity(FSharpValueOption<int> item1, Da.Shared.ActivityFocusBehavior _focusBehavior) : base(48)
                 {
                     this.item1 = item1;
-                    this._focusBehvaior = _focusBehvaior;
+                    this._focusBehavior = _focusBehavior;
                 }
 
                 public FSharpValueOption<int> Item1
@@ -123,9 +123,9 @@ namespace Da
                     get { return item1; }
                 }
 
-                public Da.Shared.ActivityFocusBehavior focusBehvaior
+                public Da.Shared.ActivityFocusBehavior focusBehavior
                 {
-                    get { return _focusBehvaior; }
+                    get { return _focusBehavior; }
                 }
             }
 

@@ -238,8 +238,8 @@ namespace Da {
                     case 48:
                         var gantt = this as Msg.GoToGanttActivity;
                         hash = 48;
-                        // _focusBehvaior is mixed before item1 and is hashed through the comparer.
-                        hash = -1640531527 + (gantt!._focusBehvaior.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+                        // _focusBehavior is mixed before item1 and is hashed through the comparer.
+                        hash = -1640531527 + (gantt!._focusBehavior.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
                         hash = -1640531527 + (gantt.item1.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
                         return hash;
                     case 40: {

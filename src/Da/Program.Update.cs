@@ -62,7 +62,7 @@ public static partial class Program
 				return Tuple.Create(copy(model, modalDisplay: ModalDisplay.NoModal,
 					dataset: FSharpValueOption<DatasetModel>.NewValueSome(initialDatasetModel(appCtx, (Msg.DatasetInitialized)msg))), Elmish.Cmd.none<Msg>());
 			case 6: // CancelDatasetProcessing
-				return restoreT(model, ((Msg.CancelDatasetProcessing)msg).item, null);
+				return restoreTarget(model, ((Msg.CancelDatasetProcessing)msg).item, null);
 			case 7: // SelectTimelineNode
 				var selection = ((Msg.SelectTimelineNode)msg).item;
 				model.timelineListBox.selectedNode = selection.IsSome && selection.Value.Item1.IsSome
@@ -99,7 +99,7 @@ public static partial class Program
 						editedSettings.changeInFocusMagnitude, ((Msg.EditNearCritical)msg).item),
 					edited.timelineState))), Elmish.Cmd.none<Msg>());
 			case 36: // CancelNearCriticalEdit
-				return resimulateG(model, null);
+				return restoreNearCritical(model, null);
 			case 37: // SubmitNearCriticalEdit
 				if (model.dataset.IsNone)
 					return unchanged;

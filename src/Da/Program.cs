@@ -34,9 +34,9 @@ public static partial class Program
 
 #endregion
 
- #region DisplayProjectNetworkChart
+ #region RestoreTarget
 
-	internal static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> restoreT(
+	internal static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> restoreTarget(
 		Model model, RestorationStep restorationStep, Unit unitVar)
 	{
 		// This cast throws InvalidCastException unless the step is RestoreBackwardPassTarget.
@@ -82,9 +82,9 @@ public static partial class Program
 
 #endregion
 
- #region DisplayProjectGanttChart
+ #region RestoreNearCritical
 
-	internal static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> resimulateG(
+	internal static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> restoreNearCritical(
 		Model model, Unit unitVar)
 	{
 		if (model.dataset.IsSome)
@@ -260,14 +260,12 @@ public static partial class Program
 		// Reads .Value without a check, so callers must pass a ValueSome node pointer.
 		var nodePtr = matchValue.Value;
 
-		#region NeedToHandleCircularAnnotationIncrement
 		var previousAnnotationState = dataset.networkModel.stAnnotationState;
 		// Stepping back from index 0 wraps to the last note rather than going negative. With three
 		// notes, index 0 becomes 2 and index 1 becomes 0.
 		var previousIndex = previousAnnotationState.index - 1 < 0
 			? previousAnnotationState.annotationByIndex.Length - 1
 			: previousAnnotationState.index - 1;
-		#endregion
 
 		// The new state is handed the same pipIndexByLsn dictionary, so the edits below also show
 		// through previousAnnotationState.
@@ -288,24 +286,24 @@ public static partial class Program
 			// need to index the dict like this instead of Add as we might be setting it back to 0 (so already existing)
 			newAnnotationState.pipIndexByLsn[nodePtr.nodeLsn] = previousIndex;
 
-		var previousPerNodeAnnotation = dataset.networkModel;
+		var previousNetworkModel = dataset.networkModel;
 		// Only the network view's annotation state changes. Every other part of the dataset is
 		// passed through as is.
-		var datasetWithReheatedMass = new Annotations.DatasetModel<GanttViewState>(
+		var datasetWithNewAnnotation = new Annotations.DatasetModel<GanttViewState>(
 			dataset.datasetId, dataset.datasetName, dataset.datasetModelGuiControlSettings,
 			dataset.processedCalendars,
 			dataset.loadedDataset, dataset.timelineState, dataset.scheduleInputsOutputsCache, dataset.reportData,
 			new NetworkViewState(
-				previousPerNodeAnnotation.prNetworks, previousPerNodeAnnotation.prNodeBasedPointRadiusPixels,
-				previousPerNodeAnnotation.prNodeBasedHairlineWidth,
-				newAnnotationState, previousPerNodeAnnotation.stNodeBasedStrokeColors,
-				previousPerNodeAnnotation.stNodeBasedFillColors, previousPerNodeAnnotation.stNodeBasedMinScheduleDirection),
+				previousNetworkModel.prNetworks, previousNetworkModel.prNodeBasedPointRadiusPixels,
+				previousNetworkModel.prNodeBasedHairlineWidth,
+				newAnnotationState, previousNetworkModel.stNodeBasedStrokeColors,
+				previousNetworkModel.stNodeBasedFillColors, previousNetworkModel.stNodeBasedMinScheduleDirection),
 			dataset.ganttModel, dataset.creationContext, dataset.priorCreationOptions);
 
 		// The modal display is kept as it is, unlike the resimulation handlers, which close it.
 		return Tuple.Create(new Model(
 			model.title, model.paneStates, model.ganttColumns, model.modalDisplay,
-			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithReheatedMass), model.ganttController,
+			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithNewAnnotation), model.ganttController,
 			model.timelineListBox, model.reportTableOfContentsListBox,
 			model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
 			model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
@@ -326,17 +324,17 @@ public static partial class Program
 		// Wraps forward through the notes, so the last note leads back to index 0. With three
 		// notes, index 2 becomes (2 + 1) % 3 = 0. An empty annotationByIndex makes this a modulo
 		// by zero.
-		var previousIndex = (previousAnnotationState.index + 1) % previousAnnotationState.annotationByIndex.Length;
+		var nextIndex = (previousAnnotationState.index + 1) % previousAnnotationState.annotationByIndex.Length;
 		// The new state is handed the same pipIndexByLsn dictionary, so the edits below also show
 		// through previousAnnotationState.
 		var newAnnotationState = new AnnotationState(
 			previousAnnotationState.key, previousAnnotationState.emptyText, previousAnnotationState.annotationByIndex,
-			previousIndex, // we update the index
+			nextIndex, // we update the index
 			previousAnnotationState.pipIndexByLsn);
 		
 		// Index 0 is the default for a node, so a node only has an entry in pipIndexByLsn while it
 		// points at some other note.
-		if (previousIndex == 0)
+		if (nextIndex == 0)
 		{
 			// just delete the dictionary entry as the default is 0
 			if (newAnnotationState.pipIndexByLsn.ContainsKey(nodePtr.nodeLsn))
@@ -344,26 +342,26 @@ public static partial class Program
 		}
 		else
 			// need to index the dict like this instead of Add as we might be setting it back to 0 (so already existing)
-			newAnnotationState.pipIndexByLsn[nodePtr.nodeLsn] = previousIndex;
+			newAnnotationState.pipIndexByLsn[nodePtr.nodeLsn] = nextIndex;
 
-		var previousPerNodeAnnotation = dataset.networkModel;
+		var previousNetworkModel = dataset.networkModel;
 		// Only the network view's annotation state changes. Every other part of the dataset is
 		// passed through as is.
-		var datasetWithReheatedMass = new Annotations.DatasetModel<GanttViewState>(
+		var datasetWithNewAnnotation = new Annotations.DatasetModel<GanttViewState>(
 			dataset.datasetId, dataset.datasetName, dataset.datasetModelGuiControlSettings,
 			dataset.processedCalendars,
 			dataset.loadedDataset, dataset.timelineState, dataset.scheduleInputsOutputsCache, dataset.reportData,
 			new NetworkViewState(
-				previousPerNodeAnnotation.prNetworks, previousPerNodeAnnotation.prNodeBasedPointRadiusPixels,
-				previousPerNodeAnnotation.prNodeBasedHairlineWidth,
-				newAnnotationState, previousPerNodeAnnotation.stNodeBasedStrokeColors,
-				previousPerNodeAnnotation.stNodeBasedFillColors, previousPerNodeAnnotation.stNodeBasedMinScheduleDirection),
+				previousNetworkModel.prNetworks, previousNetworkModel.prNodeBasedPointRadiusPixels,
+				previousNetworkModel.prNodeBasedHairlineWidth,
+				newAnnotationState, previousNetworkModel.stNodeBasedStrokeColors,
+				previousNetworkModel.stNodeBasedFillColors, previousNetworkModel.stNodeBasedMinScheduleDirection),
 			dataset.ganttModel, dataset.creationContext, dataset.priorCreationOptions);
 
 		// The modal display is kept as it is, unlike the resimulation handlers, which close it.
 		return Tuple.Create(new Model(
 			model.title, model.paneStates, model.ganttColumns, model.modalDisplay,
-			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithReheatedMass), model.ganttController,
+			FSharpValueOption<Annotations.DatasetModel<GanttViewState>>.NewValueSome(datasetWithNewAnnotation), model.ganttController,
 			model.timelineListBox, model.reportTableOfContentsListBox,
 			model.screen, model.isNetworkScreenEnabled, model.openProjectModel, model.isShuttingDown,
 			model.cancellationSessionManager, model.calculationProgressVM), FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>.Empty);
