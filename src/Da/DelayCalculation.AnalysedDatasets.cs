@@ -31,7 +31,7 @@ namespace Da
             public bool Equals(object obj, IEqualityComparer comp)
             {
                 return obj is DiffedDataset other
-                    && _unified.Equals((object)other._unified, comp)
+                    && _unified.Equals(other._unified, comp)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _diffs, other._diffs)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _time, other._time);
             }
@@ -110,8 +110,8 @@ namespace Da
                 // durations are never equal. _diffed and _unified are compared here even though
                 // _analyzed holds them too.
                 return obj is StructureAnalyzedDataset other
-                    && _diffed.Equals((object)other._diffed, comp)
-                    && _unified.Equals((object)other._unified, comp)
+                    && _diffed.Equals(other._diffed, comp)
+                    && _unified.Equals(other._unified, comp)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _structures, other._structures)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _structuresByProject, other._structuresByProject)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _time, other._time);
@@ -240,10 +240,10 @@ namespace Da
                 // argument.
                 return obj is SimulatedDataset other
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _customized, other._customized)
-                    && _analyzed.Equals((object)other._analyzed, comp)
-                    && _diffed.Equals((object)other._diffed, comp)
-                    && _unified.Equals((object)other._unified, comp)
-                    && _simulationParameters.Equals((object)other._simulationParameters, comp)
+                    && _analyzed.Equals(other._analyzed, comp)
+                    && _diffed.Equals(other._diffed, comp)
+                    && _unified.Equals(other._unified, comp)
+                    && _simulationParameters.Equals(other._simulationParameters, comp)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _simulations, other._simulations)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _isActInAnyDrivingPath, other._isActInAnyDrivingPath)
                     && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, _time, other._time);

@@ -429,8 +429,8 @@ namespace Da {
       {
         DelayCalculation.CacheMode cacheMode = (DelayCalculation.CacheMode) obj;
         if (this == null)
-          return (object) cacheMode == null ? 0 : -1;
-        if ((object) cacheMode == null)
+          return cacheMode == null ? 0 : -1;
+        if (cacheMode == null)
           return 1;
         int tag = this._tag;
         int tag2 = cacheMode._tag;

@@ -353,7 +353,7 @@ public static partial class DelayCalculation {
                     UnifiedSchedule<ProcessedCalendar> right = other._schedule;
                     // The same non-null rule applies to this instance's schedule. The comparer is
                     // passed on to the schedule's own structural Equals.
-                    if (left.Equals((object)right, comp)) {
+                    if (left.Equals(right, comp)) {
                         if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<Types.ScheduleSnapshot>>(comp, this._snapshots, other._snapshots)) {
                             if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<UtilFs.Collections.TypedIndexArray<UtilFs.Collections.TypedIndexArray<int>>>(comp, this._activityIdMappings, other._activityIdMappings)) {
                                 return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::System.TimeSpan>(comp, this._time, other._time);

@@ -117,9 +117,9 @@ namespace Da
             /// </summary>
             public int CompareTo(ModalDisplay obj)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
-                    if ((object)obj != null)
+                    if (obj != null)
                     {
                         int thisTag = _tag;
                         int otherTag = obj._tag;
@@ -147,7 +147,7 @@ namespace Da
                     // A non-null value sorts after null.
                     return 1;
                 }
-                if ((object)obj != null)
+                if (obj != null)
                 {
                     return -1;
                 }
@@ -166,9 +166,9 @@ namespace Da
                 // The comparer argument is not consulted. The result is always the same as the
                 // typed CompareTo, so both orderings agree.
                 ModalDisplay other = (ModalDisplay)obj;
-                if ((object)this != null)
+                if (this != null)
                 {
-                    if ((object)other != null)
+                    if (other != null)
                     {
                         int thisTag = _tag;
                         int otherTag = other._tag;
@@ -186,7 +186,7 @@ namespace Da
                     }
                     return 1;
                 }
-                if ((object)other != null)
+                if (other != null)
                 {
                     return -1;
                 }
@@ -199,7 +199,7 @@ namespace Da
             /// </summary>
             public int GetHashCode(global::System.Collections.IEqualityComparer comp)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
                     int num = 0;
                     if (Tag == 1)
@@ -239,7 +239,7 @@ namespace Da
             /// </summary>
             public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
                     // Any object that is not a ModalDisplay, including null, is unequal.
                     if (obj is ModalDisplay other)
@@ -267,9 +267,9 @@ namespace Da
 
             public bool Equals(ModalDisplay obj)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
-                    if ((object)obj != null)
+                    if (obj != null)
                     {
                         if (_tag == obj._tag)
                         {
@@ -414,7 +414,7 @@ namespace Da
             /// </summary>
             public int GetHashCode(global::System.Collections.IEqualityComparer comp)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
                     int num = 0;
                     // Each step computes seed + fieldHash + (num << 6) + (num >> 2). Starting from
@@ -438,7 +438,7 @@ namespace Da
 
             public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
                     if (obj is PaneStates y)
                     {
@@ -484,9 +484,9 @@ namespace Da
             /// </summary>
             public bool Equals(PaneStates obj)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
-                    if ((object)obj != null)
+                    if (obj != null)
                     {
                         if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Da.Shared.ScreenPaneState>(this._gantt, obj._gantt))
                         {
@@ -717,7 +717,7 @@ namespace Da
             /// </summary>
             public int GetHashCode(global::System.Collections.IEqualityComparer comp)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
                     int num = 0;
                     num = -1640531527 + ((global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<CalculationProgressVM>(comp, calculationProgressVM) + ((num << 6) + (num >> 2))));
@@ -757,7 +757,7 @@ namespace Da
             /// </summary>
             public bool Equals(object obj, global::System.Collections.IEqualityComparer comp)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
                     if (obj is Model y)
                     {
@@ -826,9 +826,9 @@ namespace Da
             /// </summary>
             public bool Equals(Model obj)
             {
-                if ((object)this != null)
+                if (this != null)
                 {
-                    if ((object)obj != null)
+                    if (obj != null)
                     {
                         // The string == operator is ordinal equality, the same rule as
                         // string.Equals in the comparer-based path.

@@ -75,7 +75,7 @@ namespace Da {
                         // item3 is hashed with its own GetHashCode and not with the comparer, and
                         // a null item3 counts as 0. A comparer that treats strings differently
                         // would still see the default string hash here.
-                        hash = -1640531527 + ((text == null ? 0 : ((object)text).GetHashCode()) + ((hash << 6) + (hash >> 2)));
+                        hash = -1640531527 + ((text == null ? 0 : text.GetHashCode()) + ((hash << 6) + (hash >> 2)));
                         hash = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, datasetChanged.item2) + ((hash << 6) + (hash >> 2)));
                         hash = -1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, datasetChanged.item1) + ((hash << 6) + (hash >> 2)));
                         return hash;
@@ -257,7 +257,7 @@ namespace Da {
                         var setting = changePane._setting;
                         // _setting is hashed with its own GetHashCode instead of the comparer, and
                         // a null setting counts as 0.
-                        hash = -1640531527 + ((setting == null ? 0 : ((object)setting).GetHashCode()) + ((hash << 6) + (hash >> 2)));
+                        hash = -1640531527 + ((setting == null ? 0 : setting.GetHashCode()) + ((hash << 6) + (hash >> 2)));
                         hash = -1640531527 + (changePane.item1.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
                         return hash;
                     }

@@ -191,7 +191,7 @@ namespace Da
                 // Ordering is lexicographic, target first and nearCriticalMax only as a tie-break.
                 // It matches Equals, which compares the same two fields, so CompareTo returns 0
                 // exactly when the two instances are equal.
-                int result = _target.CompareTo((object)other._target, comp);
+                int result = _target.CompareTo(other._target, comp);
                 if (result != 0)
                 {
                     return result;
@@ -227,7 +227,7 @@ namespace Da
                 // The target is compared under the caller's comparer, so structural comparers such
                 // as the ER comparer reach nested fields. nearCriticalMax is an int and is
                 // compared directly.
-                return _target.Equals((object)other._target, comp) && _nearCriticalMax == other._nearCriticalMax;
+                return _target.Equals(other._target, comp) && _nearCriticalMax == other._nearCriticalMax;
             }
 
             public bool Equals(SimulationParameters obj)

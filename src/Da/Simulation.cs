@@ -159,7 +159,7 @@ namespace Da
             FSharpValueOption<int> fastId1 = obj.pathsId;
             // The comparison of the optional field goes through the comparer, so how a missing
             // value orders against a present one is decided by the option type.
-            int num1 = fastId.CompareTo((object)fastId1, genericComparer);
+            int num1 = fastId.CompareTo(fastId1, genericComparer);
 #pragma warning restore 618
             if (num1 < 0)
                 return num1;
@@ -243,7 +243,7 @@ namespace Da
             #region Code
             FSharpValueOption<int> fastId = @this.pathsId;
             FSharpValueOption<int> fastId1 = objTemp.pathsId;
-            int num1 = fastId.CompareTo((object)fastId1, comp);
+            int num1 = fastId.CompareTo(fastId1, comp);
             if (num1 < 0)
                 return num1;
             if (num1 > 0)
