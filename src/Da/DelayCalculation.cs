@@ -501,9 +501,9 @@ namespace Da
             // The after fragnets come before the before fragnets in this call.
             var structureChanges = ScheduleStructure.batchStructureChanges(dataset.schedule.network, fragAfter, fragBefore, addedRels, removedRels);
 
-            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityStartedEvent, int>(a => a.i), actStartQuestions);
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityStartedEvent, int>(a => a.date), actStartQuestions);
 
-            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityFinishedEvent, int>(a => a.i), actFinishQuestions);
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityFinishedEvent, int>(a => a.date), actFinishQuestions);
 
             // Ordered by the boolean key, with false before true.
             UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.added), structureChangeQuestions);

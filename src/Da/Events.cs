@@ -67,12 +67,12 @@ namespace Da
     {
         internal int activityId;
         /// <summary>The actual start.</summary>
-        internal int i;
+        internal int date;
 
         public ActivityStartedEvent(int activityId, int start)
         {
             this.activityId = activityId;
-            i = start;
+            date = start;
         }
     }
 
@@ -81,12 +81,12 @@ namespace Da
     {
         internal int activityId;
         /// <summary>The actual finish.</summary>
-        internal int i;
+        internal int date;
 
         public ActivityFinishedEvent(int activityId, int finish)
         {
             this.activityId = activityId;
-            i = finish;
+            date = finish;
         }
     }
 

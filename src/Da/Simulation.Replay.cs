@@ -117,10 +117,10 @@ namespace Da
             switch (step)
             {
                 case SimulationStep.ActualStart start:
-                    acts[start.item.activityId].actualStart = start.item.i;
+                    acts[start.item.activityId].actualStart = start.item.date;
                     return null;
                 case SimulationStep.ActualFinish finish:
-                    acts[finish.item.activityId].actualFinish = finish.item.i;
+                    acts[finish.item.activityId].actualFinish = finish.item.date;
                     acts[finish.item.activityId].remainingDuration = 0;
                     return null;
                 case SimulationStep.DataDateMoved moved:
@@ -185,9 +185,9 @@ namespace Da
         {
             var target = parameters.target;
             // On one date the finishes come before the starts, but an activity starts before it finishes.
-            var goSteps = diff.snapshotsDiff.starts.Select(s => (date: s.i, order: diff.snapshotsDiff.finishes.Any(f => f.activityId == s.activityId && f.i == s.i) ? 0 : 2,
+            var goSteps = diff.snapshotsDiff.starts.Select(s => (date: s.date, order: diff.snapshotsDiff.finishes.Any(f => f.activityId == s.activityId && f.date == s.date) ? 0 : 2,
                     step: (SimulationStep)new SimulationStep.ActualStart(s)))
-                .Concat(diff.snapshotsDiff.finishes.Select(f => (date: f.i, order: 1, step: (SimulationStep)new SimulationStep.ActualFinish(f))))
+                .Concat(diff.snapshotsDiff.finishes.Select(f => (date: f.date, order: 1, step: (SimulationStep)new SimulationStep.ActualFinish(f))))
                 .OrderBy(x => x.date).ThenBy(x => x.order).Select(x => x.step)
                 .Append(new SimulationStep.DataDateMoved(diff.snapshotsDiff.after.dataDate)).ToArray();
             var numGoEvents = goSteps.Length;
@@ -269,12 +269,12 @@ namespace Da
                 if (step is SimulationStep.ActualStart actualStart)
                 {
                     var forecast = previousOutputs.forwardPass.actRemEarlyStarts.rawArrayUnsafe[activityId];
-                    actuals.Add(new ActualRecovery(activityId, forecast, actualStart.item.i - forecast, true, progresses.Count > 0, impact != 0));
+                    actuals.Add(new ActualRecovery(activityId, forecast, actualStart.item.date - forecast, true, progresses.Count > 0, impact != 0));
                 }
                 else if (step is SimulationStep.ActualFinish actualFinish)
                 {
                     var forecast = previousOutputs.forwardPass.actRemEarlyFinishes.rawArrayUnsafe[activityId];
-                    actuals.Add(new ActualRecovery(activityId, forecast, actualFinish.item.i - forecast, false, false, impact != 0));
+                    actuals.Add(new ActualRecovery(activityId, forecast, actualFinish.item.date - forecast, false, false, impact != 0));
                 }
                 var (startJumps, finishJumps) = jumps(inputs, previousOutputs, outputs);
                 events.Add(new SimulationEvent(step, activityId, targetFinish, impact, currentPathsId,

@@ -368,7 +368,7 @@ namespace Da
             var actFinishIsWeaklyCritical = backwardPass.actFinishIsWeaklyCritical;
             for (int i = 0; i < actStartIsWeaklyCritical.rawArrayUnsafe.Length; ++i)
             {
-                var actId = i * 1;
+                var actId = i;
                 if (actStartIsWeaklyCritical.rawArrayUnsafe[actId] || actFinishIsWeaklyCritical.rawArrayUnsafe[actId])
                 {
                     drivingPaths.Add(actId);
@@ -490,7 +490,7 @@ namespace Da
             var equiv = true;
             while (i < prevCritStarts.rawArrayUnsafe.Length && equiv)
             {
-                var actId = i * 1;
+                var actId = i;
 
                 bool wasCritical = prevCritStarts.rawArrayUnsafe[actId] || prevCritFinishes.rawArrayUnsafe[actId];
                 bool isCritical = currCritStarts.rawArrayUnsafe[actId] || currCritFinishes.rawArrayUnsafe[actId];

@@ -43,8 +43,8 @@ namespace Da.Tests
             var first = diffs[0];
             var second = diffs[1];
 
-            Assert.Equal(new[] { "A1000@0", "A1010@0", "A1030@24", "A1020@96" }, first.starts.Select(e => Code(e.activityId) + "@" + e.i / 60));
-            Assert.Equal(new[] { "A1000@0", "A1010@96" }, first.finishes.Select(e => Code(e.activityId) + "@" + e.i / 60));
+            Assert.Equal(new[] { "A1000@0", "A1010@0", "A1030@24", "A1020@96" }, first.starts.Select(e => Code(e.activityId) + "@" + e.date / 60));
+            Assert.Equal(new[] { "A1000@0", "A1010@96" }, first.finishes.Select(e => Code(e.activityId) + "@" + e.date / 60));
             var lag = Assert.Single(first.lagChanges);
             Assert.Equal(("A1010>A1030", 24 * 60, 48 * 60), (Rel(lag.relId), lag.oldLag, lag.newLag));
             Assert.Equal("A1070", Code(Assert.Single(first.nameChanges).activityId));
@@ -53,8 +53,8 @@ namespace Da.Tests
                 .Concat(first.improperStarts).Concat(first.improperFinishes).Concat(first.suspendResumeChanges).Concat(first.wbsNodeChanges)
                 .Concat(first.wbsNodesAddedOrRemoved).Concat(first.wbsNodeNameChanges));
 
-            Assert.Equal(new[] { "A1040@264" }, second.starts.Select(e => Code(e.activityId) + "@" + e.i / 60));
-            Assert.Equal(new[] { "A1030@192", "A1020@264" }, second.finishes.Select(e => Code(e.activityId) + "@" + e.i / 60));
+            Assert.Equal(new[] { "A1040@264" }, second.starts.Select(e => Code(e.activityId) + "@" + e.date / 60));
+            Assert.Equal(new[] { "A1030@192", "A1020@264" }, second.finishes.Select(e => Code(e.activityId) + "@" + e.date / 60));
             Assert.Equal(2, second.structureChanges.Length);
             Assert.Equal("A1055", Code(Assert.Single(second.structureChanges[0].addedActivities)));
             Assert.Equal(new[] { "A1050>A1055", "A1055>A1060" }, second.structureChanges[0].addedRels.Select(Rel).OrderBy(r => r));
