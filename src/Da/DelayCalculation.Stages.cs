@@ -56,7 +56,7 @@ namespace Da
             {
                 var toLoad = new SnapshotToLoad(i, i, new Types.ProjectInfoSDA(appCtx.snapshotPaths[i], DateTime.MinValue, FSharpValueOption<DateTime>.ValueNone));
                 var file = ReadSnapshotFile.Instance.Invoke(SnapshotFilePath.Instance.Invoke(toLoad));
-                var snapshot = new CacheKeyedSnapshot<Guid, SnapshotToLoad>(new Guid(MD5.HashData(file.Item2.item1)), toLoad);
+                var snapshot = new CacheKeyedSnapshot<Guid, SnapshotToLoad>(new Guid(MD5.HashData(file.Item2.bytes)), toLoad);
                 var result = load.Invoke(snapshot);
                 if (result.IsError)
                     problems.Add(Tuple.Create(toLoad, result.ErrorValue));

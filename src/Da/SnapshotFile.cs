@@ -6,15 +6,15 @@ namespace Da
     [Serializable]
     public sealed class SnapshotFile<T1, T2, T3>
     {
-        internal T1 item1;
-        internal T2 item2;
-        internal T3 item3;
+        internal T1 bytes;
+        internal T2 lastWriteTime;
+        internal T3 length;
 
-        public SnapshotFile(T1 item1, T2 item2, T3 item3)
+        public SnapshotFile(T1 bytes, T2 lastWriteTime, T3 length)
         {
-            this.item1 = item1;
-            this.item2 = item2;
-            this.item3 = item3;
+            this.bytes = bytes;
+            this.lastWriteTime = lastWriteTime;
+            this.length = length;
         }
     }
 
