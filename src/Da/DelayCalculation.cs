@@ -187,24 +187,24 @@ namespace Da
             var addedRels = new List<int>();
             var removedRels = new List<int>();
 
-            var calenQuestions = new List<CalendarEditedEvent>();
+            var calendarQuestions = new List<CalendarEditedEvent>();
             var actStartQuestions = new List<ActivityStartedEvent>();
             var actFinishQuestions = new List<ActivityFinishedEvent>();
             var actCalendarQuestions = new List<ActivityCalendarReassignedEvent>();
             var actTypeQuestions = new List<ActivityTypeChangedEvent>();
             var actConstrQuestions = new List<ConstraintChangedEvent>();
-            var actaQuestions = new List<ActualStartImproperlyChangedEvent>();
-            var actfQuestions = new List<ActualFinishImproperlyChangedEvent>();
-            var actsrQuestions = new List<SuspendResumeChangedEvent>();
+            var actualStartQuestions = new List<ActualStartImproperlyChangedEvent>();
+            var actualFinishQuestions = new List<ActualFinishImproperlyChangedEvent>();
+            var suspendResumeQuestions = new List<SuspendResumeChangedEvent>();
             var actWbsNodeQuestions = new List<ActivityWbsNodeChangedEvent>();
             var actNameQuestions = new List<ActivityNameChangedEvent>();
             var actLagQuestions = new List<LagChangedEvent>();
-            var structureChangeQuestions = new List<WbsNodeAddedOrRemovedEvent>();
+            var wbsNodeAddedOrRemovedQuestions = new List<WbsNodeAddedOrRemovedEvent>();
             var wbsNodeNameQuestions = new List<WbsNodeNameChangedEvent>();
 
-            var bActData = before.activityExists.rawArrayUnsafe;
+            var bActExists = before.activityExists.rawArrayUnsafe;
 
-            var aActData = after.activityExists.rawArrayUnsafe;
+            var aActExists = after.activityExists.rawArrayUnsafe;
 
             var bActCalendars = before.activityCalendars.rawArrayUnsafe;
 
@@ -234,7 +234,7 @@ namespace Da
 
             var aActNames = after.activityNames.rawArrayUnsafe;
 
-            var all = dataset.schedule.baseDate;
+            var baseDate = dataset.schedule.baseDate;
 
             var bCalendars = before.calendars.rawArrayUnsafe;
 
@@ -250,7 +250,7 @@ namespace Da
                 // differs.
                 if (!bCalendar.Equals(aCalendar, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    calenQuestions.Add(new CalendarEditedEvent(calIndex, bCalendars[calIndex].calendar, bCalendars[calIndex].version, aCalendars[calIndex].calendar, aCalendars[calIndex].version));
+                    calendarQuestions.Add(new CalendarEditedEvent(calIndex, bCalendars[calIndex].calendar, bCalendars[calIndex].version, aCalendars[calIndex].calendar, aCalendars[calIndex].version));
                 }
             }
 
@@ -262,11 +262,11 @@ namespace Da
 
             // Both snapshots are indexed by the same unified activity ids. Attributes are compared
             // only when the activity exists in both; otherwise it is listed as added or removed.
-            for (var actualIndex = 0; actualIndex < bActData.Length; actualIndex++)
+            for (var actualIndex = 0; actualIndex < bActExists.Length; actualIndex++)
             {
-                var bAct = bActData[actualIndex];
+                var bAct = bActExists[actualIndex];
 
-                var aAct = aActData[actualIndex];
+                var aAct = aActExists[actualIndex];
 
                 if (bAct && aAct)
                 {
@@ -296,9 +296,9 @@ namespace Da
                         actConstrQuestions.Add(new ConstraintChangedEvent(
                             actId,
                             bActConstraints[actualIndex],
-                            Helpers.mapActivityConstraint(all, bActConstraints[actualIndex]),
+                            Helpers.mapActivityConstraint(baseDate, bActConstraints[actualIndex]),
                             aActConstraints[actualIndex],
-                            Helpers.mapActivityConstraint(all, aActConstraints[actualIndex])));
+                            Helpers.mapActivityConstraint(baseDate, aActConstraints[actualIndex])));
                     }
 
                     if (bActStarts[actualIndex] != aActStarts[actualIndex])
@@ -324,7 +324,7 @@ namespace Da
                         }
                         else
                         {
-                            actaQuestions.Add(
+                            actualStartQuestions.Add(
                                 new ActualStartImproperlyChangedEvent(currDate, actId, oldDate, newDate));
                         }
                     }
@@ -348,7 +348,7 @@ namespace Da
                         }
                         else
                         {
-                            actfQuestions.Add(new ActualFinishImproperlyChangedEvent(currDate, actId, oldDate, newDate));
+                            actualFinishQuestions.Add(new ActualFinishImproperlyChangedEvent(currDate, actId, oldDate, newDate));
                         }
                     }
 
@@ -385,7 +385,7 @@ namespace Da
 
                     if (bAid != aAid || bSid != aSid)
                     {
-                        actsrQuestions.Add(new SuspendResumeChangedEvent(
+                        suspendResumeQuestions.Add(new SuspendResumeChangedEvent(
                             kvp.Key,
                             FSharpValueOption<int>.NewValueSome(bAid),
                             bSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bSid),
@@ -395,7 +395,7 @@ namespace Da
                 }
                 else
                 {
-                    actsrQuestions.Add(new SuspendResumeChangedEvent(
+                    suspendResumeQuestions.Add(new SuspendResumeChangedEvent(
                         kvp.Key,
                         FSharpValueOption<int>.NewValueSome(bAid),
                         bSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bSid),
@@ -412,7 +412,7 @@ namespace Da
                 {
                     var (aid, sid) = kvp.Value;
 
-                    actsrQuestions.Add(new SuspendResumeChangedEvent(
+                    suspendResumeQuestions.Add(new SuspendResumeChangedEvent(
                         kvp.Key,
                         FSharpValueOption<int>.ValueNone,
                         FSharpValueOption<int>.ValueNone,
@@ -447,11 +447,11 @@ namespace Da
                 }
                 else if (bExists)
                 {
-                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.index, false));
+                    wbsNodeAddedOrRemovedQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.index, false));
                 }
                 else if (aExists)
                 {
-                    structureChangeQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.index, true));
+                    wbsNodeAddedOrRemovedQuestions.Add(new WbsNodeAddedOrRemovedEvent(nodeIndex, after.index, true));
                 }
             }
 
@@ -506,26 +506,26 @@ namespace Da
             UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<ActivityFinishedEvent, int>(a => a.date), actFinishQuestions);
 
             // Ordered by the boolean key, with false before true.
-            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.added), structureChangeQuestions);
+            UtilFs.Collections.ResizeArray.sortBy(FuncConvert.FromFunc<WbsNodeAddedOrRemovedEvent, bool>(a => a.added), wbsNodeAddedOrRemovedQuestions);
 
             return new DiffedSnapshots(
                 id,
                 before,
                 after,
                 structureChanges,
-                calenQuestions.ToArray(),
+                calendarQuestions.ToArray(),
                 actStartQuestions.ToArray(),
                 actFinishQuestions.ToArray(),
                 actCalendarQuestions.ToArray(),
                 actTypeQuestions.ToArray(),
                 actConstrQuestions.ToArray(),
-                actaQuestions.ToArray(),
-                actfQuestions.ToArray(),
-                actsrQuestions.ToArray(),
+                actualStartQuestions.ToArray(),
+                actualFinishQuestions.ToArray(),
+                suspendResumeQuestions.ToArray(),
                 actWbsNodeQuestions.ToArray(),
                 actNameQuestions.ToArray(),
                 actLagQuestions.ToArray(),
-                structureChangeQuestions.ToArray(),
+                wbsNodeAddedOrRemovedQuestions.ToArray(),
                 wbsNodeNameQuestions.ToArray());
         }
 
