@@ -82,7 +82,7 @@ public static partial class Program
 
 #endregion
 
- #region RestoreNearCritical
+ #region Reanalysis
 
 	internal static Tuple<Model, FSharpList<FSharpFunc<FSharpFunc<Msg, Unit>, Unit>>> restoreNearCritical(
 		Model model, Unit unitVar)
