@@ -97,13 +97,13 @@ namespace Da {
             }
 
             // The near-critical limit is read now, so the Lazy captures an int rather than simPtr.
-            int projectId = simPtr.simulation.parameters.nearCriticalMax;
+            int nearCriticalMax = simPtr.simulation.parameters.nearCriticalMax;
             Lazy<WbsOutputs> wbsOutputs;
             if (cache.wbsOutputsUnusedPool.Count > 0) {
                 var pooled = cache.wbsOutputsUnusedPool.Pop();
-                wbsOutputs = new(() => initWbsOutputsFromPool(cache, inputs, outputs, projectId, pooled), LazyThreadSafetyMode.ExecutionAndPublication);
+                wbsOutputs = new(() => initWbsOutputsFromPool(cache, inputs, outputs, nearCriticalMax, pooled), LazyThreadSafetyMode.ExecutionAndPublication);
             } else if (cache.totalWbsOutputsInstances() < cache.targetWbsOutputsInstances) {
-                wbsOutputs = new(() => initNewWbsOutputs(cache, inputs, outputs, projectId), LazyThreadSafetyMode.ExecutionAndPublication);
+                wbsOutputs = new(() => initNewWbsOutputs(cache, inputs, outputs, nearCriticalMax), LazyThreadSafetyMode.ExecutionAndPublication);
             } else {
                 /* Find the least recently used entry that has no readers
                  * and whose value has already been computed. */
@@ -114,9 +114,9 @@ namespace Da {
                 if (evicted != null) {
                     cache.wbsOutputsCacheRecency.Remove(evicted);
                     cache.wbsOutputsCache.Remove(evicted.ValueRef.key);
-                    wbsOutputs = new(() => initWbsOutputsFromEvicted(cache, inputs, outputs, projectId, evicted), LazyThreadSafetyMode.ExecutionAndPublication);
+                    wbsOutputs = new(() => initWbsOutputsFromEvicted(cache, inputs, outputs, nearCriticalMax, evicted), LazyThreadSafetyMode.ExecutionAndPublication);
                 } else {
-                    wbsOutputs = new(() => initExtraWbsOutputs(cache, inputs, outputs, projectId), LazyThreadSafetyMode.ExecutionAndPublication);
+                    wbsOutputs = new(() => initExtraWbsOutputs(cache, inputs, outputs, nearCriticalMax), LazyThreadSafetyMode.ExecutionAndPublication);
                 }
             }
 

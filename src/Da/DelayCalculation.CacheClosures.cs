@@ -612,7 +612,7 @@ namespace Da {
       /// the same token.
       /// </summary>
       public System.Threading.CancellationToken token;
-      public ScheduleInputsOutputsCache inputsCache;
+      public ScheduleInputsOutputsCache cache;
       /// <summary>
       /// Selects between using the shared inputs/outputs cache and calculating without it.
       /// </summary>
@@ -632,7 +632,7 @@ namespace Da {
       internal SimulateDiffClosure(
         ApplicationContext appCtx,
         System.Threading.CancellationToken token,
-        ScheduleInputsOutputsCache inputsCache,
+        ScheduleInputsOutputsCache cache,
         DelayCalculation.CacheMode cacheMode,
         FSharpFunc<int, Unit> reportPercent,
         CustomizedDataset dataset,
@@ -643,7 +643,7 @@ namespace Da {
       {
         this.appCtx = appCtx;
         this.token = token;
-        this.inputsCache = inputsCache;
+        this.cache = cache;
         this.cacheMode = cacheMode;
         this.reportPercent = reportPercent;
         this.dataset = dataset;

@@ -42,9 +42,9 @@ namespace Da
                         createScheduleOutputs(schedule.network.dependencies, schedule.network.durations), createScheduleOutputs(schedule.network.dependencies, schedule.network.durations), reportFraction);
                 }
                 var sw = Stopwatch.StartNew();
-                var inputs = checkOutInputsForWrite(inputsCache, dataset, diff.periodId);
-                var outputs = checkOutOutputsForWrite(inputsCache, diff.periodId);
-                var previousOutputs = checkOutOutputsForWrite(inputsCache, diff.periodId);
+                var inputs = checkOutInputsForWrite(cache, dataset, diff.periodId);
+                var outputs = checkOutOutputsForWrite(cache, diff.periodId);
+                var previousOutputs = checkOutOutputsForWrite(cache, diff.periodId);
                 sw.Stop();
                 totalCacheReadMs.Value += sw.ElapsedMilliseconds;
                 try
@@ -129,9 +129,9 @@ namespace Da
                 return FuncConvert.FromAction<int>(percent => progress.Report(new CalculationProgress(stageNum, stageCount, stageName, percent)));
             }
             var finishIdx = timelineFinishIdx < 0 ? schedules.rawArrayUnsafe.Length - 1 : timelineFinishIdx;
-            var analysed = new TypedIndexArray<Primavera.Schedule>(schedules.rawArrayUnsafe[timelineStartIdx..(finishIdx + 1)]);
+            var selectedSchedules = new TypedIndexArray<Primavera.Schedule>(schedules.rawArrayUnsafe[timelineStartIdx..(finishIdx + 1)]);
             stage(1, "Unifying");
-            var unified = unify(analysed, baseDate, calendars);
+            var unified = unify(selectedSchedules, baseDate, calendars);
             stage(2, "Diffing");
             var diffed = diff(unified);
             var analyzed = analyzeStructures(diffed, stage(3, "Analysing structure"));

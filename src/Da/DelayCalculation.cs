@@ -258,7 +258,7 @@ namespace Da
 
             var aDataDate = after.dataDate;
 
-            var currDate = after.index;
+            var afterIndex = after.index;
 
             // Both snapshots are indexed by the same unified activity ids. Attributes are compared
             // only when the activity exists in both; otherwise it is listed as added or removed.
@@ -284,7 +284,7 @@ namespace Da
 
                         var newType = aActTypes[actualIndex];
 
-                        actTypeQuestions.Add(new ActivityTypeChangedEvent(currDate, actId, oldType, newType));
+                        actTypeQuestions.Add(new ActivityTypeChangedEvent(afterIndex, actId, oldType, newType));
                     }
 
                     var bConstr = bActConstraints[actualIndex];
@@ -325,7 +325,7 @@ namespace Da
                         else
                         {
                             actualStartQuestions.Add(
-                                new ActualStartImproperlyChangedEvent(currDate, actId, oldDate, newDate));
+                                new ActualStartImproperlyChangedEvent(afterIndex, actId, oldDate, newDate));
                         }
                     }
 
@@ -348,7 +348,7 @@ namespace Da
                         }
                         else
                         {
-                            actualFinishQuestions.Add(new ActualFinishImproperlyChangedEvent(currDate, actId, oldDate, newDate));
+                            actualFinishQuestions.Add(new ActualFinishImproperlyChangedEvent(afterIndex, actId, oldDate, newDate));
                         }
                     }
 
@@ -377,28 +377,28 @@ namespace Da
             // disappears is reported with both new values empty.
             foreach (var kvp in before.suspendResumes)
             {
-                var (bAid, bSid) = kvp.Value;
+                var (bSuspend, bResume) = kvp.Value;
 
                 if (after.suspendResumes.TryGetValue(kvp.Key, out var afterValue))
                 {
-                    var (aAid, aSid) = afterValue;
+                    var (aSuspend, aResume) = afterValue;
 
-                    if (bAid != aAid || bSid != aSid)
+                    if (bSuspend != aSuspend || bResume != aResume)
                     {
                         suspendResumeQuestions.Add(new SuspendResumeChangedEvent(
                             kvp.Key,
-                            FSharpValueOption<int>.NewValueSome(bAid),
-                            bSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bSid),
-                            FSharpValueOption<int>.NewValueSome(aAid),
-                            aSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(aSid)));
+                            FSharpValueOption<int>.NewValueSome(bSuspend),
+                            bResume == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bResume),
+                            FSharpValueOption<int>.NewValueSome(aSuspend),
+                            aResume == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(aResume)));
                     }
                 }
                 else
                 {
                     suspendResumeQuestions.Add(new SuspendResumeChangedEvent(
                         kvp.Key,
-                        FSharpValueOption<int>.NewValueSome(bAid),
-                        bSid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bSid),
+                        FSharpValueOption<int>.NewValueSome(bSuspend),
+                        bResume == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(bResume),
                         FSharpValueOption<int>.ValueNone,
                         FSharpValueOption<int>.ValueNone));
                 }
@@ -410,14 +410,14 @@ namespace Da
             {
                 if (!before.suspendResumes.ContainsKey(kvp.Key))
                 {
-                    var (aid, sid) = kvp.Value;
+                    var (suspend, resume) = kvp.Value;
 
                     suspendResumeQuestions.Add(new SuspendResumeChangedEvent(
                         kvp.Key,
                         FSharpValueOption<int>.ValueNone,
                         FSharpValueOption<int>.ValueNone,
-                        FSharpValueOption<int>.NewValueSome(aid),
-                        sid == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(sid)));
+                        FSharpValueOption<int>.NewValueSome(suspend),
+                        resume == int.MinValue ? FSharpValueOption<int>.ValueNone : FSharpValueOption<int>.NewValueSome(resume)));
                 }
             }
 
@@ -455,9 +455,9 @@ namespace Da
                 }
             }
 
-            var beforePreds = before.relExists.rawArrayUnsafe;
+            var beforeRelExists = before.relExists.rawArrayUnsafe;
 
-            var afterPreds = after.relExists.rawArrayUnsafe;
+            var afterRelExists = after.relExists.rawArrayUnsafe;
 
             var bLags = before.relLags.rawArrayUnsafe;
 
@@ -467,11 +467,11 @@ namespace Da
 
             // Relationship indexes are global relationship ids, so lag changes can be reported
             // with the endpoints from the unified relationship.
-            for (var predRelIndex = 0; predRelIndex < beforePreds.Length; predRelIndex++)
+            for (var predRelIndex = 0; predRelIndex < beforeRelExists.Length; predRelIndex++)
             {
-                var bRelExists = beforePreds[predRelIndex];
+                var bRelExists = beforeRelExists[predRelIndex];
 
-                var aRelExists = afterPreds[predRelIndex];
+                var aRelExists = afterRelExists[predRelIndex];
 
                 if (bRelExists && aRelExists)
                 {
@@ -575,9 +575,9 @@ namespace Da
             UtilFs.Collections.TypedIndexArray<Types.UnifiedWbsNode> globalWbsNodes,
             UtilFs.Collections.TypedIndexArray<int> actWbsNodes)
         {
-            return FuncConvert.FromFunc<int, string>(nodeId =>
+            return FuncConvert.FromFunc<int, string>(actId =>
             {
-                var pWbs = actWbsNodes.rawArrayUnsafe[nodeId];
+                var pWbs = actWbsNodes.rawArrayUnsafe[actId];
 
                 var wbsNode = globalWbsNodes.rawArrayUnsafe[pWbs];
 
@@ -619,9 +619,9 @@ namespace Da
 
             // With an empty dictionary this is 0.0 / 0, which is NaN, so at least one entry is
             // needed for a meaningful percentage.
-            var el = total / percentCompleteByStructure.Count;
+            var meanFraction = total / percentCompleteByStructure.Count;
 
-            reportPercent.Invoke((int)(el * (100.0 - 80.0) + 80.0));
+            reportPercent.Invoke((int)(meanFraction * (100.0 - 80.0) + 80.0));
         }
     }
 }

@@ -64,16 +64,16 @@ namespace Da
         /// </summary>
         internal static Fragnet[] getFragnets(List<int> activityIds, Types.UnifiedNetwork network, Types.ScheduleSnapshot snapshot)
         {
-            var root = new Dictionary<int, int>();
+            var parent = new Dictionary<int, int>();
             foreach (var id in activityIds)
-                root[id] = id;
-            int find(int a) => root[a] == a ? a : root[a] = find(root[a]);
+                parent[id] = id;
+            int find(int a) => parent[a] == a ? a : parent[a] = find(parent[a]);
             var rels = network.rels.rawArrayUnsafe;
             for (var relId = 0; relId < rels.Length; relId++)
             {
                 var rel = rels[relId];
-                if (snapshot.relExists.rawArrayUnsafe[relId] && root.ContainsKey(rel.predActId) && root.ContainsKey(rel.succActId))
-                    root[find(rel.predActId)] = find(rel.succActId);
+                if (snapshot.relExists.rawArrayUnsafe[relId] && parent.ContainsKey(rel.predActId) && parent.ContainsKey(rel.succActId))
+                    parent[find(rel.predActId)] = find(rel.succActId);
             }
             return activityIds.GroupBy(find).Select(g => new Fragnet(g.OrderBy(a => a).ToArray())).ToArray();
         }

@@ -116,19 +116,19 @@ namespace Da
         [Serializable]
         internal sealed class StatusesUnchanged : FSharpFunc<SimulationEvent, FSharpFunc<SimulationEvent, bool>>
         {
-            public Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId;
+            public Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatusesByActId;
 
-            internal StatusesUnchanged(Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatuses1ByActId)
+            internal StatusesUnchanged(Dictionary<int, ValueTuple<IntervalStatus, Criticality>> actStatusesByActId)
             {
-                this.actStatuses1ByActId = actStatuses1ByActId;
+                this.actStatusesByActId = actStatusesByActId;
             }
 
             public override FSharpFunc<SimulationEvent, bool> Invoke(SimulationEvent previous)
             {
                 foreach (var (actId, status, criticality) in previous.activityStatuses)
-                    actStatuses1ByActId[actId] = (status, criticality);
+                    actStatusesByActId[actId] = (status, criticality);
                 return FuncConvert.FromFunc<SimulationEvent, bool>(current => current.activityStatuses.All(s =>
-                    actStatuses1ByActId.TryGetValue(s.Item1, out var recorded) && recorded.Equals((s.Item2, s.Item3))));
+                    actStatusesByActId.TryGetValue(s.Item1, out var recorded) && recorded.Equals((s.Item2, s.Item3))));
             }
         }
 

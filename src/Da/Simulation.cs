@@ -155,11 +155,11 @@ namespace Da
             global::System.Collections.IComparer genericComparer = LanguagePrimitives.GenericComparer;
 
 #pragma warning disable 618
-            FSharpValueOption<int> fastId = @this.pathsId;
-            FSharpValueOption<int> fastId1 = obj.pathsId;
+            FSharpValueOption<int> thisPathsId = @this.pathsId;
+            FSharpValueOption<int> otherPathsId = obj.pathsId;
             // The comparison of the optional field goes through the comparer, so how a missing
             // value orders against a present one is decided by the option type.
-            int num1 = fastId.CompareTo(fastId1, genericComparer);
+            int num1 = thisPathsId.CompareTo(otherPathsId, genericComparer);
 #pragma warning restore 618
             if (num1 < 0)
                 return num1;
@@ -241,9 +241,9 @@ namespace Da
         {
 #pragma warning disable 618
             #region Code
-            FSharpValueOption<int> fastId = @this.pathsId;
-            FSharpValueOption<int> fastId1 = objTemp.pathsId;
-            int num1 = fastId.CompareTo(fastId1, comp);
+            FSharpValueOption<int> thisPathsId = @this.pathsId;
+            FSharpValueOption<int> otherPathsId = objTemp.pathsId;
+            int num1 = thisPathsId.CompareTo(otherPathsId, comp);
             if (num1 < 0)
                 return num1;
             if (num1 > 0)
@@ -448,9 +448,9 @@ namespace Da
         public static FSharpValueOption<int> tryGetCachedDrivingPathsId<a>(global::System.Collections.Generic.List<int[]> cache, int[] drivingPaths, global::Primavera.Scheduling.ScheduleInputs<a> currInputs)
         {
             int num = 0;
-            bool skipped = true;
+            bool searching = true;
             var currActs = currInputs.activities;
-            while (skipped && num < cache.Count)
+            while (searching && num < cache.Count)
             {
                 int[] cached = cache[num];
                 if (cached.Length < drivingPaths.Length || !Simulation.cachedCoversDrivingPaths(drivingPaths, currActs, cached, null))
@@ -459,10 +459,10 @@ namespace Da
                 }
                 else
                 {
-                    skipped = false;
+                    searching = false;
                 }
             }
-            if (!skipped)
+            if (!searching)
             {
                 return FSharpValueOption<int>.NewValueSome(num * 1);
             }
@@ -546,11 +546,11 @@ namespace Da
             {
                 progresses1ByActId.Clear();
                 var oosProgresses = details1.oosProgresses;
-                foreach (var ddj1 in oosProgresses)
+                foreach (var progress1 in oosProgresses)
                 {
                     // Dictionary.Add throws on a repeated activity id, so each list must hold each
                     // activity at most once.
-                    progresses1ByActId.Add(ddj1.activityId, new ValueTuple<short, bool>(ddj1.progressAmount, ddj1.hasImpact));
+                    progresses1ByActId.Add(progress1.activityId, new ValueTuple<short, bool>(progress1.progressAmount, progress1.hasImpact));
                 }
                 forall = global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.ProgressMatches(progresses1ByActId), details2.oosProgresses);
             }
@@ -562,14 +562,14 @@ namespace Da
             {
                 actuals1ByActId.Clear();
                 var actualRecoveries = details1.actualRecoveries;
-                foreach (var ddk1 in actualRecoveries)
+                foreach (var actual1 in actualRecoveries)
                 {
-                    actuals1ByActId.Add(ddk1.activityId, new ValueTuple<int, int, bool, bool, bool>(
-                        ddk1.forecast,
-                        ddk1.workingTimeDelta,
-                        ddk1.isStart,
-                        ddk1.forcedStart,
-                        ddk1.hasImpact));
+                    actuals1ByActId.Add(actual1.activityId, new ValueTuple<int, int, bool, bool, bool>(
+                        actual1.forecast,
+                        actual1.workingTimeDelta,
+                        actual1.isStart,
+                        actual1.forcedStart,
+                        actual1.hasImpact));
                 }
                 return global::Microsoft.FSharp.Collections.ArrayModule.ForAll(new global::Da.Simulation.ActualMatches(actuals1ByActId), details2.actualRecoveries);
             }
@@ -604,10 +604,10 @@ namespace Da
         }
         public static SimulationEvent[] normalizeSimEvents(SimulationEvent[] simEvents)
         {
-            var actStatuses1ByActId = new global::System.Collections.Generic.Dictionary<int, ValueTuple<IntervalStatus, Criticality>>();
+            var actStatusesByActId = new global::System.Collections.Generic.Dictionary<int, ValueTuple<IntervalStatus, Criticality>>();
             // The status map is shared across the whole chunking pass, so each chunk's grouping
             // can depend on what earlier events recorded in it.
-            var simEventsChunked = UtilFs.Collections.Array.chunk(new global::Da.Simulation.StatusesUnchanged(actStatuses1ByActId), simEvents);
+            var simEventsChunked = UtilFs.Collections.Array.chunk(new global::Da.Simulation.StatusesUnchanged(actStatusesByActId), simEvents);
             var simEventsNormalized = global::Microsoft.FSharp.Collections.ArrayModule.MapIndexed(global::Da.Simulation.CollapseChunk.Instance, simEventsChunked);
             return simEventsNormalized;
         }
